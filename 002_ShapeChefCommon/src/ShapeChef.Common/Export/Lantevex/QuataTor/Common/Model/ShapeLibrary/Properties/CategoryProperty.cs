@@ -1,0 +1,25 @@
+namespace Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties {
+    
+    public enum CategoryProperty {
+        Name,
+        SortKey,
+        ShapeIconSize,
+        ShowShapeNames,
+        Slug,
+        Author,
+        AuthorWebsite,
+        License,
+        LicenseLink,
+        Description,
+        Tags,
+        IsPaid,
+        Cost,
+        Icon,
+        Screenshot,
+        IsPublic,
+        IsFeatured,
+        TrialShapesPerCategory,
+        ShapeCount
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace Lantevex.QuataTor.Common.Model.ShapeLibrary {
+
+    public enum ShapeLibraryAccessRights {
+        Read,
+        ReadWrite,
+        Admin
+    }
+
+}

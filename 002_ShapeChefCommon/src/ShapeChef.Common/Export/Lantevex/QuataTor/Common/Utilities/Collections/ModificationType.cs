@@ -1,0 +1,8 @@
+namespace Lantevex.QuataTor.Common.Utilities.Collections {
+
+    public enum ModificationType {
+        None,
+        Inserted,
+        Deleted
+    }
+}

@@ -1,0 +1,3 @@
+namespace Lantevex.QuataTor.Common.Utilities {
+    public delegate void ProgressDelegate(double progress);
+}

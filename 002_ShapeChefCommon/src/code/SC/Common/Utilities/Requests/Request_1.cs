@@ -1,0 +1,41 @@
+using System;
+
+using Lantevex.ShapeChef.Common.Utilities;
+
+namespace Lantevex.ShapeChef.Common.Utilities.Requests
+{
+	public class Request<T> : RequestBase<T>, IRequest<T>, IRequestBase
+	{
+		protected Func<T> onExecute;
+
+		public Request(Func<T> onExecute, Action onAbort = null)
+			: base(onAbort)
+		{
+			if (onExecute == null)
+			{
+				throw new ArgumentNullException("onExecute");
+			}
+
+			this.onExecute = onExecute;
+		}
+
+		public T Execute()
+		{
+			return this.Execute(delegate()
+			{
+				return this.onExecute.Invoke();
+			});
+		}
+
+		public void ExecuteAsync(Action<T> onComplete, Action<Exception> onError)
+		{
+			this.ExecuteAsync(
+				delegate()
+				{
+					return this.onExecute.Invoke();
+				},
+				onComplete,
+				onError);
+		}
+	}
+}

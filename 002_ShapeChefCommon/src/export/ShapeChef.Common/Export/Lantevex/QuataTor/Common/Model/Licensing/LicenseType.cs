@@ -1,0 +1,10 @@
+namespace Lantevex.QuataTor.Common.Model.Licensing {
+
+    public enum LicenseType {
+        Normal,
+        Upgrade,
+        Review,
+        Free
+    }
+
+}

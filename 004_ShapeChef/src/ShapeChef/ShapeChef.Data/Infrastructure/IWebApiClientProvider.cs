@@ -1,0 +1,8 @@
+internal interface IWebApiClientProvider
+{
+    #region Methods (1) 
+
+    IWebApiClient GetWebApiClient();
+
+    #endregion Methods 
+}

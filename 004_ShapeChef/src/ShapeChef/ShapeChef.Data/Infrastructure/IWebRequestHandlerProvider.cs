@@ -1,0 +1,8 @@
+internal interface IWebRequestHandlerProvider
+{
+    #region Methods (1) 
+
+    IWebRequestHandler GetWebRequestHandler();
+
+    #endregion Methods 
+}

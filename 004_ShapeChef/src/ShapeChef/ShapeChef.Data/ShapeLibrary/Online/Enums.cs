@@ -1,0 +1,9 @@
+namespace Lantevex.QuataTor.Data.ShapeLibrary.Online
+{
+    public enum GetShapeLibraryIncludeOptions
+    {
+        None = 0,
+        RootCategories = 1,
+        All = 2
+    }
+}
