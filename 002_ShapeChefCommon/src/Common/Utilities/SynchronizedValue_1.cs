@@ -1,4 +1,4 @@
-namespace Lantevex.ShapeChef.Common.Utilities
+namespace Lantevex.QuataTor.Common.Utilities
 {
 	/// <summary>
 	/// Provides a class that allows synchronized

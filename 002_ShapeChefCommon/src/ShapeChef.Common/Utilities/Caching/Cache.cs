@@ -168,6 +168,26 @@ namespace Lantevex.QuataTor.Common.Utilities.Caching
         }
 
         /// <summary>
+        /// Gets the value of the specified key, if the cache holds it.
+        /// </summary>
+        public bool TryGetValue(TKey key, out TValue value)
+        {
+            lock (SyncRoot)
+            {
+                return _cache.TryGetValue(key, out value);
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets (adds) the value of the specified key.
+        /// </summary>
+        public TValue this[TKey key]
+        {
+            get { lock (SyncRoot) { return _cache[key]; } }
+            set { Add(key, value); }
+        }
+
+        /// <summary>
         /// Removes all keys from the cache.
         /// </summary>
         public void Clear()

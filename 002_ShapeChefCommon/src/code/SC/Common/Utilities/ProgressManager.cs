@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Diagnostics;
 
-namespace Lantevex.ShapeChef.Common.Utilities
+namespace Lantevex.QuataTor.Common.Utilities
 {
 	/// <summary>
 	/// Provides an implementation of a progress manager.

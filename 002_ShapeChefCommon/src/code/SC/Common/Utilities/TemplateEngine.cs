@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-namespace Lantevex.ShapeChef.Common.Utilities
+namespace Lantevex.QuataTor.Common.Utilities
 {
 	/// <summary>
 	/// Provides a template processor.

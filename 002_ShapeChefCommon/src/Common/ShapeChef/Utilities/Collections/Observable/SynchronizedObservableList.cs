@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Collections.Observable;
+namespace Lantevex.QuataTor.Common.Utilities.Collections.Observable;
 
 public class SynchronizedObservableList<T> : IList<T>, IObservableCollection<T>, IObservableList<T>
 {
@@ -86,6 +86,17 @@ public class SynchronizedObservableList<T> : IList<T>, IObservableCollection<T>,
         result = _list[index];
       }
       return result;
+    }
+    set
+    {
+      T oldItem;
+      lock (SyncRoot)
+      {
+        oldItem = _list[index];
+        _list[index] = value;
+      }
+      OnRemoved(oldItem);
+      OnAdded(value);
     }
   }
 

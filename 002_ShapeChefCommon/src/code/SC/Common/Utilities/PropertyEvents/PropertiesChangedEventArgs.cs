@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Lantevex.ShapeChef.Common.Utilities.PropertyEvents
+namespace Lantevex.QuataTor.Common.Utilities.PropertyEvents
 {
 	/// <summary>
 	/// Provides arguments for after properties were changed.

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 
-namespace Lantevex.ShapeChef.Common.Utilities.PropertyEvents
+namespace Lantevex.QuataTor.Common.Utilities.PropertyEvents
 {
 	/// <summary>
 	/// Provides arguments for before properties are changed.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Lantevex.ShapeChef.Common.Utilities.PropertyEvents
+namespace Lantevex.QuataTor.Common.Utilities.PropertyEvents
 {
 	/// <summary>
 	/// Provides arguments for after a property has changed.

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Lantevex.ShapeChef.Common.Utilities.PropertyEvents
+namespace Lantevex.QuataTor.Common.Utilities.PropertyEvents
 {
 	/// <summary>
 	/// Provides arguments for before a property is changed.

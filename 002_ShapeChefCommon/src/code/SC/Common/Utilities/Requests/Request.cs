@@ -1,15 +1,15 @@
 using System;
 
-using Lantevex.ShapeChef.Common.Utilities;
+using Lantevex.QuataTor.Common.Utilities;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Requests
+namespace Lantevex.QuataTor.Common.Utilities.Requests
 {
 	public class Request : RequestBase<object>, IRequest, IRequestBase
 	{
 		protected Action onExecute;
 
-		public Request(Action onExecute, Action onAbort = null)
-			: base(onAbort)
+		public Request(Action onExecute, Action abort = null)
+			: base(abort)
 		{
 			if (onExecute == null)
 			{

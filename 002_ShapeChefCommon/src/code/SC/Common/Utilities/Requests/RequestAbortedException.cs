@@ -1,6 +1,6 @@
 using System;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Requests
+namespace Lantevex.QuataTor.Common.Utilities.Requests
 {
 	public class RequestAbortedException : Exception
 	{

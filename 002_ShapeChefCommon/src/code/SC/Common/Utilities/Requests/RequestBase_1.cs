@@ -1,9 +1,9 @@
 using System;
 using System.Threading;
 
-using Lantevex.ShapeChef.Common.Utilities;
+using Lantevex.QuataTor.Common.Utilities;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Requests
+namespace Lantevex.QuataTor.Common.Utilities.Requests
 {
 	public abstract class RequestBase<T>
 	{
@@ -93,7 +93,7 @@ namespace Lantevex.ShapeChef.Common.Utilities.Requests
 			}
 		}
 
-		public void Abort()
+		public void Abort(bool waitForComplete = true)
 		{
 			lock (this.lockToken)
 			{
@@ -102,7 +102,7 @@ namespace Lantevex.ShapeChef.Common.Utilities.Requests
 			if (this.onAbort != null)
 			{
 				this.onAbort.Invoke();
-				while (true)
+				while (waitForComplete)
 				{
 					lock (this.lockToken)
 					{

@@ -1,10 +1,18 @@
 using System;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Requests
+namespace Lantevex.QuataTor.Common.Utilities.Requests
 {
 	public class RequestWithProgressManager : Request
 	{
 		private ProgressManager progressManager;
+
+		public RequestWithProgressManager(IRequest request)
+			: base(request.Execute, () => request.Abort(false))
+		{
+			this.progressManager = new ProgressManager();
+			this.progressManager.Changed += (sender, e) => this.OnProgress(e.Progress);
+			request.Progress += this.OnRequestProgress;
+		}
 
 		protected override void OnComplete()
 		{

@@ -1,10 +1,27 @@
 using System;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Requests
+namespace Lantevex.QuataTor.Common.Utilities.Requests
 {
 	public class RequestWithProgressManager<T> : Request<T>
 	{
 		private ProgressManager progressManager;
+
+		public RequestWithProgressManager(IRequest<T> request)
+			: base(request.Execute, () => request.Abort(false))
+		{
+			this.progressManager = new ProgressManager();
+			this.progressManager.Changed += (sender, e) => this.OnProgress(e.Progress);
+			request.Progress += this.OnRequestProgress;
+		}
+
+		protected override void OnComplete()
+		{
+			if (this.progressManager != null)
+			{
+				this.progressManager.Dispose();
+			}
+			base.OnComplete();
+		}
 
 		private void OnRequestProgress(object sender, ProgressEventArgs e)
 		{

@@ -1,15 +1,15 @@
 using System;
 
-using Lantevex.ShapeChef.Common.Utilities;
+using Lantevex.QuataTor.Common.Utilities;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Requests
+namespace Lantevex.QuataTor.Common.Utilities.Requests
 {
 	public class Request<T> : RequestBase<T>, IRequest<T>, IRequestBase
 	{
 		protected Func<T> onExecute;
 
-		public Request(Func<T> onExecute, Action onAbort = null)
-			: base(onAbort)
+		public Request(Func<T> onExecute, Action abort = null)
+			: base(abort)
 		{
 			if (onExecute == null)
 			{

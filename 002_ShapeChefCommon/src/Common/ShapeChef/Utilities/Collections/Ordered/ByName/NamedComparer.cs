@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lantevex.ShapeChef.Common.Utilities.Collections.Ordered.ByName;
+namespace Lantevex.QuataTor.Common.Utilities.Collections.Ordered.ByName;
 
 public class NamedComparer<T> : IComparer<T> where T : INamed
 {

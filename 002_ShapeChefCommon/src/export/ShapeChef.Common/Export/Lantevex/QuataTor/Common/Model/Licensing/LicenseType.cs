@@ -4,7 +4,8 @@ namespace Lantevex.QuataTor.Common.Model.Licensing {
         Normal,
         Upgrade,
         Review,
-        Free
+        Free,
+        None = -1
     }
 
 }

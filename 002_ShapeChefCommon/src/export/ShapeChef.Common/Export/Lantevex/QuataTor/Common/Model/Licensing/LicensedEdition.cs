@@ -1,7 +1,8 @@
 namespace Lantevex.QuataTor.Common.Model.Licensing {
 
     public enum LicensedEdition {
-        Professional
+        Professional,
+        None = -1
     }
 
 }

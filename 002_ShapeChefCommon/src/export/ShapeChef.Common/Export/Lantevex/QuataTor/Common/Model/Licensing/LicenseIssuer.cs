@@ -1,0 +1,7 @@
+namespace Lantevex.QuataTor.Common.Model.Licensing {
+
+    public enum LicenseIssuer {
+        None
+    }
+
+}

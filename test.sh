@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Builds everything and runs the tests (xunit console runner on Mono, under Xvfb for the tests that open windows).
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build ShapeChef.sln -c Debug -nologo -v q
+runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+xvfb-run -a mono "$runner" tests/ShapeChef.Tests/bin/Debug/net48/ShapeChef.Tests.dll -parallel none -noshadow
