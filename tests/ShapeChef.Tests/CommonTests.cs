@@ -5,6 +5,7 @@ using System.Threading;
 using Lantevex.QuataTor.Common.Utilities;
 using Lantevex.QuataTor.Common.Utilities.Caching;
 using Lantevex.QuataTor.Common.Utilities.Collections;
+using Lantevex.QuataTor.Common.Utilities.Collections.Ordered.ByName;
 using Lantevex.QuataTor.Common.Utilities.Requests;
 using Xunit;
 
@@ -90,6 +91,32 @@ namespace ShapeChef.Tests
             var inner2 = new Request<string>(() => "never");
             new RequestWithProgressManager<string>(inner2).Abort();
             Assert.True(inner2.IsAborted);
+        }
+        private class Named : INamed
+        {
+            private string name;
+            public string Name { get { return name; } set { name = value; NameChanged?.Invoke(this, EventArgs.Empty); } }
+            public string SortKey { get; set; }
+            public event EventHandler NameChanging;
+            public event EventHandler NameChanged;
+            public event EventHandler SortKeyChanging;
+            public event EventHandler SortKeyChanged;
+        }
+
+        [Fact]
+        public void OrderedByNameCollectionKeepsNaturalOrderWhenNamesChange()
+        {
+            var collection = new OrderedByNameCollection<Named>(new object());
+            var b = new Named { Name = "Item 10" };
+            collection.Add(b);
+            collection.Add(new Named { Name = "Item 9" });
+            collection.Add(new Named { Name = "Alpha" });
+            Assert.Equal(new[] { "Alpha", "Item 9", "Item 10" }, collection.Select(n => n.Name).ToArray());
+            bool reordered = false;
+            collection.OrderChanged += (s, e) => reordered = true;
+            b.Name = "Aardvark";
+            Assert.True(reordered);
+            Assert.Equal(0, collection.IndexOf(b));
         }
     }
 }
