@@ -66,5 +66,6 @@ namespace Lantevex.QuataTor.Common
         public const string RegTaskPaneDockPosition = "TaskPaneDockPosition";
         public const string RegTaskPaneHeight = "TaskPaneHeight";
         public const string RegTaskPaneWidth = "TaskPaneWidth";
+        public const string RegWebApiUrl = "WebApiUrl";
     }
 }

@@ -115,7 +115,7 @@ internal sealed class ShapeLibraryUrlBuilder : IWebApiUrlBuilder
             BuildShapeDataUrl(library, rootCategory, categoryPath, item));
     }
 
-    public string BuildSubCategoryPreviewUrl(string library, string rootCategory, IEnumerable<string> categoryPath, string item)
+    public string BuildShapeContentUrl(string library, string rootCategory, IEnumerable<string> categoryPath, string item)
     {
         return string.Format(StringResolver.DecodeString(-1594013098),
             BuildShapeDataUrl(library, rootCategory, categoryPath, item));

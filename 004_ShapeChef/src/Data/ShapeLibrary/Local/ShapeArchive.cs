@@ -102,7 +102,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
             {
                 var path = Directory + this.FileSystem.GetPathSeparator() + StandardFileNames.ShapeData;
 
-                return this.FileSystem.GetArchiveEntry( path );
+                return this.FileSystem.GetStream( path );
             }
         }
 
@@ -133,7 +133,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
             {
                 var path = Directory + this.FileSystem.GetPathSeparator() + StandardFileNames.ShapeConfig;
 
-                using( var stream = this.FileSystem.GetArchiveEntry( path ) )
+                using( var stream = this.FileSystem.GetStream( path ) )
                 {
                     if( stream == null )
                         throw new FileNotFoundException( String.Format( ShapeLibraryResources.CouldNotFindShapeConfig, path ) );
@@ -175,7 +175,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
             {
                 var path = Directory + this.FileSystem.GetPathSeparator() + StandardFileNames.ShapeIcon;
 
-                return this.FileSystem.GetArchiveEntry( path );
+                return this.FileSystem.GetStream( path );
             }
         }
 
@@ -206,7 +206,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
             {
                 var path = Directory + this.FileSystem.GetPathSeparator() + StandardFileNames.ShapePreviewImage;
 
-                return this.FileSystem.GetArchiveEntry( path );
+                return this.FileSystem.GetStream( path );
             }
         }
 
@@ -243,7 +243,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
                     var shapeConfig = LoadShapeConfig();
                     var newShapeDirectory = FileNameHelper.GenerateUniqueName( targetFileSystem, shapeConfig.Name, categoryArchive.ShapesDirectory, null );
 
-                    this.FileSystem.CopyDirectory(
+                    this.FileSystem.Extract(
                         this.Directory,
                         categoryArchive.ShapesDirectory + this.FileSystem.GetPathSeparator() + newShapeDirectory,
                         targetFileSystem,
@@ -273,7 +273,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
 
                 if( normalizedDirectory != ShapeDirectory )
                 {
-                    this.FileSystem.MoveDirectory(
+                    this.FileSystem.Extract(
                         this.CategoryArchive.ShapesDirectory + this.FileSystem.GetPathSeparator() + this.ShapeDirectory,
                         this.CategoryArchive.ShapesDirectory + this.FileSystem.GetPathSeparator() + normalizedDirectory
                     );

@@ -47,7 +47,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
                         attachments.Add(new FilePayload(Properties.Settings.Default.Screenshot,
                             Properties.Settings.Default.ScreenshotExtension, screenshotStream));
                     }
-                    var response = m.PostWithFiles<RootCategoryEntity>(
+                    var response = m.GetJsonWithParameters<RootCategoryEntity>(
                         new Uri(_endpointManager.BuildLibraryItemsUrl(libraryId)), rootCategory, attachments,
                         accountCredentials.Username, accountCredentials.Password);
                     return response.Id;
@@ -163,7 +163,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
                         attachments.Add(new FilePayload(Properties.Settings.Default.ShapeData,
                             Properties.Settings.Default.ShapeDataExtension, shape.Data));
                     }
-                    var response = m.PostWithFiles<ShapeEntity>(new Uri(_endpointManager.BuildShapePreviewUrl(libraryId, rootCategoryId, subCategoryIds)),
+                    var response = m.GetJsonWithParameters<ShapeEntity>(new Uri(_endpointManager.BuildShapePreviewUrl(libraryId, rootCategoryId, subCategoryIds)),
                         shape, attachments, accountCredentials.Username, accountCredentials.Password);
                     return response.Id;
                 }

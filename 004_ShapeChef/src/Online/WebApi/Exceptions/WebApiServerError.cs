@@ -166,6 +166,10 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online.WebApi.Exceptions {
         /// </summary>
         InternalError,
         ServerBusy,
-        OtherError
+        OtherError,
+
+        // used by callers
+        LibraryOwnershipViolation, WriteAccessDenied, InvalidPasswordAccessDenied, InvalidPasswordBase64Decoding,
+        InvalidPasswordForRestrictedCategory, InvalidPasswordUpdatePassword, InvalidSession, InvalidSignature, SessionExpired, SessionNotFound
     }
 }

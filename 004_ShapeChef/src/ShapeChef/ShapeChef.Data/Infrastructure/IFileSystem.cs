@@ -13,10 +13,10 @@ internal interface IFileSystem
     void Flush();
     void Close(ProgressDelegate onProgress);
     void WriteFile(string path, Stream content);
-    Stream ReadFile(string path);
+    Stream GetStream(string path);
     void DeleteFile(string path);
-    void CopyFile(string sourcePath, string targetPath);
-    void CopyDirectory(string sourcePath, string targetPath, IFileSystem targetFileSystem, ProgressDelegate onProgress);
+    void Extract(string sourcePath, string targetPath);
+    void Extract(string sourcePath, string targetPath, IFileSystem targetFileSystem, ProgressDelegate onProgress);
     void CreateDirectory(string path);
     bool FileExists(string path);
     bool DirectoryExists(string path);

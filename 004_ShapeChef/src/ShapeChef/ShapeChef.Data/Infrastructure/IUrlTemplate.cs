@@ -2,7 +2,7 @@ internal interface IUrlTemplate
 {
     #region Methods (3) 
 
-    string GetTemplate();
+    string GetServiceUrl();
     string FillTemplate(string name, string value);
     string GetApiVersion();
 

@@ -21,7 +21,7 @@ internal interface IWebApiUrlBuilder
     string BuildShapeDataUrl(string shapeLibraryId, string rootCategoryId, IEnumerable<string> subCategoryIds, string shapeId);
     string BuildSubCategoryUrl(string shapeLibraryId, string rootCategoryId, IEnumerable<string> subCategoryIds, string subCategoryId);
     string BuildSubCategoryIconUrl(string shapeLibraryId, string rootCategoryId, IEnumerable<string> subCategoryIds, string subCategoryId);
-    string BuildSubCategoryScreenshotUrl(string shapeLibraryId, string rootCategoryId, IEnumerable<string> subCategoryIds, string subCategoryId);
+    string BuildShapeContentUrl(string shapeLibraryId, string rootCategoryId, IEnumerable<string> subCategoryIds, string subCategoryId);
     string EncodeUrlSegment(string segment);
 
     #endregion Methods 

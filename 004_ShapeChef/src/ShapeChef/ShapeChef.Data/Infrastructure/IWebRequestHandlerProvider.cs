@@ -2,7 +2,7 @@ internal interface IWebRequestHandlerProvider
 {
     #region Methods (1) 
 
-    IWebRequestHandler GetWebRequestHandler();
+    IWebRequestHandler CreateWebRequest();
 
     #endregion Methods 
 }

@@ -14,6 +14,7 @@ namespace Lantevex.QuataTor.Data.Settings
   void UpgradeOldSettings();
   string GetClientId();
   void SetClientId(string clientId);
+  string GetWebApiUrl();
   bool GetIsCheckForUpdatesVisible();
   bool GetOnlineShapeLibrariesVisible();
   bool GetDownloadShapesVisible();

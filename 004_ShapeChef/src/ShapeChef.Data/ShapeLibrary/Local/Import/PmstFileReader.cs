@@ -30,7 +30,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local.Import {
           this.OnProgress(0.02f + (d * 0.98f));
         });
       } finally {
-        PmstZipFile.SetStatusWriter(null);
+        PmstZipFile.Close(null);
       }
       if(isAborted.Value) return;
       this.OnProgress(1d);

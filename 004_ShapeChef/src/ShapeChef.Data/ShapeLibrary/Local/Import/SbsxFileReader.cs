@@ -28,7 +28,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local.Import {
         if(isAborted.Value) return;
         ReadShapes(OnShapesProgress);
       } finally {
-        SbsxZipFile.SetStatusWriter(null);
+        SbsxZipFile.Close(null);
       }
       if(isAborted.Value) return;
       this.OnProgress(1d);

@@ -60,7 +60,7 @@ internal sealed class ProtectedZipArchive : ZipArchive, IArchive, IFileSystem
 		OnChanged();
 	}
 
-	public void Rename(string name)
+	public void SetArchiveFileName(string name)
 	{
 		lock (GetUserState())
 		{

@@ -142,7 +142,7 @@ internal sealed class AccountRepository : IAccountRepository
 
 	public IRequest<string> AddAccount(string emailAddress, string name, string password)
 	{
-		return new DelegateRequest<string>(_requestFactory, (IWebApiClient client) => client.GetJson<ItemReference>(new Uri(_apiServices.GetAccountsEndpoint()), new UserRegistration
+		return new DelegateRequest<string>(_requestFactory, (IWebApiClient client) => client.GetJson<ItemReference>(new Uri(_apiServices.GetServiceUrl()), new UserRegistration
 		{
 			EmailAddress = emailAddress,
 			Name = name,

@@ -208,7 +208,7 @@ namespace Lantevex.QuataTor.Data.Common.Archive
         /// </summary>
         /// <param name="name">The name in the zip archive.</param>
         /// <returns>A stream containing the file content or null if the path doesn't exist.</returns>
-        public Stream GetFile(string name)
+        public Stream GetStream(string name)
         {
             MemoryStream memoryStream = new MemoryStream();
             // lock operation
@@ -298,7 +298,7 @@ namespace Lantevex.QuataTor.Data.Common.Archive
         /// </summary>
         /// <param name="oldName">The old absolute path.</param>
         /// <param name="newName">The new absolute path.</param>
-        public virtual void MoveFile(string oldName, string newName)
+        public virtual void Extract(string oldName, string newName)
         {
             // trim '\' from path
             oldName = TrimPath(oldName);
@@ -347,7 +347,7 @@ namespace Lantevex.QuataTor.Data.Common.Archive
         /// <param name="toName">The name in the new archive.</param>
         /// <param name="destinationArchive">(optional) The zip archive where to extract to, use <code>this</code> if not defined.</param>
         /// <param name="updateProgress">(optional) The progress delegate.</param>
-        public virtual void ExtractFile(string fromName, string toName, IFileSystem destinationArchive = null, ProgressDelegate updateProgress = null)
+        public virtual void Extract(string fromName, string toName, IFileSystem destinationArchive = null, ProgressDelegate updateProgress = null)
         {
             // default progress delegate
             if (updateProgress == null)

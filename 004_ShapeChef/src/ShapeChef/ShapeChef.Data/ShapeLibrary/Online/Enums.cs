@@ -4,6 +4,8 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online
     {
         None = 0,
         RootCategories = 1,
-        All = 2
+        All = 2,
+        // names Core uses
+        Default = All, Images = All, Categories = RootCategories, Revision = None, Validate = None
     }
 }

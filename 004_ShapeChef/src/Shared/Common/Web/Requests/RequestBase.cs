@@ -71,7 +71,7 @@ abstract class WeightedRequestBase<T0> : RequestBase<T0>
 				progress = ProgressDelegateExtensions.Invoke(progressCallback,
 					e.Progress * bodyProgressCoeff * WatchdogKoeff, progress);
 			});
-			Session.AddDownloadProgressHandler(delegate(object sender, ProgressEventArgs e)
+			Session.AddResponseProgressHandler(delegate(object sender, ProgressEventArgs e)
 			{
 				progress = ProgressDelegateExtensions.Invoke(progressCallback,
 					(bodyProgressCoeff + e.Progress * responseProgressCoeff) * WatchdogKoeff, progress);

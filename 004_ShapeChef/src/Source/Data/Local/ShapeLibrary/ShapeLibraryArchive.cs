@@ -133,7 +133,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
         {
             lock (archiveFile.GetUserState())
             {
-                using (var stream = archiveFile.OpenReader("QuataTorConfigFileName"))
+                using (var stream = archiveFile.GetStream("QuataTorConfigFileName"))
                 {
                     if (stream == null)
                         throw new FileNotFoundException(string.Format("The configuration file {0} does not exists in the shape library archive.", "QuataTorConfigFileName"));

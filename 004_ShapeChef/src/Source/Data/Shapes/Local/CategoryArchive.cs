@@ -316,7 +316,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
       lock (zipRepository.GetUserState())
       {
         string cfgPath = Utils.CombinePaths(Directory, DATA_CONFIG_FILENAME, zipRepository.GetPathSeparator());
-        using (Stream configStream = zipRepository.OpenFile(cfgPath))
+        using (Stream configStream = zipRepository.GetStream(cfgPath))
         {
           if (configStream == null)
             throw new FileNotFoundException(string.Format("Unable to load configuration for category. The configuration file \"{0}\" wasn't found", cfgPath));
@@ -365,7 +365,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
       lock (zipRepository.GetUserState())
       {
         string iconPath = Utils.CombinePaths(Directory, DATA_CATEGORY_ICON_FILENAME, zipRepository.GetPathSeparator());
-        return (zipRepository.OpenFile(iconPath));
+        return (zipRepository.GetStream(iconPath));
       }
     }
 
@@ -399,7 +399,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
       {
         string screenshotPath = Utils.CombinePaths(Directory, DATA_CATEGORY_SCREENSHOT_FILENAME,
           zipRepository.GetPathSeparator());
-        return (zipRepository.OpenFile(screenshotPath));
+        return (zipRepository.GetStream(screenshotPath));
       }
     }
 
@@ -560,7 +560,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
           start = onProgress.Invoke(0, 0.02f);
 
           // Copy over subcategories, shapes and images
-          zipRepository.CopyDirectoryTo(Directory, newRootCat.Directory, newRootCat.GetArchive(),
+          zipRepository.Extract(Directory, newRootCat.Directory, newRootCat.GetArchive(),
             (percent) => start = onProgress.Invoke(0.02f + (percent * 0.98f), start));   // 98% when all done
 
           start = onProgress.Invoke(1, start);
@@ -603,7 +603,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
           // Make the category name unique within the sub categories directory of the target category
           string combinedDir = FileNameHelper.GenerateUniqueName(newZR, categoryConfig.Name, categoryArchive.SubCategoriesDirectory, null);
 
-          zipRepository.CopyDirectoryTo(Directory, categoryArchive.SubCategoriesDirectory + zipRepository.GetPathSeparator() + combinedDir,
+          zipRepository.Extract(Directory, categoryArchive.SubCategoriesDirectory + zipRepository.GetPathSeparator() + combinedDir,
             newZR, (percent) => start = onProgress.Invoke(0.01f + (percent * 0.98f), start));   // 99% when done
 
           var category = new CategoryArchive(newZR, ca.shapeLibraryArchive, categoryArchive, combinedDir, categoryConfigRepository, shapeConfigRepository);
@@ -705,7 +705,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
 
         if (newId != oldId)
         {
-          zipRepository.RenameDirectory(Utils.CombinePaths(path, oldId, zipRepository.GetPathSeparator()),
+          zipRepository.Extract(Utils.CombinePaths(path, oldId, zipRepository.GetPathSeparator()),
             Utils.CombinePaths(path, newId, zipRepository.GetPathSeparator()));
           id = Utils.CombinePaths(System.IO.Path.GetDirectoryName(id), newId, zipRepository.GetPathSeparator());
         }

@@ -55,6 +55,29 @@ namespace Lantevex.QuataTor.Data.Settings
             return null;
         }
 
+        public string GetWebApiUrl()
+        {
+            try
+            {
+                using (var key = Registry.CurrentUser.OpenSubKey(Consts.AppRegistrySubKey))
+                {
+                    if (key != null)
+                    {
+                        return (string)key.GetValue(Consts.RegWebApiUrl);
+                    }
+                    else
+                    {
+                        Logger.Verbose("Registry '{0}' not found!", Consts.AppRegistrySubKey);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error("Could not read web api url", ex);
+            }
+            return null;
+        }
+
         public void SetClientId(string clientId)
         {
             try

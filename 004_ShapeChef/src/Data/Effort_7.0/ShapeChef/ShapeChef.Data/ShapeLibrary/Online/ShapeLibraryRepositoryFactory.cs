@@ -6,7 +6,8 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online
 
         public IShapeLibraryRepository CreateShapeLibraryRepository(string clientId)
         {
-            var urlBuilder = new ShapeLibraryUrlBuilder(StringResolver.DecodeString(-1594005061));
+            var webApiUrl = new Settings.SettingsRepository().GetWebApiUrl();
+            var urlBuilder = new ShapeLibraryUrlBuilder(string.IsNullOrEmpty(webApiUrl) ? StringResolver.DecodeString(-1594005061) : webApiUrl);
             var requestSenderFactory = new RequestSenderFactory();
             var jsonStorage = new JsonStorage();
             var webApiClientFactory = new WebApiClientFactory(requestSenderFactory, jsonStorage, clientId);
