@@ -2085,5 +2085,185 @@ namespace Lantevex.QuataTor.Common.Localization {
                 return ResourceManager.GetString("ValidatePasswordStatus", resourceCulture);
             }
         }
+
+        public static string AccessibleObjectFromWindowFailedMessage {
+            get {
+                return ResourceManager.GetString("AccessibleObjectFromWindowFailedMessage", resourceCulture);
+            }
+        }
+
+        public static string AppLatestVersionText {
+            get {
+                return ResourceManager.GetString("AppLatestVersionText", resourceCulture);
+            }
+        }
+
+        public static string CannotPasteOutsideWindowMessage {
+            get {
+                return ResourceManager.GetString("CannotPasteOutsideWindowMessage", resourceCulture);
+            }
+        }
+
+        public static string CommaSeparator {
+            get {
+                return ResourceManager.GetString("CommaSeparator", resourceCulture);
+            }
+        }
+
+        public static string ConnectFillInCharactersText {
+            get {
+                return ResourceManager.GetString("ConnectFillInCharactersText", resourceCulture);
+            }
+        }
+
+        public static string DownloadCanceledMessage {
+            get {
+                return ResourceManager.GetString("DownloadCanceledMessage", resourceCulture);
+            }
+        }
+
+        public static string DropPositionOutsidePresentationWindow {
+            get {
+                return ResourceManager.GetString("DropPositionOutsidePresentationWindow", resourceCulture);
+            }
+        }
+
+        public static string ErrInvalidShapeLibraryType {
+            get {
+                return ResourceManager.GetString("ErrInvalidShapeLibraryType", resourceCulture);
+            }
+        }
+
+        public static string GetClassNameFailedMessage {
+            get {
+                return ResourceManager.GetString("GetClassNameFailedMessage", resourceCulture);
+            }
+        }
+
+        public static string GetDocumentWindowFailure {
+            get {
+                return ResourceManager.GetString("GetDocumentWindowFailure", resourceCulture);
+            }
+        }
+
+        public static string GetDropPositionFailure {
+            get {
+                return ResourceManager.GetString("GetDropPositionFailure", resourceCulture);
+            }
+        }
+
+        public static string GetScreenDpiFailure {
+            get {
+                return ResourceManager.GetString("GetScreenDpiFailure", resourceCulture);
+            }
+        }
+
+        public static string GetShapeDataFailureInClipboard {
+            get {
+                return ResourceManager.GetString("GetShapeDataFailureInClipboard", resourceCulture);
+            }
+        }
+
+        public static string GetShapeDataFailureNoShape {
+            get {
+                return ResourceManager.GetString("GetShapeDataFailureNoShape", resourceCulture);
+            }
+        }
+
+        public static string GetShapeDataFailureNoShapeInPresentaiton {
+            get {
+                return ResourceManager.GetString("GetShapeDataFailureNoShapeInPresentaiton", resourceCulture);
+            }
+        }
+
+        public static string GetShapeDataNameFailure {
+            get {
+                return ResourceManager.GetString("GetShapeDataNameFailure", resourceCulture);
+            }
+        }
+
+        public static string GetShapeDataPositionFailure {
+            get {
+                return ResourceManager.GetString("GetShapeDataPositionFailure", resourceCulture);
+            }
+        }
+
+        public static string GetShapeScreenshotFailureInClipboard {
+            get {
+                return ResourceManager.GetString("GetShapeScreenshotFailureInClipboard", resourceCulture);
+            }
+        }
+
+        public static string GetTrialShapeDataFailure {
+            get {
+                return ResourceManager.GetString("GetTrialShapeDataFailure", resourceCulture);
+            }
+        }
+
+        public static string GetZoomFailure {
+            get {
+                return ResourceManager.GetString("GetZoomFailure", resourceCulture);
+            }
+        }
+
+        public static string ImportShapesDefaultCategoryName {
+            get {
+                return ResourceManager.GetString("ImportShapesDefaultCategoryName", resourceCulture);
+            }
+        }
+
+        public static string NeedToInsertOnWritableMessage {
+            get {
+                return ResourceManager.GetString("NeedToInsertOnWritableMessage", resourceCulture);
+            }
+        }
+
+        public static string ShapeDropFailure {
+            get {
+                return ResourceManager.GetString("ShapeDropFailure", resourceCulture);
+            }
+        }
+
+        public static string ShapeLibraryTaskPaneCreated {
+            get {
+                return ResourceManager.GetString("ShapeLibraryTaskPaneCreated", resourceCulture);
+            }
+        }
+
+        public static string ShapeLibraryTaskPaneDisposing {
+            get {
+                return ResourceManager.GetString("ShapeLibraryTaskPaneDisposing", resourceCulture);
+            }
+        }
+
+        public static string ShapeLibraryTaskPaneInitializeFailure {
+            get {
+                return ResourceManager.GetString("ShapeLibraryTaskPaneInitializeFailure", resourceCulture);
+            }
+        }
+
+        public static string TrialExpiredBody {
+            get {
+                return ResourceManager.GetString("TrialExpiredBody", resourceCulture);
+            }
+        }
+
+        public static string TrialExpiredHeader {
+            get {
+                return ResourceManager.GetString("TrialExpiredHeader", resourceCulture);
+            }
+        }
+
+        public static string ValidateOKButtonFailure {
+            get {
+                return ResourceManager.GetString("ValidateOKButtonFailure", resourceCulture);
+            }
+        }
+
+        public static string YouAreAlreadyAMemberOfMaxNumberOfShapeLibraries {
+            get {
+                return ResourceManager.GetString("YouAreAlreadyAMemberOfMaxNumberOfShapeLibraries", resourceCulture);
+            }
+        }
     }
 }

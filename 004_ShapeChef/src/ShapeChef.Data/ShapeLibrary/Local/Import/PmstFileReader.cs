@@ -89,7 +89,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local.Import {
       var guids = PmstZipFile.ListDirectories(StringResolver.DecodeString(-1594000202)).ToList();
       p = progress.Invoke(0.2f, p);
       for(var i = 0; i < guids.Count; i++) {
-        var guid = guids[i].Substring(0, guids[i].Length - 12);
+        var guid = guids[i].Substring(0, guids[i].Length - 13);
         try {
           this.ReadShape(guid, (ProgressDelegate)(dp =>
                                                   p = progress.Invoke(0.2f + (i + (1d * dp)) / guids.Count * 0.8f, p)));
