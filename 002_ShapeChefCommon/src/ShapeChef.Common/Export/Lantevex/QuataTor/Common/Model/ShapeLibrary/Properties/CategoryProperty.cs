@@ -19,7 +19,11 @@ namespace Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties {
         IsPublic,
         IsFeatured,
         TrialShapesPerCategory,
-        ShapeCount
+        ShapeCount,
+        IsDownloaded,
+
+        // Name under which callers use a value above
+        IconSize = ShapeIconSize
     }
 
 }

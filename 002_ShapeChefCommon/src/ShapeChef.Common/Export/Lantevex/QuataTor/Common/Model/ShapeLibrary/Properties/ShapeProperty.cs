@@ -9,7 +9,20 @@ namespace Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties {
         Position,
         Data,
         DataFormat,
-        EditShapeName
+        EditShapeName,
+
+        // Names under which callers use the values above
+        Image = Icon,
+        IconImage = Icon,
+        Thumbnail = Icon,
+        PreviewImage = Preview,
+        IconPreviewImage = Preview,
+        Screenshot = Preview,
+        RawData = Data,
+        Shape = Data,
+        RawDataFormat = DataFormat,
+        RawDataViewPoint = Position,
+        ShapeFormat = EditShapeName
     }
 
 }
