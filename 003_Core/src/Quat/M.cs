@@ -45,6 +45,10 @@ internal class LicenseSerializer
         return details;
     }
 
+    public virtual LicenseDetails CheckKey(byte[] code) { return Deserialize(code); }
+
+    internal LicenseDetails __n4058a78749ee7deecc5ed45e(byte[] code) { return CheckKey(code); }
+
     protected static string TakeChunk(ref string value, int startIndex, int count)
     {
         string result = value.Substring(startIndex, count);

@@ -60,7 +60,7 @@ internal sealed class LocalShapeLibraryCollection : ShapeLibraryCollection, ILoc
     public override void Load(ProgressDelegate progress = null)
     {
         double progressValue;
-        lock (loadingState.LockToken())
+        lock (loadingState.LockToken)
         {
             if (loadingState.Value || loadedState.Value)
             {
@@ -91,7 +91,7 @@ internal sealed class LocalShapeLibraryCollection : ShapeLibraryCollection, ILoc
 
         Logger.Info(@"Done loading shape libraries");
         progressValue = ProgressDelegateExtensions.Invoke(progress, 1.0, progressValue);
-        lock (loadingState.LockToken())
+        lock (loadingState.LockToken)
         {
             loadedState.Value = true;
             loadingState.Value = false;

@@ -122,6 +122,8 @@ internal abstract class KeyTextCodec
         return builder.ToString();
     }
 
+    protected virtual string __ncefafd3cd0aa7f6f72650cc2(string text) { return InsertMarkers(text); }
+
     #endregion
 
     #region Private Methods

@@ -169,7 +169,7 @@ namespace Lantevex.QuataTor.Core.Account
                             var index = 0;
                             foreach (var delta in deltas)
                             {
-                                if (delta.ModificationType == ModificationType.Changed)
+                                if (delta.ModificationType == ModificationType.None)
                                 {
                                     delta.BaselineItem.Name = delta.RevisionItem.Name;
                                     index++;
@@ -178,7 +178,7 @@ namespace Lantevex.QuataTor.Core.Account
                                 {
                                     shapeLibraries.RemoveAt(index);
                                 }
-                                else if (delta.ModificationType == ModificationType.Added)
+                                else if (delta.ModificationType == ModificationType.Inserted)
                                 {
                                     shapeLibraries.Insert(index++, delta.RevisionItem);
                                 }

@@ -3,6 +3,7 @@ using Lantevex.QuataTor.Common.Model.Account;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary.Local;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary.Online;
+using Lantevex.QuataTor.Core.Properties;
 using Lantevex.QuataTor.Data.ShapeLibrary.Local;
 using Lantevex.QuataTor.Data.ShapeLibrary.Online;
 

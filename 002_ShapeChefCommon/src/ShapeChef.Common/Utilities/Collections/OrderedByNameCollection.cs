@@ -84,9 +84,9 @@ namespace Lantevex.QuataTor.Common.Utilities.Collections.Ordered.ByName
 
         public void CopyTo(T[] array, int arrayIndex) { lock (SyncRoot) { list.CopyTo(array, arrayIndex); } }
 
-        public ReadOnlyCollection<T> AsReadOnly() { lock (SyncRoot) { return new List<T>(list).AsReadOnly(); } }
+        public ReadOnlyCollection<T> AsReadOnly() { return list.AsReadOnly(); }
 
-        public IEnumerator<T> GetEnumerator() { return AsReadOnly().GetEnumerator(); }
+        public IEnumerator<T> GetEnumerator() { lock (SyncRoot) { return new List<T>(list).GetEnumerator(); } }
 
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Drawing;
 using System.Threading;
@@ -41,7 +42,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Base
 
 		protected string categoryName = Common.Localization.Strings.CategoryDefaultName;
 		protected string sortKeyText = string.Empty;
-		protected ShapeIconSize iconSizeValue = ShapeIconSize.Medium;
+		protected ShapeIconSize iconSizeValue = ShapeIconSize.Size32;
 		protected bool showNamesFlag = true;
 
 		protected string slugText = string.Empty;

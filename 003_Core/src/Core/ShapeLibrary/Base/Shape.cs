@@ -384,7 +384,9 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Base
 
 		#region Internal and Protected Methods
 
-		protected virtual T Get<T>(ShapeProperty property)
+		protected T Get<T>(ShapeProperty property) { return OnGetProperty<T>(property); }
+
+		protected virtual T OnGetProperty<T>(ShapeProperty property)
 		{
 			lock (SyncRoot) switch (property)
 			{

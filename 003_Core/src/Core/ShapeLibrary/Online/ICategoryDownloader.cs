@@ -6,7 +6,7 @@ using Lantevex.QuataTor.Core.ShapeLibrary.Online;
 /// <summary>Downloads the preview and data of categories.</summary>
 internal interface ICategoryDownloader : IDisposable {
     IDownloadManager Manager { get; }
-    void CancelCategoryDownload(Category category);
+    void CancelDownloads(Category category);
     void DownloadCategoryPreview(Category category, Action<Stream> onCompleted, Action onCanceled, Action<Exception> onError, AccountCredentials credentials);
     void DownloadCategoryData(Category category, Action<Stream> onCompleted, Action onCanceled, Action<Exception> onError, AccountCredentials credentials);
 }

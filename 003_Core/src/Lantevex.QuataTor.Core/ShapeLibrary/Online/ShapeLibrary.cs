@@ -99,7 +99,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online
             this.repository = repository;
 
             this.shapeIconManager = shapeIconManager;
-            shapeIconManager.Manager.AddBeforeShapeIconDownloadHandler(ShapeIconManagerBeforeShapeIconDownload);
+            shapeIconManager.Manager.AddShapeCancelingHandler(ShapeIconManagerBeforeShapeIconDownload);
 
             this.shapeImageManager = shapeImageManager;
 
@@ -159,7 +159,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online
 
         public override void Dispose()
         {
-            shapeIconManager.Manager.RemoveBeforeShapeIconDownloadHandler(ShapeIconManagerBeforeShapeIconDownload);
+            shapeIconManager.Manager.RemoveShapeCancelingHandler(ShapeIconManagerBeforeShapeIconDownload);
 
             CancelPendingWork();
 

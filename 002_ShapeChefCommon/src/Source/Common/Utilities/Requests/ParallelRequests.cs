@@ -71,7 +71,7 @@ namespace Lantevex.QuataTor.Common.Utilities.Requests
 
                         object completeHandler = genericMethod.Invoke(this, new object[] { request });
 
-                        MethodInfo genericExecuteMethod = requestType.GetMethod("Execute");
+                        MethodInfo genericExecuteMethod = requestType.GetMethod("ExecuteAsync");
 
                         results[request] = new RequestResult();
                         results[request].SetReturnValue(genericExecuteMethod.Invoke(request, new object[] { completeHandler, new Action<Exception>(exception =>

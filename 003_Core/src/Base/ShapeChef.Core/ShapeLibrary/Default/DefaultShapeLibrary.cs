@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using Lantevex.QuataTor.Common.Localization;
@@ -154,9 +155,9 @@ internal abstract class ShapeLibraryBase : IShapeLibrary
 
 
     /// <summary>
-    /// Gets whether the shape library is read only, shorthand for <see cref="AccessRights"/> == <see cref="ShapeLibraryAccessRights.ReadOnly"/>
+    /// Gets whether the shape library is read only, shorthand for <see cref="AccessRights"/> == <see cref="ShapeLibraryAccessRights.Read"/>
     /// </summary>
-    public bool IsReadOnly { get { lock (SyncRoot) { return AccessRightsValue == ShapeLibraryAccessRights.ReadOnly; } } }
+    public bool IsReadOnly { get { lock (SyncRoot) { return AccessRightsValue == ShapeLibraryAccessRights.Read; } } }
 
 
     /// <summary>
@@ -251,6 +252,11 @@ internal abstract class ShapeLibraryBase : IShapeLibrary
     /// </summary>
     public abstract IRequest<ICategory> AddCategory(string name);
 
+    public abstract IRequest<ICategory> ImportShapesFile(System.IO.Stream stream, string name = null, Action<ICategory> categoryCreatedHandler = null, bool copyFiles = false);
+    public abstract IRequest<ICategory> ImportPmstFile(System.IO.Stream stream);
+    public abstract IRequest<ICategory> ImportSbsxFile(System.IO.Stream stream, Func<string, Lantevex.QuataTor.Common.Model.ShapeLibrary.Local.Import.IImportReader> streamCreatedHandler);
+    public abstract IRequest<ICategory> ImportImageFiles(Lantevex.QuataTor.Common.Model.ShapeLibrary.Local.Import.IImportReader imageReader);
+
 
     /// <summary>
     /// Removes a root category from this shape library asynchronously
@@ -305,7 +311,9 @@ internal abstract class ShapeLibraryBase : IShapeLibrary
     /// <summary>
     /// Adds a new root category
     /// </summary>
-    internal virtual void AddRootCategory(ICategory category)
+    internal void AddCategory(ICategory category) { AddCategoryToCollection(category); }
+
+    internal virtual void AddCategoryToCollection(ICategory category)
     {
         OrderedCategories.Add(category);
     }
@@ -519,7 +527,7 @@ internal abstract class ShapeLibraryBase : IShapeLibrary
     protected SynchronizedValue<bool> LoadedState = new SynchronizedValue<bool>(false);
     private SynchronizedValue<bool> synchronizationContextRequested = new SynchronizedValue<bool>(false);
 
-    protected ShapeLibraryAccessRights AccessRightsValue = ShapeLibraryAccessRights.Full;
+    protected ShapeLibraryAccessRights AccessRightsValue = ShapeLibraryAccessRights.Admin;
     protected string LibraryName = Strings.ShapeLibraryDefaultName;
     protected string SortKeyValue = string.Empty;
 
@@ -553,7 +561,7 @@ internal abstract class ShapeLibraryBase : IShapeLibrary
 
         // Create the ordered categories collection and its read-only wrapper
         OrderedCategories = new OrderedByNameCollection<ICategory>(SyncRoot, new CategoryComparer());
-        categories = new ReadOnlyCollection<ICategory>(OrderedCategories);
+        categories = OrderedCategories.AsReadOnly();
 
         // Listen for changes
         OrderedCategories.Added += OnCategoryAdded;

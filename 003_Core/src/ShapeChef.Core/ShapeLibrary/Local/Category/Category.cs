@@ -365,7 +365,7 @@ internal class LocalCategory : Lantevex.QuataTor.Core.ShapeLibrary.Base.Category
                             throw;
                         }
 
-                        source.__n048485fb21917dbed1113ca6(copiedCategory);
+                        source.AddCategory(copiedCategory);
                         // </ADDCATEGORY>
                     }
                 }
@@ -832,7 +832,7 @@ internal class LocalCategory : Lantevex.QuataTor.Core.ShapeLibrary.Base.Category
             else
             {
                 Logger.Warn(@"Failed to determine desired category shape size. Fall back to default.");
-                iconSizeValue = ShapeIconSize.Normal;
+                iconSizeValue = ShapeIconSize.Size32;
             }
             showNamesFlag = config.ShowShapeNames;
             sortKeyText = config.SortKey;

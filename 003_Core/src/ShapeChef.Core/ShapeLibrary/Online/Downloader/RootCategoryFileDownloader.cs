@@ -23,6 +23,10 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
             base.AbortRequests(category);
         }
 
+        void ICategoryDownloader.DownloadCategoryPreview(Category category, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueueIconDownload(category, completed, finished, error, accountCredentials); }
+
+        void ICategoryDownloader.DownloadCategoryData(Category category, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueueScreenshotDownload(category, completed, finished, error, accountCredentials); }
+
         public void QueueIconDownload(Category category, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials)
         {
             if (category.RootCategory != category)
@@ -33,7 +37,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
                 this.iconTasks.Add(new KeyValuePair<Category, Action>(category,
                     () =>
                     {
-                        IRequest<Stream> request = this.Repository.GetRootCategoryIconFile(category.ShapeLibrary.Id, category.Id, accountCredentials);
+                        IRequest<Stream> request = this.Repository.GetRootCategoryIconFile(((ShapeLibrary)category.ShapeLibrary).Id, category.Id, accountCredentials);
 
                         Func<bool> aborted = () =>
                         {
@@ -59,7 +63,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
                 this.screenshotTasks.Add(new KeyValuePair<Category, Action>(category,
                     () =>
                     {
-                        IRequest<Stream> request = this.Repository.GetRootCategoryScreenshotFile(category.ShapeLibrary.Id, category.Id, accountCredentials);
+                        IRequest<Stream> request = this.Repository.GetRootCategoryScreenshotFile(((ShapeLibrary)category.ShapeLibrary).Id, category.Id, accountCredentials);
 
                         Func<bool> aborted = () => false;
 

@@ -24,6 +24,14 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
             base.AbortRequests(shape);
         }
 
+        void IShapeDownloader.CancelShapeDownload(Shape shape) { CancelDownloads(shape); }
+
+        void IShapeDownloader.DownloadShapePreview(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueueIconDownload(shape, completed, finished, error, accountCredentials); }
+
+        void IShapeDownloader.DownloadShapeData(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueuePreviewDownload(shape, completed, finished, error, accountCredentials); }
+
+        void IShapeDownloader.DownloadShapeThumbnail(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueueDataDownload(shape, completed, finished, error, accountCredentials); }
+
         public void QueueIconDownload(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials)
         {
             lock (this.SyncRoot)
@@ -31,7 +39,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
                 this.iconTasks.Add(new KeyValuePair<Shape, Action>(shape,
                     () =>
                     {
-                        IRequest<Stream> request = this.Repository.GetShapeIconFile(shape.Category.ShapeLibrary.Id, shape.Category.RootCategory.Id, shape.Category.GetParentPath(),
+                        IRequest<Stream> request = this.Repository.GetShapeIconFile(((ShapeLibrary)shape.Category.ShapeLibrary).Id, ((Category)shape.Category.RootCategory).Id, ((Category)shape.Category).GetParentPath(),
                             shape.GetShapeId(), accountCredentials);
 
                         Func<bool> aborted = () =>
@@ -64,7 +72,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
                         Action currentFinished = finished;
                         Action<Exception> currentError = error;
 
-                        IRequest<Stream> request = this.Repository.GetShapePreviewFile(currentShape.Category.ShapeLibrary.Id, currentShape.Category.RootCategory.Id, currentShape.Category.GetParentPath(),
+                        IRequest<Stream> request = this.Repository.GetShapePreviewFile(((ShapeLibrary)currentShape.Category.ShapeLibrary).Id, ((Category)currentShape.Category.RootCategory).Id, ((Category)currentShape.Category).GetParentPath(),
                             currentShape.GetShapeId(), currentAccountCredentials);
 
                         Func<bool> aborted = () => false;
@@ -90,7 +98,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
                         Action currentFinished = finished;
                         Action<Exception> currentError = error;
 
-                        IRequest<Stream> request = this.Repository.GetShapeData(currentShape.Category.ShapeLibrary.Id, currentShape.Category.RootCategory.Id, currentShape.Category.GetParentPath(),
+                        IRequest<Stream> request = this.Repository.GetShapeData(((ShapeLibrary)currentShape.Category.ShapeLibrary).Id, ((Category)currentShape.Category.RootCategory).Id, ((Category)currentShape.Category).GetParentPath(),
                             currentShape.GetShapeId(), currentAccountCredentials);
 
                         Func<bool> aborted = () => false;

@@ -1,0 +1,6 @@
+/// <summary>
+/// A block operation, implemented by <see cref="BlockCipherAdapter"/>.
+/// </summary>
+internal interface IShapeDataReader
+{
+}

@@ -1,0 +1,6 @@
+using System;
+
+internal class InvalidKeyException : Exception
+{
+    public InvalidKeyException(String message) : base(message) { }
+}

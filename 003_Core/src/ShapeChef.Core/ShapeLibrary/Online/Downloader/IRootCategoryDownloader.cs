@@ -1,0 +1,7 @@
+namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
+{
+    /// <summary>Downloads the icons and screenshots of root categories.</summary>
+    internal interface IRootCategoryDownloader : ICategoryDownloader
+    {
+    }
+}
