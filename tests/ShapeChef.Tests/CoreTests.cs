@@ -114,5 +114,15 @@ namespace ShapeChef.Tests
             Assert.Equal("user@example.com", reread.Username);
             Assert.Equal("secret password", reread.Password);
         }
+        [Fact]
+        public void TrialNoteShapeComesFromTheEmbeddedArchive()
+        {
+            string format;
+            using (var data = new StreamReader(Lantevex.QuataTor.Core.Licensing.TrialNoteShape.TrialNoteShapeFactory.GetTrialNoteShapeData(out format)))
+            {
+                Assert.Equal("PowerPointStandIn.Shapes", format);
+                Assert.Contains("full version", data.ReadToEnd());
+            }
+        }
     }
 }
