@@ -959,4 +959,20 @@ internal abstract class ElementContainer : ScrollableControl, IControlWithFontSi
     void IElement.PerformLayout() {
         this.PerformLayout();
     }
+
+    // IElement members that VisualElement names differently
+    Rectangle IElement.GetAbsoluteBounds() { return this.GetBounds(); }
+    IElement IElement.GetParent() { return this.GetParentElement(); }
+    IList<IElement> IElement.GetChildren() { return this.GetChildElements(); }
+    Control IElement.GetHostControl() { return this.GetOwnerControl(); }
+    IElement IElement.HitTest(Point location) { return this.GetElementAt(location); }
+    IEnumerable<IElement> IElement.GetElementsInRect(Rectangle rect, bool recursive) { return this.GetElementsIntersecting(rect, recursive); }
+    IElement IElement.FindAdjacentElement(bool forward) { return this.GetNextElement(forward); }
+    IElement IElement.GetFirstActiveDescendant() { return this.GetHotElement(); }
+    IElement IElement.GetLastActiveDescendant() { return this.GetSelectedElement(); }
+    void IElement.SetActiveChild(IElement element) { this.SetSelectedElement(element); }
+    bool IElement.IsFocusable() { return this.CanFocus; }
+    bool IElement.IsEffectivelyEnabled() { return this.Enabled; }
+    void IElement.AddItemRemoved(EventHandler<PaletteEventArgs> handler) { this.AddElementRemoved(handler); }
+    void IElement.RemoveItemRemoved(EventHandler<PaletteEventArgs> handler) { this.RemoveElementRemoved(handler); }
 }

@@ -25,6 +25,16 @@ internal sealed class PresenterHost : PaletteHostBase, IPaintSource, IDisposable
 
     public IDataBound Overlay { get; private set; }
 
+    ITextPainter IPaintSource.GetStatusBarPalette()
+    {
+        return TextPainter;
+    }
+
+    IDataBound IPaintSource.Overlay()
+    {
+        return Overlay;
+    }
+
     public override void Dispose()
     {
         base.Dispose();

@@ -32,6 +32,21 @@ internal sealed class ContextBinding : IBorderRenderer, IDataBound, IDisposable
 		private set { factory = value; }
 	}
 
+	DiagramApplication IDataBound.GetRenderer()
+	{
+		return Application;
+	}
+
+	DiagramApplication IDataBound.GetBorderRenderer()
+	{
+		return Application;
+	}
+
+	ControlFactory IDataBound.GetSession()
+	{
+		return Factory;
+	}
+
 	public void Dispose()
 	{
 	}

@@ -39,7 +39,7 @@ internal sealed class StyleContext :
 
   private IButtonPainter _buttonPainter;
 
-  public IButtonPainter GetContext()
+  public IButtonPainter GetTitleStyle()
   {
     return _buttonPainter;
   }
@@ -51,7 +51,7 @@ internal sealed class StyleContext :
 
   private IFontCache _fontCache;
 
-  public IFontCache GetModel()
+  public IFontCache GetEmptyLabelStyle()
   {
     return _fontCache;
   }
@@ -63,7 +63,7 @@ internal sealed class StyleContext :
 
   private IItemRenderer _itemRenderer;
 
-  public IItemRenderer GetOptions()
+  public IItemRenderer GetCategoryButtonStyle()
   {
     return _itemRenderer;
   }
@@ -71,6 +71,11 @@ internal sealed class StyleContext :
   private void SetItemRenderer(IItemRenderer value)
   {
     _itemRenderer = value;
+  }
+
+  IFontCache ControlFactory.GetLocalizer()
+  {
+    return GetEmptyLabelStyle();
   }
 
   public void Dispose()

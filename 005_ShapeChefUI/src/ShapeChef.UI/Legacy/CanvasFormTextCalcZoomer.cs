@@ -33,7 +33,7 @@ internal sealed class ShapeLabelLayout : PaletteHostBase,
 
   private DiagramApplication _app;
 
-  public DiagramApplication GetApp()
+  public DiagramApplication GetPainter()
   {
     return _app;
   }
@@ -45,7 +45,7 @@ internal sealed class ShapeLabelLayout : PaletteHostBase,
 
   private IDividerPainter _layoutSettings;
 
-  public IDividerPainter GetLayoutSettings()
+  public IDividerPainter GetStyle()
   {
     return _layoutSettings;
   }
@@ -55,16 +55,16 @@ internal sealed class ShapeLabelLayout : PaletteHostBase,
     _layoutSettings = value;
   }
 
-  public Rectangle PassThroughBounds(Rectangle normalShapeRect)
+  public Rectangle GetTextEditRectangle(Rectangle normalShapeRect)
   {
     return normalShapeRect;
   }
 
-  public Rectangle CalculateLabelBounds(Rectangle normalShapeRect,
+  public Rectangle GetTextEditRectangle(Rectangle normalShapeRect,
     IShape shape, SizeF sizeWithoutZoom)
   {
     if (shape.ShowName) {
-      var rectf = GetLayoutSettings().
+      var rectf = GetStyle().
         GetTextCalcGraphicsAlgorithm().
         CalculateTextRectangle(normalShapeRect, shape, sizeWithoutZoom);
 
@@ -76,7 +76,7 @@ internal sealed class ShapeLabelLayout : PaletteHostBase,
         );
     }
 
-    var sizeOfFrame = GetLayoutSettings().
+    var sizeOfFrame = GetStyle().
       GetTextCalcGraphicsAlgorithm().
       CalculateFrameSize(sizeWithoutZoom);
 
@@ -88,5 +88,10 @@ internal sealed class ShapeLabelLayout : PaletteHostBase,
       normalShapeRect.Width - 2 * sizeOfFrame.Width,
       normalShapeRect.Height - 2 * sizeOfFrame.Height
       );
+  }
+
+  DiagramApplication IBoundsCalculator.GetRenderer()
+  {
+    return GetPainter();
   }
 }

@@ -24,7 +24,7 @@ internal sealed class HatchBackgroundPainter
   {
   }
 
-  public void PaintHatch(Rectangle clientSize, PaintEventArgs e)
+  public void DrawHighlight(Rectangle clientSize, PaintEventArgs e)
   {
     using (var background = new HatchBrush(
       HatchStyle.BackwardDiagonal,
@@ -33,5 +33,10 @@ internal sealed class HatchBackgroundPainter
       )) {
       e.Graphics.FillRectangle(background, clientSize);
     }
+  }
+
+  void IItemDrawer.PaintButtonSpaceDebugGrid(Rectangle bounds, PaintEventArgs e)
+  {
+    DrawHighlight(bounds, e);
   }
 }

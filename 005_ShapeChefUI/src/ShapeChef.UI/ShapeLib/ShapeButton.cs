@@ -50,9 +50,9 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
 			rawBounds = new RectangleF( 0, 0, 120, 50 );
 		}
 
-	    public override bool Enabled
+	    public override bool IsFocusable()
 	    {
-	        get { return IsEffectivelyEnabled(); }
+	        return IsEffectivelyEnabled();
 	    }
 
         /// <summary>
@@ -173,11 +173,11 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
 
         #region Paint
 
-        protected override void PaintOverride( PaintEventArgs e )
+        protected override void OnPaint( PaintEventArgs e )
 		{
                 try
                 {
-                    m_shapeRenderer.DrawShape(GetHostControl(), GetSize(), e, GetShape(), null, 1, IsAvailableInTrial(),
+                    m_shapeRenderer.DrawShape(GetHostControl(), GetDisplayBounds(), e, GetShape(), null, 1, IsAvailableInTrial(),
                                               IsPressedState(), IsLastActiveChild() || IsFirstActiveChild(), Focused, m_isHighlighted, GetScale(), FontSizeScaleFactor);
                 }
                 catch (Exception ex)
@@ -300,7 +300,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
         }
 
 
-        private void OnShapePropertiesChanged(object sender, PropertyEvents.PropertiesChangedEventArgs<ShapeProperty> e)
+        private void OnShapePropertiesChanged(object sender, Lantevex.QuataTor.Common.Utilities.PropertyEvents.PropertiesChangedEventArgs<ShapeProperty> e)
         {
             if (e.Properties.Contains(ShapeProperty.Thumbnail) || e.Properties.Contains(ShapeProperty.Name))
             {

@@ -57,7 +57,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
             _AccessRightsDropDown.Items.Clear();
             foreach (ShapeLibraryAccessRights accessRight in Enum.GetValues(typeof(ShapeLibraryAccessRights)).Cast<ShapeLibraryAccessRights>())
                 _AccessRightsDropDown.Items.Add(AccessRightsFormatter.GetAccessRightsText(accessRight));
-            SelectedAccessRights = ShapeLibraryAccessRights.Contributor;
+            SelectedAccessRights = ShapeLibraryAccessRights.ReadWrite;
 
             // Initialize the instant tool tip
             _Tooltip = new InstantToolTip(_ToolTipImageBox);
@@ -215,7 +215,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
         private void OnUserDataChanged(object sender, EventArgs e)
         {
             // Enable or disable the 'Add User' button based on whether the data is valid
-            _AddUserButton.Enabled = _NameTextBox.Text.Trim().Length > 0 && _EmailAddressTextBox.Text.Trim().IsValidEmailAddress();
+            _AddUserButton.Enabled = _NameTextBox.Text.Trim().Length > 0 && Utils.IsValidEmailAddress(_EmailAddressTextBox.Text.Trim());
         }
 
         /// <summary>

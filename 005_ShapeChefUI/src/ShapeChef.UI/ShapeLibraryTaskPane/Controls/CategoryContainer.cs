@@ -1691,7 +1691,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
                     if (category != null)
                     {
                         // Checking elements of the category:
-                        IElement match = category.GetChildNodes().FirstOrDefault(c => c is ShapeButton && ((ShapeButton)c).GetShape().Name.StartsWith(this.typedText, StringComparison.InvariantCultureIgnoreCase));
+                        IElement match = category.GetChildren().FirstOrDefault(c => c is ShapeButton && ((ShapeButton)c).GetShape().Name.StartsWith(this.typedText, StringComparison.InvariantCultureIgnoreCase));
                         if (match != null)
                         {
                             this.SetSelectedElement(match);
@@ -4295,7 +4295,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
                 bool suspended = false;
                 if (this.isImporting.Value)
                 {
-                    this.SuspendElementLayout();
+                    this.SuspendLayout();
                     suspended = true;
                 }
 

@@ -119,7 +119,7 @@ internal sealed class NavigatorPaletteStyler : PaletteHostBase, IBorderRenderer,
 		return SystemColors.Control;
 	}
 
-	public bool RenderBackground(Graphics graphics, Rectangle bounds)
+	public bool Render(Graphics graphics, Rectangle bounds)
 	{
 		Type paletteType = KryptonManager.CurrentGlobalPalette.GetType();
 		if (paletteType == typeof (LightKryptonPalette) ||

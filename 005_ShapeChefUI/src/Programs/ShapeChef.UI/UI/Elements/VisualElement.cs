@@ -139,6 +139,10 @@ internal abstract class VisualElement : ComponentFactory.Krypton.Toolkit.IContro
 		{
 			return new Rectangle(Convert.ToInt32(rawBounds.Left * scale.Width), Convert.ToInt32(rawBounds.Top * scale.Height), GetPixelWidth(), GetPixelHeight());
 		}
+		set
+		{
+			SetBounds(value);
+		}
 	}
 
 	public void SetBounds(Rectangle bounds)
@@ -737,6 +741,43 @@ internal abstract class VisualElement : ComponentFactory.Krypton.Toolkit.IContro
 		}
 		return result;
 	}
+	#endregion
+
+	#region Names the derived elements use
+	public void SetVisibleBounds(Rectangle bounds) { SetBounds(bounds); }
+	public Rectangle GetContentRectangle() { return GetDisplayBounds(); }
+	protected void PerformNeedPaint() { Invalidate(); }
+	protected void UpdateTokens() { Invalidate(); }
+	#endregion
+
+	#region IElement members that ElementContainer names differently
+	Rectangle IElement.GetBounds() { return GetAbsoluteBounds(); }
+	int IElement.GetWidth() { return GetPixelWidth(); }
+	void IElement.SetWidth(int value) { SetPixelWidth(value); }
+	int IElement.GetHeight() { return GetPixelHeight(); }
+	void IElement.SetHeight(int value) { SetPixelHeight(value); }
+	Size IElement.GetSize() { return GetPixelSize(); }
+	void IElement.SetSize(Size value) { SetPixelSize(value); }
+	public void SetScaleFactorSize(SizeF size) { SetScale(size); }
+	IElement IElement.GetParentElement() { return GetParent(); }
+	IList<IElement> IElement.GetChildElements() { return GetChildren(); }
+	Control IElement.GetOwnerControl() { return GetHostControl(); }
+	IElement IElement.GetElementAt(Point location) { return HitTest(location); }
+	IEnumerable<IElement> IElement.GetElementsIntersecting(Rectangle area, bool recurse) { return GetElementsInRect(area, recurse); }
+	IElement IElement.GetNextElement(bool forward) { return FindAdjacentElement(forward); }
+	bool IElement.IsVisible() { return IsEffectivelyEnabled(); }
+	void IElement.SetVisible(bool value) { SetEnabled(value); }
+	public bool IsSelectable() { return IsFocusable(); }
+	void IElement.PerformLayout() { Redraw(); }
+	void IElement.PaintElements(PaintEventArgs e) { Paint(e); }
+	void IElement.HandleKeyDown(Keys keyCode, Keys modifiers) { OnKeyDown(keyCode, modifiers); }
+	void IElement.HoverAt(Point location) { OnMouseMove(location); }
+	void IElement.MouseEnter() { OnMouseEnter(); }
+	void IElement.MouseLeave() { OnMouseLeave(); }
+	void IElement.MouseDownAt(Point location, MouseButtons buttons) { OnMouseDown(location, buttons); }
+	void IElement.MouseUpAt(Point location, MouseButtons buttons) { OnMouseUp(location, buttons); }
+	void IElement.MouseClickAt(Point location, MouseButtons buttons) { OnMouseClick(location, buttons); }
+	void IElement.MouseDoubleClickAt(Point location, MouseButtons buttons) { OnMouseDoubleClick(location, buttons); }
 	#endregion
 }
 #endregion

@@ -310,7 +310,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls
         /// <summary>
         /// Draws the content of the control.
         /// </summary>
-        protected override void DrawContent(PaintEventArgs e)
+        protected override void OnPaint(PaintEventArgs e)
         {
             _title.Paint(e);
             _emptyLibraryLabel.Paint(e);
@@ -321,11 +321,11 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls
             }
         }
 
-        protected override void OnLayoutChanged()
+        protected override void OnSizeChanged()
         {
             SetRefreshPending(true);
 
-            base.OnLayoutChanged();
+            base.OnSizeChanged();
         }
 
         protected override void OnScaleChanged()

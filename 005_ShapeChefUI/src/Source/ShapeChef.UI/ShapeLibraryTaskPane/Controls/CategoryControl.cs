@@ -1,11 +1,11 @@
 namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
 {
-    using Common.Localization;
-    using Common.Model.ShapeLibrary;
-    using Common.Model.ShapeLibrary.Properties;
-    using Common.Utilities;
-    using Common.Utilities.Logging;
-    using Common.Utilities.PropertyEvents;
+    using Lantevex.QuataTor.Common.Localization;
+    using Lantevex.QuataTor.Common.Model.ShapeLibrary;
+    using Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties;
+    using Lantevex.QuataTor.Common.Utilities;
+    using Lantevex.QuataTor.Common.Utilities.Logging;
+    using Lantevex.QuataTor.Common.Utilities.PropertyEvents;
     using System;
     using System.Collections.Generic;
     using System.Drawing;
@@ -151,7 +151,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
                 if (control is ShapeButton)
                 {
                     ShapeButton shapeButton = (ShapeButton) control;
-                    if (shapeButton.GetExpanded())
+                    if (shapeButton.IsFocusable())
                     {
                         SetActiveChild(shapeButton);
                         return true;
@@ -337,7 +337,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
             base.OnRefresh();
         }
 
-        protected override void OnPaintControl(PaintEventArgs e) {
+        protected override void OnPaint(PaintEventArgs e) {
             if (_button == null || _emptyCategoryMessage == null) {
                 // we're being disposed, deal with this later
                 return;
@@ -361,7 +361,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
                 {
                     Logger.Error("Error painting empty category button", ex, GetCategory() != null ? GetCategory().Name : "[null]");
                 }
-                Rectangle remainingButtonSpace = new Rectangle(GetBounds().Left, _button.GetBounds().Bottom, GetPixelWidth(), GetPixelHeight() - _button.GetPixelHeight());
+                Rectangle remainingButtonSpace = new Rectangle(GetDisplayBounds().Left, _button.GetDisplayBounds().Bottom, GetPixelWidth(), GetPixelHeight() - _button.GetPixelHeight());
                 if (e.ClipRectangle.IntersectsWith(remainingButtonSpace)) {
                     try
                     {
@@ -385,7 +385,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
                     // draw grid
                     try
                     {
-                        _shapeButtonMetrics.GetButtonPainter().PaintButtonSpaceDebugGrid(GetBounds(), e);
+                        _shapeButtonMetrics.GetButtonPainter().PaintButtonSpaceDebugGrid(GetDisplayBounds(), e);
                     }
                     catch (Exception ex)
                     {
@@ -395,9 +395,9 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
             }
         }
 
-        protected override void OnBoundsChanged() {
+        protected override void OnSizeChanged() {
             SetNeedsLayout(true);
-            base.OnBoundsChanged();
+            base.OnSizeChanged();
         }
 
         protected override void OnScaleChanged() {

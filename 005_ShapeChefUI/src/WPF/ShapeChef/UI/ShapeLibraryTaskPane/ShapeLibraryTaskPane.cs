@@ -1229,8 +1229,8 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		private void KryptonContextMenu_Opening(object sender, CancelEventArgs e)
 		{
 			IOnlineShapeLibrary library = _currentShapeLibrary.Value as IOnlineShapeLibrary;
-			_addUserMenuItem.Visible = library != null && library.AccessRights == ShapeLibraryAccessRights.FullControl;
-			_sharedShapesTabContextMenuSeparator2.Visible = library != null && library.AccessRights == ShapeLibraryAccessRights.FullControl;
+			_addUserMenuItem.Visible = library != null && library.AccessRights == ShapeLibraryAccessRights.Admin;
+			_sharedShapesTabContextMenuSeparator2.Visible = library != null && library.AccessRights == ShapeLibraryAccessRights.Admin;
 		}
 
 		private void LibraryTabCollectionPopup_Click(object sender, EventArgs e)
@@ -1944,7 +1944,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 			SetIsCanAddUser(
 				library != null &&
-				library.AccessRights == ShapeLibraryAccessRights.FullControl);
+				library.AccessRights == ShapeLibraryAccessRights.Admin);
 
 			if (CanAddUser != oldCanAddUser)
 				OnCanAddUserChanged();

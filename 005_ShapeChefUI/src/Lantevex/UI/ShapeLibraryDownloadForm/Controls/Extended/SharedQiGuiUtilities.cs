@@ -7,7 +7,7 @@ internal static class AccessRightsFormatter
     {
         switch (accessRights)
         {
-            case ShapeLibraryAccessRights.ReadOnly:
+            case ShapeLibraryAccessRights.Read:
                 return Strings.AccessRightsReadOnly;
 
             case ShapeLibraryAccessRights.ReadWrite:

@@ -229,15 +229,15 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
             switch (fKryptonComboBoxShapeIconSize.SelectedIndex)
             {
                 case 0:
-                    return ShapeIconSize.Small;
+                    return ShapeIconSize.Size16;
                 case 1:
-                    return ShapeIconSize.Normal;
+                    return ShapeIconSize.Size32;
                 case 2:
-                    return ShapeIconSize.Large;
+                    return ShapeIconSize.Size64;
                 case 3:
-                    return ShapeIconSize.HiDpi;
+                    return ShapeIconSize.Size96;
                 default:
-                    return ShapeIconSize.Normal;
+                    return ShapeIconSize.Size32;
             }
         }
 
@@ -246,16 +246,16 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
             int selected;
             switch (value)
             {
-                case ShapeIconSize.Small:
+                case ShapeIconSize.Size16:
                     selected = 0;
                     break;
-                case ShapeIconSize.Normal:
+                case ShapeIconSize.Size32:
                     selected = 1;
                     break;
-                case ShapeIconSize.Large:
+                case ShapeIconSize.Size64:
                     selected = 2;
                     break;
-                case ShapeIconSize.HiDpi:
+                case ShapeIconSize.Size96:
                     selected = 3;
                     break;
                 default:

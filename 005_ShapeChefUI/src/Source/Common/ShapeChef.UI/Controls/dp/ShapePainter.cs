@@ -17,7 +17,7 @@ internal sealed class ShapePainter : PaletteHostBase, IBorderRenderer, IColorPro
 		if (owner == null) throw new ArgumentNullException("owner");
 		this.overlay = owner;
 	}
-	public Size CalculatePreferredSize(bool showName, ShapeIconSize iconSize, SizeF dpiFactor)
+	public Size GetImageSize(bool showName, ShapeIconSize iconSize, SizeF dpiFactor)
 	{
 		int width, height;
 		Size borderSpace = this.GetMarginSize(dpiFactor);
@@ -55,7 +55,7 @@ internal sealed class ShapePainter : PaletteHostBase, IBorderRenderer, IColorPro
 			nameRect = new RectangleF(rectNameBorder.Right + Convert.ToInt32(5f * dpiFactor.Width), rect.Top + shapeBorder.Height, rect.Right - shapeBorder.Width - rectNameBorder.Right - Convert.ToInt32(5f * dpiFactor.Width), rect.Height - 2 * shapeBorder.Height);
 		return nameRect;
 	}
-	public void PaintShape(System.Windows.Forms.Control control, Rectangle rect, PaintEventArgs e, IShape shape, Image oldImage, float shapeOpacity, bool allowTransparency, bool mouseOver, bool mouseDown, bool hasFocus, bool highlight, SizeF dpiFactor, float fontSizeScaleFactor)
+	public void DrawShape(System.Windows.Forms.Control control, Rectangle rect, PaintEventArgs e, IShape shape, Image oldImage, float shapeOpacity, bool allowTransparency, bool mouseOver, bool mouseDown, bool hasFocus, bool highlight, SizeF dpiFactor, float fontSizeScaleFactor)
 	{
 		if (this.Palette == null) return;
 		
@@ -203,4 +203,6 @@ internal sealed class ShapePainter : PaletteHostBase, IBorderRenderer, IColorPro
 		return ret;
 	}
 
+	RectangleF IColorProvider.CalculateTextRectangle(Rectangle bounds, IShape shape, SizeF scale) { return GetTextBounds(bounds, shape, scale); }
+	Size IColorProvider.CalculateFrameSize(SizeF scale) { return GetMarginSize(scale); }
 }

@@ -50,7 +50,7 @@ internal sealed class ToggleButton : VisualElement
         }
         while (eventHandler != eventHandler2);
     }
-	public override bool GetEnabled()
+	public override bool IsFocusable()
 	{
 		return allowToggle && IsEffectivelyEnabled();
 	}
@@ -134,9 +134,9 @@ internal sealed class ToggleButton : VisualElement
 		isHighlighted = false;
 		PerformNeedPaint();
 	}
-	protected override void DoPaint(PaintEventArgs e)
+	protected override void OnPaint(PaintEventArgs e)
 	{
-		painter.PaintButton(GetHostControl(), GetBounds(), e, caption, isChecked, IsPressedState(), IsFirstActiveChild(), Focused, repaintOnChange, isHighlighted, _orientation, GetScale(), FontSizeScaleFactor);
+		painter.PaintButton(GetHostControl(), GetDisplayBounds(), e, caption, isChecked, IsPressedState(), IsFirstActiveChild(), Focused, repaintOnChange, isHighlighted, _orientation, GetScale(), FontSizeScaleFactor);
 	}
 	protected override void OnPressedChanged()
 	{

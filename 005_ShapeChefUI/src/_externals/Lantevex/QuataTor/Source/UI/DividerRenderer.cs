@@ -99,19 +99,19 @@ internal sealed class DividerRenderer : PaletteHostBase, IBorderRenderer, IDivid
     private IColorProvider colorProvider = null;
     private IItemDrawer themeProvider = null;
 
-    public IButtonPainter LayoutProvider()
+    public IButtonPainter GetFont()
     {
         return layoutProvider;
     }
-    public IFontCache MetricsProvider()
+    public IFontCache GetMessageFont()
     {
         return metricsProvider;
     }
-    public IColorProvider ColorProvider()
+    public IColorProvider GetShapeButtonMetrics()
     {
         return colorProvider;
     }
-    public IItemDrawer ThemeProvider()
+    public IItemDrawer GetButtonPainter()
     {
         return themeProvider;
     }
@@ -132,4 +132,10 @@ internal sealed class DividerRenderer : PaletteHostBase, IBorderRenderer, IDivid
     {
         this.themeProvider = m;
     }
+
+    int IDividerPainter.GetImageIndent(SizeF scale) { return ComputeBorderWidth(scale); }
+    int IDividerPainter.GetDividerHeight(SizeF scale) { return ComputeBorderHeight(scale); }
+    void IDividerPainter.PaintButtonSpace(Rectangle bounds, SizeF scale, PaintEventArgs e) { PaintDivider(bounds, scale, e); }
+    IFontCache IDividerPainter.GetHintFormat() { return GetMessageFont(); }
+    IColorProvider IDividerPainter.GetTextCalcGraphicsAlgorithm() { return GetShapeButtonMetrics(); }
 }

@@ -59,7 +59,7 @@ namespace Lantevex.QuataTor.UI.Common.Controls
                     {
                         if (value.Parent != this.Parent)
                         {
-                            throw new ArgumentException(ShapeChef.UI.Properties.Resources.OverlayedControlArgumentException);
+                            throw new ArgumentException(Properties.Resources.OverlayedControlArgumentException);
                         }
                     }
 

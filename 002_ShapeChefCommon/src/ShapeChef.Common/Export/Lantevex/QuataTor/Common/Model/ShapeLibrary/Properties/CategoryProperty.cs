@@ -21,6 +21,7 @@ namespace Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties {
         TrialShapesPerCategory,
         ShapeCount,
         IsDownloaded,
+        RequiredPassword,
 
         // Name under which callers use a value above
         IconSize = ShapeIconSize

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the palette-following painters of the custom-drawn controls.
+/// </summary>
+internal interface IBorderRenderer
+{
+}

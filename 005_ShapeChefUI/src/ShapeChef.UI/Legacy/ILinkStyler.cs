@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the painter that styles link labels (<see cref="LinkStyleApplier"/>).
+/// </summary>
+internal interface ILinkStyler
+{
+}
