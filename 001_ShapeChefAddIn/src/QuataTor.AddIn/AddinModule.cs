@@ -606,7 +606,7 @@ namespace Lantevex.QuataTor.AddIn
                 {
                     if (presentationWindow != null)
                     {
-                        Marshal.ReleaseComObject(presentationWindow);
+                        ComObjects.Release(presentationWindow);
                     }
                 }
             }
@@ -1073,14 +1073,14 @@ namespace Lantevex.QuataTor.AddIn
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(presentationWindow);
+                                    ComObjects.Release(presentationWindow);
                                 }
                             }
                         }
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(presentationWindows);
+                        ComObjects.Release(presentationWindows);
                     }
                 }
             }
@@ -1135,14 +1135,14 @@ namespace Lantevex.QuataTor.AddIn
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(presentationWindow);
+                                    ComObjects.Release(presentationWindow);
                                 }
                             }
                         }
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(presentationWindows);
+                        ComObjects.Release(presentationWindows);
                     }
                 }
             }
@@ -1453,7 +1453,7 @@ namespace Lantevex.QuataTor.AddIn
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(presentationWindow);
+                        ComObjects.Release(presentationWindow);
                     }
                 }
                 Image? icon = getIcon(dpiScaleFactor);
@@ -1678,7 +1678,7 @@ namespace Lantevex.QuataTor.AddIn
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(presentationWindow);
+                                    ComObjects.Release(presentationWindow);
                                 }
                             }
                         }
@@ -1713,7 +1713,7 @@ namespace Lantevex.QuataTor.AddIn
                             }
                             finally
                             {
-                                Marshal.ReleaseComObject(presentationWindow);
+                                ComObjects.Release(presentationWindow);
                             }
                         }
                     }
@@ -1854,7 +1854,7 @@ namespace Lantevex.QuataTor.AddIn
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(presentationWindow);
+                            ComObjects.Release(presentationWindow);
                         }
                     }
                 }
@@ -1877,7 +1877,7 @@ namespace Lantevex.QuataTor.AddIn
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(presentationWindow);
+                            ComObjects.Release(presentationWindow);
                         }
                     }
                 }
@@ -2129,7 +2129,7 @@ namespace Lantevex.QuataTor.AddIn
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shapes);
+                    ComObjects.Release(shapes);
                 }
             }
         }

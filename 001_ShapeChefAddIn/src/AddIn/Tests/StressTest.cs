@@ -274,7 +274,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(range);
+                                    ComObjects.Release(range);
                                 }
                             }
                         }
@@ -282,7 +282,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
                         {
                             for (int i = 0; i < shapes.Count; i++)
                             {
-                                Marshal.ReleaseComObject(shapes[i]);
+                                ComObjects.Release(shapes[i]);
                             }
                         }
                     }
@@ -380,7 +380,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(range);
+                    ComObjects.Release(range);
                 }
             }
             else
@@ -445,7 +445,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shape);
+                    ComObjects.Release(shape);
                 }
             }
         }
@@ -511,7 +511,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shape);
+                    ComObjects.Release(shape);
                 }
             }
         }
@@ -571,7 +571,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(selection);
+                        ComObjects.Release(selection);
                     }
                 }
             }
@@ -619,16 +619,16 @@ namespace Lantevex.QuataTor.AddIn.Tests
                         switch (_random.Next(0, 4))
                         {
                             case 0:
-                                category.ShapeIconSize = ShapeIconSize.VerySmall;
+                                category.ShapeIconSize = ShapeIconSize.Size16;
                                 break;
                             case 1:
-                                category.ShapeIconSize = ShapeIconSize.Small;
+                                category.ShapeIconSize = ShapeIconSize.Size32;
                                 break;
                             case 2:
-                                category.ShapeIconSize = ShapeIconSize.Medium;
+                                category.ShapeIconSize = ShapeIconSize.Size64;
                                 break;
                             case 3:
-                                category.ShapeIconSize = ShapeIconSize.Large;
+                                category.ShapeIconSize = ShapeIconSize.Size96;
                                 break;
                             default:
                                 throw new InvalidOperationException();

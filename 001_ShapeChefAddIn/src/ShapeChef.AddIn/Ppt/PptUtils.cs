@@ -176,7 +176,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
             else
@@ -232,7 +232,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
             else
@@ -288,7 +288,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(windows);
+                            ComObjects.Release(windows);
                         }
                     }
                 }
@@ -340,7 +340,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(windows);
+                            ComObjects.Release(windows);
                         }
                     }
                 }
@@ -392,7 +392,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
 
                 if (view != null)
@@ -403,7 +403,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(view);
+                        ComObjects.Release(view);
                     }
                 }
             }
@@ -425,7 +425,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
             }
             finally
             {
-                Marshal.ReleaseComObject(view);
+                ComObjects.Release(view);
             }
         }
 
@@ -457,7 +457,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(pane);
+                    ComObjects.Release(pane);
                 }
             }
 
@@ -477,7 +477,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(panes);
+                    ComObjects.Release(panes);
                 }
 
                 if (viewPane != null)
@@ -488,7 +488,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(viewPane);
+                        ComObjects.Release(viewPane);
                     }
                 }
             }
@@ -528,7 +528,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(pageSetup);
+                    ComObjects.Release(pageSetup);
                 }
             }
             else
@@ -559,7 +559,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
 
@@ -582,7 +582,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
 
@@ -605,7 +605,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
 
@@ -631,7 +631,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shapes);
+                    ComObjects.Release(shapes);
                 }
             }
 
@@ -677,13 +677,13 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(slide);
+                            ComObjects.Release(slide);
                         }
                     }
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
 
@@ -714,7 +714,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
             else
@@ -738,7 +738,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(pres);
+                    ComObjects.Release(pres);
                 }
             }
             else
@@ -772,7 +772,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shape);
+                    ComObjects.Release(shape);
                 }
             }
             else
@@ -820,34 +820,34 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                             }
                                             finally
                                             {
-                                                Marshal.ReleaseComObject(color);
+                                                ComObjects.Release(color);
                                             }
                                         }
                                         finally
                                         {
-                                            Marshal.ReleaseComObject(fill);
+                                            ComObjects.Release(fill);
                                         }
                                     }
                                     finally
                                     {
-                                        Marshal.ReleaseComObject(margin);
+                                        ComObjects.Release(margin);
                                     }
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(slide1);
+                                    ComObjects.Release(slide1);
                                 }
                             }
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(slides);
+                            ComObjects.Release(slides);
                         }
                     }
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(pres);
+                    ComObjects.Release(pres);
                 }
             }
         }
@@ -884,7 +884,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                             }
                             finally
                             {
-                                Marshal.ReleaseComObject(combobox);
+                                ComObjects.Release(combobox);
                             }
                         }
                         else
@@ -894,7 +894,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(commandBars);
+                        ComObjects.Release(commandBars);
                     }
                 }
             }
@@ -928,7 +928,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(pres);
+                        ComObjects.Release(pres);
                     }
                 }
             }
@@ -1023,7 +1023,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(presentations);
+                    ComObjects.Release(presentations);
                 }
             }
 
@@ -1045,7 +1045,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(window);
+                    ComObjects.Release(window);
                 }
             }
 
@@ -1070,7 +1070,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(pres);
+                    ComObjects.Release(pres);
                 }
             }
             else
@@ -1097,7 +1097,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(view);
+                        ComObjects.Release(view);
                     }
                 }
             }
@@ -1153,7 +1153,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(selection);
+                    ComObjects.Release(selection);
                 }
             }
 
@@ -1175,7 +1175,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shapes);
+                    ComObjects.Release(shapes);
                 }
             }
             else
@@ -1217,20 +1217,20 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                         }
                                         finally
                                         {
-                                            Marshal.ReleaseComObject(presentation);
+                                            ComObjects.Release(presentation);
                                         }
                                     }
                                 }
                             }
                             finally
                             {
-                                Marshal.ReleaseComObject(presentations);
+                                ComObjects.Release(presentations);
                             }
                         }
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(application);
+                        ComObjects.Release(application);
                     }
                 }
             }
@@ -1254,7 +1254,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(pageSetup);
+                    ComObjects.Release(pageSetup);
                 }
             }
             else
@@ -1289,13 +1289,13 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(textRange);
+                                    ComObjects.Release(textRange);
                                 }
                             }
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(textFrame);
+                            ComObjects.Release(textFrame);
                         }
                     }
                 }
@@ -1315,13 +1315,13 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                             }
                             finally
                             {
-                                Marshal.ReleaseComObject(childShape);
+                                ComObjects.Release(childShape);
                             }
                         }
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(groupItems);
+                        ComObjects.Release(groupItems);
                     }
                 }
             }
@@ -1352,7 +1352,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(presentation);
+                    ComObjects.Release(presentation);
                 }
 
                 for (int i = 1; i <= shapes.Count; i++)
@@ -1423,7 +1423,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(preparedShapes);
+                                    ComObjects.Release(preparedShapes);
                                 }
                             }
                         }
@@ -1455,7 +1455,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                     }
                                     finally
                                     {
-                                        Marshal.ReleaseComObject(sel);
+                                        ComObjects.Release(sel);
                                     }
                                 }
                             }
@@ -1482,7 +1482,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                 }
                                 finally
                                 {
-                                    Marshal.ReleaseComObject(view);
+                                    ComObjects.Release(view);
                                 }
                             }
                         }
@@ -1611,7 +1611,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                         {
                                             if (shape != null && shape != out_shape)
                                             {
-                                                Marshal.ReleaseComObject(shape);
+                                                ComObjects.Release(shape);
                                             }
                                         }
                                     }
@@ -1626,22 +1626,22 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(pastedShapes);
+                            ComObjects.Release(pastedShapes);
                             if (out_shape != null)
                             {
-                                Marshal.ReleaseComObject(out_shape);
+                                ComObjects.Release(out_shape);
                             }
                         }
                     }
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shapes);
+                    ComObjects.Release(shapes);
                 }
             }
             finally
             {
-                Marshal.ReleaseComObject(slide);
+                ComObjects.Release(slide);
             }
 
             return false;
@@ -1694,7 +1694,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                                     }
                                                     finally
                                                     {
-                                                        Marshal.ReleaseComObject(placeholderFormat);
+                                                        ComObjects.Release(placeholderFormat);
                                                     }
                                                 }
                                             }
@@ -1704,7 +1704,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                     {
                                         if (keep)
                                         {
-                                            Marshal.ReleaseComObject(shape);
+                                            ComObjects.Release(shape);
                                         }
                                     }
                                 }
@@ -1712,13 +1712,13 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(notesShapes);
+                            ComObjects.Release(notesShapes);
                         }
                     }
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(page);
+                    ComObjects.Release(page);
                 }
             }
 
@@ -1748,13 +1748,13 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                             }
                             finally
                             {
-                                Marshal.ReleaseComObject(notesRange);
+                                ComObjects.Release(notesRange);
                             }
                         }
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(notesFrame);
+                        ComObjects.Release(notesFrame);
                     }
                 }
             }
@@ -1781,7 +1781,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shape);
+                    ComObjects.Release(shape);
                 }
             }
 
@@ -1812,7 +1812,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(shape);
+                        ComObjects.Release(shape);
                     }
                 }
             }
@@ -1850,14 +1850,14 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                         {
                             if (!keep)
                             {
-                                Marshal.ReleaseComObject(nestedShape);
+                                ComObjects.Release(nestedShape);
                             }
                         }
                     }
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(groupShapes);
+                    ComObjects.Release(groupShapes);
                 }
             }
 
@@ -1886,13 +1886,13 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                             }
                             finally
                             {
-                                Marshal.ReleaseComObject(textRange);
+                                ComObjects.Release(textRange);
                             }
                         }
                     }
                     finally
                     {
-                        Marshal.ReleaseComObject(textFrame);
+                        ComObjects.Release(textFrame);
                     }
                 }
             }

@@ -549,7 +549,7 @@ namespace Lantevex.QuataTor.AddIn.TaskPanes
             {
                 if (documentWindow != null)
                 {
-                    Marshal.ReleaseComObject(documentWindow);
+                    ComObjects.Release(documentWindow);
                 }
 
                 if (handle != IntPtr.Zero && PptUtils.IsOfficeWindowClass(handle))
@@ -656,7 +656,7 @@ namespace Lantevex.QuataTor.AddIn.TaskPanes
                             }
                             finally
                             {
-                                Marshal.ReleaseComObject(shape);
+                                ComObjects.Release(shape);
                             }
 
                             args.DataFormat = dataFormat;
@@ -675,7 +675,7 @@ namespace Lantevex.QuataTor.AddIn.TaskPanes
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shapeRange);
+                    ComObjects.Release(shapeRange);
                 }
             }
             else
@@ -770,7 +770,7 @@ namespace Lantevex.QuataTor.AddIn.TaskPanes
                         }
                     }
 
-                    Marshal.ReleaseComObject(documentWindow);
+                    ComObjects.Release(documentWindow);
                     documentWindow = null;
                 }
                 else
@@ -872,7 +872,7 @@ namespace Lantevex.QuataTor.AddIn.TaskPanes
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(shapeRange);
+                    ComObjects.Release(shapeRange);
                 }
             }
             else

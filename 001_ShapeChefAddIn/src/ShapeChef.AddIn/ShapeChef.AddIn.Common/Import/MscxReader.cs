@@ -178,7 +178,7 @@ internal sealed class PowerPointShapeReader : ImportReader
                                                                     }
                                                                     finally
                                                                     {
-                                                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(range);
+                                                                        ComObjects.Release(range);
                                                                     }  // try...finally
 
                                                                     if (isAborted.Value)
@@ -215,14 +215,14 @@ internal sealed class PowerPointShapeReader : ImportReader
                                                         }
                                                         finally
                                                         {
-                                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(shapes);
+                                                            ComObjects.Release(shapes);
                                                         }  // try...finally
                                                     }  // if (shapes != null)
                                                 }  // if (!String.IsNullOrEmpty(name))
                                             }
                                             finally
                                             {
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(slide);
+                                                ComObjects.Release(slide);
                                             }  // try...finally
                                         }  // if (slide != null)
 
@@ -233,20 +233,20 @@ internal sealed class PowerPointShapeReader : ImportReader
                                 }
                                 finally
                                 {
-                                    System.Runtime.InteropServices.Marshal.ReleaseComObject(slides);
+                                    ComObjects.Release(slides);
                                 }  // try...finally
                             }  // if (slides != null)
                         }
                         finally
                         {
                             presentation.Close();
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(presentation);
+                            ComObjects.Release(presentation);
                         }  // try...finally
                     }  // if (presentation != null)
                 }
                 finally
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(presentations);
+                    ComObjects.Release(presentations);
                 }  // try...finally
             }  // if (presentations != null)
         }

@@ -24,11 +24,11 @@ static class PowerPointShapeHelper {
 						try {
 							return tr.Text;
 						} finally {
-							Marshal.ReleaseComObject(tr);
+							ComObjects.Release(tr);
 						}
 					}
 				} finally {
-					Marshal.ReleaseComObject(tf);
+					ComObjects.Release(tf);
 				}
 			}
 		}
@@ -45,11 +45,11 @@ static class PowerPointShapeHelper {
 						try {
 							tr.Text = text;
 						} finally {
-							Marshal.ReleaseComObject(tr);
+							ComObjects.Release(tr);
 						}
 					}
 				} finally {
-					Marshal.ReleaseComObject(tf);
+					ComObjects.Release(tf);
 				}
 			}
 		}

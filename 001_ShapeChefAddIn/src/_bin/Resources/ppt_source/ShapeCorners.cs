@@ -1,0 +1,10 @@
+namespace Lantevex.QuataTor.AddIn.Ppt
+{
+    public enum ShapeCorners
+    {
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight
+    }
+}
