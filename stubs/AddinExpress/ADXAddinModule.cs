@@ -155,6 +155,8 @@ namespace AddinExpress.MSO
                 appEvents.Connect(this, application as EApplication_Event);
             }
             Guard(() => AddinInitialize?.Invoke(this, EventArgs.Empty));
+            // Office tells a connected add-in its colour scheme (the stand-in has one scheme, told once).
+            Guard(() => OfficeColorSchemeChanged?.Invoke(this, OfficeColorScheme));
         }
 
         internal void StartupComplete() => Guard(() => AddinStartupComplete?.Invoke(this, EventArgs.Empty));

@@ -15,7 +15,8 @@ namespace ComponentFactory.Krypton.Toolkit
 
         protected void Set<T>(ref T field, T value)
         {
-            if (Equals(field, value)) return;
+            // Like the toolkit, a font is kept by reference: an equal new font replaces one that its caller may dispose.
+            if (field is Font ? ReferenceEquals(field, value) : Equals(field, value)) return;
             field = value;
             OnChanged();
         }

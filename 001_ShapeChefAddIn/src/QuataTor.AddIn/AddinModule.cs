@@ -557,7 +557,7 @@ namespace Lantevex.QuataTor.AddIn
         {
             AddinExpress.MSO.ADXAddinModule.ADXRegister(t);
 
-            RegisterControlTreatAsForClsid(t.Assembly, t.GUID, RegistryViewEx.Wow6432Node);
+            RegisterControlTreatAsForClsid(t.Assembly, t.GUID, RegistryViewEx.Registry32);
             RegisterControlTreatAsForClsid(t.Assembly, t.GUID, RegistryViewEx.Registry64);
         }
 
@@ -1020,7 +1020,7 @@ namespace Lantevex.QuataTor.AddIn
             Logger.Verbose(StringResolver.ResolveString(681390836));
 
             taskPaneInstance.Visible = _settingsManager.TaskPaneSettings.Visible;
-            taskPaneInstance.DockPosition = _settingsManager.TaskPaneSettings.DockPosition;
+            taskPaneInstance.DockPosition = (MsoCTPDockPosition)_settingsManager.TaskPaneSettings.DockPosition;
 
             SizeF scaleFactor = GetCurrentScaleFactor(taskPaneInstance.Control as ShapeLibraryTaskPaneContainer);
             taskPaneInstance.Width = Convert.ToInt32(_settingsManager.TaskPaneSettings.Width * scaleFactor.Width);
@@ -1812,7 +1812,7 @@ namespace Lantevex.QuataTor.AddIn
             {
                 if (taskPane is CustomTaskPane customTaskPane)// Sender is PowerPointApp.CustomTaskPanes
                 {
-                    _settingsManager.TaskPaneSettings.DockPosition = customTaskPane.DockPosition;
+                    _settingsManager.TaskPaneSettings.DockPosition = (TaskPaneDockPosition)customTaskPane.DockPosition;
                     if (customTaskPane.ContentControl is ShapeLibraryTaskPaneContainer stpContainer)
                     {
                         stpContainer.IsFloating = _settingsManager.TaskPaneSettings.DockPosition == TaskPaneDockPosition.Floating;

@@ -131,7 +131,7 @@ namespace Lantevex.QuataTor.AddIn
             { 681391276, "Registering {0} {1} on {2} with .NET {3}" },
             { 681391231, "{0} {1} for {2} {3} ({4}bit) for {5} with .NET {6}, Active Directory user: {7}" },
             { 681391319, "Assembly '{0}' loaded." },
-            { 681391301, "ShapeChef.Common" },
+            { 681391301, "ShapeChef.UI" },
             { 681391147, "License activated: {0}" },
             { 681391106, "Add-in startup complete." },
             { 681391610, "OnApplicationThreadException" },

@@ -54,6 +54,8 @@ namespace Lantevex.QuataTor.UI.Resources
         public static Image abort_24 { get { return Blank(24, 24, 1f); } }
         public static Image Delete { get { return Blank(16, 16, 1f); } }
         public static Image Download { get { return Blank(16, 16, 1f); } }
+        public static Image NavigatorNext { get { return Blank(16, 16, 1f); } }
+        public static Image NavigatorPrevious { get { return Blank(16, 16, 1f); } }
 
         // A new 32 bpp ARGB bitmap is fully transparent.
         private static Image Blank(int width, int height, float scale)

@@ -430,7 +430,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
 
                     if (eventArguments.Data != null && eventArguments.Screenshot != null)
                     {
-                        var icon = eventArguments.Screenshot.ScaleDownImage(new System.Drawing.Size(96, 96));
+                        var icon = Utils.ScaleDownImage(eventArguments.Screenshot, new System.Drawing.Size(96, 96));
                         var name = CreateString(1, 50);
                         var addShapeRequest = category.AddShape(icon, eventArguments.Screenshot, eventArguments.Data, eventArguments.DataFormat, string.Empty, eventArguments.Position, name, CreateTags());
                         addShapeRequest.Complete += delegate
@@ -488,7 +488,7 @@ namespace Lantevex.QuataTor.AddIn.Tests
                         var eventArguments = GetRandomShapeData();
                         if (eventArguments.Data != null && eventArguments.Screenshot != null)
                         {
-                            var icon = eventArguments.Screenshot.ScaleDownImage(new System.Drawing.Size(96, 96));
+                            var icon = Utils.ScaleDownImage(eventArguments.Screenshot, new System.Drawing.Size(96, 96));
                             try
                             {
                                 var properties = new Dictionary<ShapeProperty, object>();

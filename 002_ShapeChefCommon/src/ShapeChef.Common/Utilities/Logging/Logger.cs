@@ -45,13 +45,26 @@ namespace Lantevex.QuataTor.Common.Utilities.Logging
         public static void Verbose(string message, params object[] args) { Write(TraceLevel.Verbose, message, null, args); }
         public static void Verbose(string message, Exception ex, params object[] args) { Write(TraceLevel.Verbose, message, ex, args); }
 
+        // Messages with named placeholders ("{ShapeLibraryId}") get their arguments appended.
+        private static string Format(string message, object[] args)
+        {
+            try
+            {
+                return string.Format(CultureInfo.InvariantCulture, message, args);
+            }
+            catch (FormatException)
+            {
+                return message + " (" + string.Join(", ", args) + ")";
+            }
+        }
+
         private static void Write(TraceLevel level, string message, Exception ex, object[] args)
         {
             if (level > LogLevel)
             {
                 return;
             }
-            string text = args != null && args.Length > 0 ? string.Format(CultureInfo.InvariantCulture, message ?? string.Empty, args) : message;
+            string text = args != null && args.Length > 0 ? Format(message ?? string.Empty, args) : message;
             string line = string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2,-7} {3}{4}",
                 DateTime.Now, Thread.CurrentThread.ManagedThreadId, level, text, ex == null ? string.Empty : Environment.NewLine + ex);
             lock (syncRoot)

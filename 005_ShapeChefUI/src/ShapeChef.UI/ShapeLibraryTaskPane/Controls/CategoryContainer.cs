@@ -41,10 +41,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
         /// </summary>
         private static readonly string[] ImageExtensions = new string[]
         {
-            string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty,
-            string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty,
-            string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty,
-            string.Empty, string.Empty, string.Empty, string.Empty
+            ".png", ".jpg", ".jpeg", ".gif", ".bmp"
         };
 
         /// <summary>
@@ -2176,7 +2173,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
         /// <returns>The pattern.</returns>
         private static string JoinExtensions(string[] extensions)
         {
-            return string.Join(string.Empty, extensions.Select(extension => string.Empty + extension).ToArray());
+            return string.Join(";", extensions.Select(extension => "*" + extension).ToArray());
         }
 
         /// <summary>
@@ -3956,7 +3953,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
                 this.openFileDialog.SupportMultiDottedExtensions = true;
                 this.openFileDialog.Title = Strings.ImportShapesDialogTitle;
                 this.openFileDialog.DefaultExt = ".pmst";
-                this.openFileDialog.Filter = string.Format(Strings.DialogFilterAllSupportedFiles, string.Format(string.Empty, ".pmst", JoinExtensions(ImageExtensions))) + "|" + string.Format(Strings.DialogFilterShapeFiles, Consts.AppName, ".pmst") + "|" + string.Format(Strings.DialogFilterGraphicFiles, JoinExtensions(ImageExtensions)) + "|" + Strings.DialogFilterAllFiles;
+                this.openFileDialog.Filter = string.Format(Strings.DialogFilterAllSupportedFiles, string.Format("*{0};{1}", ".pmst", JoinExtensions(ImageExtensions))) + "|" + string.Format(Strings.DialogFilterShapeFiles, Consts.AppName, ".pmst") + "|" + string.Format(Strings.DialogFilterGraphicFiles, JoinExtensions(ImageExtensions)) + "|" + Strings.DialogFilterAllFiles;
                 this.openFileDialog.Multiselect = true;
             }
         }

@@ -1,25 +1,26 @@
 using System;
 using System.Windows.Forms;
 using ComponentFactory.Krypton.Toolkit;
-using Lantevex.ShapeChef.UI.Common.Forms;
-using Lantevex.ShapeChef.UI.Common.Utilities;
+using Lantevex.QuataTor.Common.Model.Licensing;
+using Lantevex.QuataTor.UI.Common.Utilities;
 
-namespace Lantevex.ShapeChef.UI.Licensing
+namespace Lantevex.QuataTor.UI.Licensing
 {
     public class EnterLicenseForm : Form
     {
         private System.ComponentModel.IContainer components = null;
         private KryptonPanel pnlBase;
-        private FormDataPanel lblMain;
+        private ScalingTableLayout lblMain;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
-        private FormDataPanel dataPanel;
+        private ScalingTableLayout dataPanel;
         private KryptonButton btnActivate;
         private KryptonButton btnCancel;
+        private KryptonButton btnUpgrade;
         private KryptonLabel lblCode;
         private KryptonLabel lblName;
         private KryptonTextBox txtName;
         private KryptonTextBox txtCode;
-        private FormHeader header;
+        private AutoHeightLabel header;
         private ComponentFactory.Krypton.Toolkit.KryptonGroup headerGroup1;
 
         public EnterLicenseForm()
@@ -29,6 +30,8 @@ namespace Lantevex.ShapeChef.UI.Licensing
         }
 
         public event EventHandler<LicenseDataValidatingEventArgs> LicenseDataValidating;
+
+        public event EventHandler<LicenseDataValidatingEventArgs> UpgradeButtonClicked;
 
         protected void OnLicenseDataValidating(LicenseDataValidatingEventArgs e)
         {
@@ -40,12 +43,13 @@ namespace Lantevex.ShapeChef.UI.Licensing
 
         private void InitializeLabels()
         {
-            Text = ShapeChef.Common.Localization.Strings.EnterLicenseDialogTitle;
-            header.Text = ShapeChef.Common.Localization.Strings.EnterLicenseLabel;
-            lblName.Text = ShapeChef.Common.Localization.Strings.EnterLicenseNameLabel;
-            lblCode.Text = ShapeChef.Common.Localization.Strings.EnterLicenseCodeLabel;
-            btnActivate.Text = ShapeChef.Common.Localization.Strings.EnterLicenseActivateButton;
-            btnCancel.Text = ShapeChef.Common.Localization.Strings.CancelButton;
+            Text = QuataTor.Common.Localization.Strings.EnterLicenseDialogTitle;
+            header.Text = QuataTor.Common.Localization.Strings.EnterLicenseLabel;
+            lblName.Text = QuataTor.Common.Localization.Strings.EnterLicenseNameLabel;
+            lblCode.Text = QuataTor.Common.Localization.Strings.EnterLicenseCodeLabel;
+            btnActivate.Text = QuataTor.Common.Localization.Strings.EnterLicenseActivateButton;
+            btnCancel.Text = QuataTor.Common.Localization.Strings.CancelButton;
+            btnUpgrade.Text = QuataTor.Common.Localization.Strings.BuyUpgradeButton;
         }
 
         private bool PerformLicenseValidation(string licenseName, string licenseCode)
@@ -54,7 +58,7 @@ namespace Lantevex.ShapeChef.UI.Licensing
                 = new LicenseDataValidatingEventArgs(licenseName, licenseCode);
 
             Cursor = Cursors.WaitCursor;
-            Utilities.Sleep(250);
+            System.Threading.Thread.Sleep(250);
 
             try
             {
@@ -67,16 +71,30 @@ namespace Lantevex.ShapeChef.UI.Licensing
 
             if (eventArgs.IsValid)
             {
-                Dialogs.ShowInfoMessageBox(ShapeChef.Common.Localization.Strings.FullVersionActivated);
+                Dialogs.ShowInfoMessageBox(QuataTor.Common.Localization.Strings.FullVersionActivated);
                 return true;
             }
-            if (eventArgs.IsExpired)
+            IAppLicenseDetails details = eventArgs.LicenseDetails;
+            if (details != null && details.IsOld && details.CanUpgrade)
             {
-                Dialogs.ShowErrorMessageBox(ShapeChef.Common.Localization.Strings.LicenseCodeExpired, string.Empty);
+                btnUpgrade.Visible = true;
+                Dialogs.ShowInfoMessageBox(this, QuataTor.Common.Localization.Strings.LicenseCodeUpgradeOffer);
+            }
+            else if (details != null && details.IsOld)
+            {
+                Dialogs.ShowErrorMessageBox(QuataTor.Common.Localization.Strings.LicenseCodeOld, string.Empty);
+            }
+            else if (details != null && details.IsBlacklisted)
+            {
+                Dialogs.ShowErrorMessageBox(QuataTor.Common.Localization.Strings.LicenseCodeBlacklisted, string.Empty);
+            }
+            else if (eventArgs.IsExpired || (details != null && details.IsExpired))
+            {
+                Dialogs.ShowErrorMessageBox(QuataTor.Common.Localization.Strings.LicenseCodeExpired, string.Empty);
             }
             else
             {
-                Dialogs.ShowErrorMessageBox(ShapeChef.Common.Localization.Strings.LicenseCodeInvalid, string.Empty);
+                Dialogs.ShowErrorMessageBox(QuataTor.Common.Localization.Strings.LicenseCodeInvalid, string.Empty);
             }
             return false;
         }
@@ -93,6 +111,14 @@ namespace Lantevex.ShapeChef.UI.Licensing
             }
         }
 
+        private void btnUpgrade_Click(object sender, EventArgs e)
+        {
+            if (UpgradeButtonClicked != null)
+            {
+                UpgradeButtonClicked(this, new LicenseDataValidatingEventArgs(txtName.Text, txtCode.Text));
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -105,17 +131,18 @@ namespace Lantevex.ShapeChef.UI.Licensing
         private void InitializeComponent()
         {
             pnlBase = new KryptonPanel();
-            lblMain = new FormDataPanel();
+            lblMain = new ScalingTableLayout();
             headerGroup1 = new ComponentFactory.Krypton.Toolkit.KryptonGroup();
-            dataPanel = new FormDataPanel();
+            dataPanel = new ScalingTableLayout();
             txtCode = new KryptonTextBox();
             lblCode = new KryptonLabel();
             txtName = new KryptonTextBox();
             lblName = new KryptonLabel();
-            header = new FormHeader();
+            header = new AutoHeightLabel();
             flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             btnCancel = new KryptonButton();
             btnActivate = new KryptonButton();
+            btnUpgrade = new KryptonButton();
             ((System.ComponentModel.ISupportInitialize)(pnlBase)).BeginInit();
             pnlBase.SuspendLayout();
             lblMain.SuspendLayout();
@@ -244,6 +271,7 @@ namespace Lantevex.ShapeChef.UI.Licensing
             flowLayoutPanel1.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             flowLayoutPanel1.Controls.Add(btnCancel);
             flowLayoutPanel1.Controls.Add(btnActivate);
+            flowLayoutPanel1.Controls.Add(btnUpgrade);
             flowLayoutPanel1.Dock = DockStyle.Top;
             flowLayoutPanel1.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
             flowLayoutPanel1.Location = new System.Drawing.Point(12, 120);
@@ -277,6 +305,17 @@ namespace Lantevex.ShapeChef.UI.Licensing
             btnActivate.TabIndex = 10;
             btnActivate.Values.Text = "Activate";
             btnActivate.Click += btnActivate_Click;
+            // 
+            // btnUpgrade
+            // 
+            btnUpgrade.AutoSize = true;
+            btnUpgrade.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+            btnUpgrade.Name = "btnUpgrade";
+            btnUpgrade.StateCommon.Content.Padding = new System.Windows.Forms.Padding(6, -1, 6, -1);
+            btnUpgrade.TabIndex = 12;
+            btnUpgrade.Values.Text = "Buy Upgrade";
+            btnUpgrade.Visible = false;
+            btnUpgrade.Click += btnUpgrade_Click;
             // 
             // EnterLicenseForm
             // 

@@ -1,6 +1,7 @@
 using System;
+using Lantevex.QuataTor.Common.Model.Licensing;
 
-namespace Lantevex.ShapeChef.UI.Licensing
+namespace Lantevex.QuataTor.UI.Licensing
 {
     public class LicenseDataValidatingEventArgs : EventArgs
     {
@@ -8,6 +9,7 @@ namespace Lantevex.ShapeChef.UI.Licensing
         private string _licenseCode;
         private bool _isValid;
         private bool _isExpired;
+        private IAppLicenseDetails _licenseDetails;
 
         public LicenseDataValidatingEventArgs(string licenseName, string licenseCode)
         {
@@ -39,6 +41,12 @@ namespace Lantevex.ShapeChef.UI.Licensing
         {
             get { return _isExpired; }
             set { _isExpired = value; }
+        }
+
+        public IAppLicenseDetails LicenseDetails
+        {
+            get { return _licenseDetails; }
+            set { _licenseDetails = value; }
         }
     }
 }

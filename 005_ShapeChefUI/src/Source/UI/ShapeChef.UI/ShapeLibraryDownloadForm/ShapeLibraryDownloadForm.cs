@@ -131,6 +131,14 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm
       base.OnPaint(e);
     }
 
+    // The form is covered by its panels; where it gets no paint message (Mono) the model is loaded when it is shown.
+    protected override void OnShown(EventArgs e)
+    {
+      LoadModel();
+
+      base.OnShown(e);
+    }
+
     protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
     {
       myCurrentScaleFactor = new SizeF(myCurrentScaleFactor.Width * factor.Width, myCurrentScaleFactor.Height * factor.Height);

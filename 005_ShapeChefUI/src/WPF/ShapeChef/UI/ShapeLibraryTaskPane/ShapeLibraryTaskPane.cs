@@ -7,27 +7,24 @@ using System.Windows.Forms;
 using System.Linq;
 using ComponentFactory.Krypton.Navigator;
 using ComponentFactory.Krypton.Toolkit;
-using Lantevex.ShapeChef.Common.Localization;
-using Lantevex.ShapeChef.Common.Model.Licensing;
-using Lantevex.ShapeChef.Common.Model.ShapeLibrary;
-using Lantevex.ShapeChef.Common.Model.ShapeLibrary.Local;
-using Lantevex.ShapeChef.Common.Model.ShapeLibrary.Online;
-using Lantevex.ShapeChef.Common.Model.ShapeLibrary.Properties;
-using Lantevex.ShapeChef.Common.Utilities;
-using Lantevex.ShapeChef.Common.Utilities.Logging;
-using Lantevex.ShapeChef.Common.Utilities.PropertyEvents;
-using Lantevex.ShapeChef.Common.Utilities.Requests;
-using Lantevex.ShapeChef.Core.Account;
-using Lantevex.ShapeChef.Data.ShapeLibrary.Online.WebApi.Exceptions;
-using Lantevex.ShapeChef.UI.Common.Utilities;
-using Lantevex.ShapeChef.UI.Common.Utilities.NativeMethods;
-using Lantevex.ShapeChef.UI.Common.Utilities.Rendering;
-using Lantevex.ShapeChef.UI.Licensing;
-using Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls;
-using Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.DragDrop;
-using Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms;
+using Lantevex.QuataTor.Common.Localization;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary.Local;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary.Local.Import;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary.Online;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties;
+using Lantevex.QuataTor.Common.Utilities;
+using Lantevex.QuataTor.Common.Utilities.Logging;
+using Lantevex.QuataTor.Common.Utilities.PropertyEvents;
+using Lantevex.QuataTor.Common.Utilities.Requests;
+using Lantevex.QuataTor.Core.Account;
+using Lantevex.QuataTor.Data.ShapeLibrary.Online.WebApi.Exceptions;
+using Lantevex.QuataTor.UI.Common.Utilities;
+using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls;
+using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.DragDrop;
+using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms;
 
-namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
+namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 {
 	/// <summary>
 	/// Provides access to local and online shape libraries.
@@ -44,7 +41,14 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 		private ShapeLibraryDownloadForm.ShapeLibraryDownloadForm _downloadForm;
 
-		private AppLicenseState _licenseState;
+		private bool _isActivated;
+		private string _clientId;
+		private bool _downloadPanelsExpanded = true;
+		private bool _isFloating;
+		private bool _isOffice2021VisualRefresh;
+		private float _fontSizeScaleFactor = 1F;
+		private SizeF _scaleFactor = new SizeF(1F, 1F);
+		private List<Control> _downloadPanels = new List<Control>();
 
 		private CancelEventHandler _enablingAddOrUpdateShape;
 		private EventHandler<ShapeDataRequestedEventArgs> _shapeDataRequested;
@@ -52,19 +56,19 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		private EventHandler<DraggingEventArgs> _shapeDragging;
 		private EventHandler<ShapeDropEventArgs> _shapeDrop;
 		private EventHandler _shapeDragEnd;
-		private EventHandler<ItemEventArgs<IShape>> _shapeDoubleClick;
+		private EventHandler<ShapeDoubleClickEventArgs> _shapeDoubleClick;
 		private EventHandler _orderLinkClick;
 		private EventHandler _canAddShapeChanged;
 		private EventHandler _canImportShapesChanged;
 		private EventHandler _canAddUserChanged;
-		private EventHandler _showExpiredTrialMessage;
+		private EventHandler _showFullVersionRequiredMessage;
 		private EventHandler _editAccountClick;
 
 		private System.ComponentModel.IContainer components;
 		private ComponentFactory.Krypton.Toolkit.KryptonPanel _shapeLibrariesPanel;
 		private KryptonNavigator _shapeLibrariesNavigator;
 		private ComponentFactory.Krypton.Toolkit.KryptonPanel _shapesSearchPanel;
-		private SearchTextBox _shapesSearchTextBox;
+		private SearchTextBox2 _shapesSearchTextBox;
 		private ButtonSpecNavigator _shapesNavigatorPrevButtonSpec;
 		private ButtonSpecNavigator _shapesNavigatorNextButtonSpec;
 		private ButtonSpecNavigator _shapesNavigatorAddButtonSpec;
@@ -72,18 +76,15 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		private ToolStripMenuItem _removeShapeLibraryMenuItem;
 		private ToolStripSeparator _sharedShapesTabContextMenuSeparator;
 		private ToolStripMenuItem _shapeLibrarySettingsMenuItem;
-		private BufferedTableLayoutPanel _layoutPanel;
-		private TrialNotePanel _trialExpiredMessagePanel;
+		private CustomBackgroundControl _layoutPanel;
 		private KryptonPage _sharedShapesPage;
-		private BufferedTableLayoutPanel _sharedShapesPanel;
-		private SharedLibrariesPanel _sharedLibrariesPanel;
+		private ScalingTableLayout _sharedShapesPanel;
+		private ShapeLibraryPanel _sharedLibrariesPanel;
 		private ToolStripMenuItem _addUserMenuItem;
 		private ToolStripSeparator _sharedShapesTabContextMenuSeparator2;
 		private KryptonWrapLabel _sharedShapesMessageLabel;
-		private Panel _sharedShapesControlPanel;
-		private LabelControl _sharedShapesTrialExpiredHeaderLabel;
-		private LabelControl _sharedShapesTrialExpiredBodyLabel;
 		private bool _isCanAddShape;
+		private bool _isCanDownloadShapes;
 		private bool _isCanImportShapes;
 		private bool _isCanAddUser;
 
@@ -91,12 +92,12 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 		#region Instance Data
 
-		private IShapeLibraryCollectionRenderer _shapeLibraryRenderer = new ShapeLibraryCollectionRenderer();
+		private NavigatorPaletteStyler _shapeLibraryRenderer;
 		private SynchronizedValue<IShapeLibrary> _currentShapeLibrary = new SynchronizedValue<IShapeLibrary>(null);
 		private Dictionary<IShapeLibrary, KryptonPage> _shapeLibraryPages =
 			new Dictionary<IShapeLibrary, KryptonPage>();
 
-		private ShapeDragDropHandler _dragDropHandler = new ShapeDragDropHandler();
+		private ShapeDragController _dragDropHandler = new ShapeDragController();
 
 		#endregion Instance Data
 
@@ -109,6 +110,9 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 			_sharedShapesPage.Visible = false;
 
+			_shapeLibraryRenderer = new NavigatorPaletteStyler(_shapeLibrariesNavigator, _shapeLibrariesPanel);
+			_layoutPanel.SetBackgroundRenderer(_shapeLibraryRenderer);
+
 			RenderNavigator();
 			RenderUi();
 			RetranslateUi();
@@ -117,13 +121,13 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 			_removeShapeLibraryMenuItem.Image = Resources.Resources.Delete;
 
-			_dragDropHandler.ShapeDragStart += new EventHandler<DragStartEventArgs>(DragDropHandler_ShapeDragStart);
-			_dragDropHandler.ShapeDragging += new EventHandler<DraggingEventArgs>(DragDropHandler_ShapeDragging);
-			_dragDropHandler.ShapeDrop += new EventHandler<ShapeDroppedEventArgs>(DragDropHandler_ShapeDrop);
-			_dragDropHandler.ShapeDragEnd += new EventHandler(DragDropHandler_ShapeDragEnd);
+			_dragDropHandler.AddDragStartHandler(new EventHandler<DragStartEventArgs>(DragDropHandler_ShapeDragStart));
+			_dragDropHandler.AddDraggingHandler(new EventHandler<DraggingEventArgs>(DragDropHandler_ShapeDragging));
+			_dragDropHandler.AddDroppedHandler(new EventHandler<ShapeButtonMouseEventArgs>(DragDropHandler_ShapeDrop));
+			_dragDropHandler.AddDragFinishedHandler(new EventHandler(DragDropHandler_ShapeDragEnd));
 
-			_sharedLibrariesPanel.ShapeLibraryAdded += new EventHandler<ItemEventArgs<IOnlineShapeLibrary>>(AddShapeLibraryForm_ShapeLibraryAdded);
-			_sharedLibrariesPanel.EditAccountClick += new EventHandler(EditAccount_Click);
+			_sharedLibrariesPanel.AddOnlineLibraryCreatedHandler(new EventHandler<ItemEventArgs<IOnlineShapeLibrary>>(AddShapeLibraryForm_ShapeLibraryAdded));
+			_sharedLibrariesPanel.AddAccountEditRequestedHandler(new EventHandler(EditAccount_Click));
 
 			UpdateCapabilitiesState();
 		}
@@ -338,30 +342,30 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		/// <summary>
 		/// Occurs when a shape has been double-clicked in the task pane.
 		/// </summary>
-		public event EventHandler<ItemEventArgs<IShape>> ShapeDoubleClick
+		public event EventHandler<ShapeDoubleClickEventArgs> ShapeDoubleClick
 		{
 			add
 			{
-				EventHandler<ItemEventArgs<IShape>> prevHandler;
-				EventHandler<ItemEventArgs<IShape>> currHandler = _shapeDoubleClick;
+				EventHandler<ShapeDoubleClickEventArgs> prevHandler;
+				EventHandler<ShapeDoubleClickEventArgs> currHandler = _shapeDoubleClick;
 
 				do
 				{
 					prevHandler = currHandler;
-					var newHandler = (EventHandler<ItemEventArgs<IShape>>)Delegate.Combine(prevHandler, value);
+					var newHandler = (EventHandler<ShapeDoubleClickEventArgs>)Delegate.Combine(prevHandler, value);
 					currHandler = Interlocked.CompareExchange(ref _shapeDoubleClick, newHandler, prevHandler);
 				}
 				while (currHandler != prevHandler);
 			}
 			remove
 			{
-				EventHandler<ItemEventArgs<IShape>> prevHandler;
-				EventHandler<ItemEventArgs<IShape>> currHandler = _shapeDoubleClick;
+				EventHandler<ShapeDoubleClickEventArgs> prevHandler;
+				EventHandler<ShapeDoubleClickEventArgs> currHandler = _shapeDoubleClick;
 
 				do
 				{
 					prevHandler = currHandler;
-					var newHandler = (EventHandler<ItemEventArgs<IShape>>)Delegate.Remove(prevHandler, value);
+					var newHandler = (EventHandler<ShapeDoubleClickEventArgs>)Delegate.Remove(prevHandler, value);
 					currHandler = Interlocked.CompareExchange(ref _shapeDoubleClick, newHandler, prevHandler);
 				}
 				while (currHandler != prevHandler);
@@ -501,37 +505,62 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		}
 
 		/// <summary>
-		/// Occurs when an action is attempted while the trial has expired.
+		/// Occurs when an action needs the full version (the shape quota of the trial applies).
 		/// </summary>
-		public event EventHandler ShowExpiredTrialMessage
+		public event EventHandler ShowFullVersionRequiredMessage
 		{
 			add
 			{
 				EventHandler prevHandler;
-				EventHandler currHandler = _showExpiredTrialMessage;
+				EventHandler currHandler = _showFullVersionRequiredMessage;
 
 				do
 				{
 					prevHandler = currHandler;
 					EventHandler newHandler = (EventHandler)Delegate.Combine(prevHandler, value);
-					currHandler = Interlocked.CompareExchange(ref _showExpiredTrialMessage, newHandler, prevHandler);
+					currHandler = Interlocked.CompareExchange(ref _showFullVersionRequiredMessage, newHandler, prevHandler);
 				}
 				while (currHandler != prevHandler);
 			}
 			remove
 			{
 				EventHandler prevHandler;
-				EventHandler currHandler = _showExpiredTrialMessage;
+				EventHandler currHandler = _showFullVersionRequiredMessage;
 
 				do
 				{
 					prevHandler = currHandler;
 					EventHandler newHandler = (EventHandler)Delegate.Remove(prevHandler, value);
-					currHandler = Interlocked.CompareExchange(ref _showExpiredTrialMessage, newHandler, prevHandler);
+					currHandler = Interlocked.CompareExchange(ref _showFullVersionRequiredMessage, newHandler, prevHandler);
 				}
 				while (currHandler != prevHandler);
 			}
 		}
+
+		/// <summary>
+		/// Occurs before several selected shapes are added at once; cancel it to add one shape.
+		/// </summary>
+		public event CancelEventHandler ShowingAddShapes;
+
+		/// <summary>
+		/// Occurs when the task pane is prepared to enable the Add to Slide command.
+		/// </summary>
+		public event CancelEventHandler EnablingAddShapeToSlide;
+
+		/// <summary>
+		/// Occurs when the task pane needs data for each of the selected shapes.
+		/// </summary>
+		public event EventHandler<ShapesDataRequestedEventArgs> ShapesDataRequested;
+
+		/// <summary>
+		/// Occurs when the CanDownloadShapes property has changed.
+		/// </summary>
+		public event EventHandler CanDownloadShapesChanged;
+
+		/// <summary>
+		/// Occurs when the DownloadPanelsExpanded property has changed.
+		/// </summary>
+		public event EventHandler DownloadPanelsExpandedChanged;
 
 		/// <summary>
 		/// Occurs when the Edit Account link is clicked.
@@ -681,6 +710,8 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 				{
 					_downloadForm.SourceModel = _downloadShapeLibraries;
 				}
+
+				UpdateCapabilitiesStateForDownloadShapes();
 			}
 		}
 
@@ -691,47 +722,135 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public IAccountManager AccountManager
 		{
-			get { return _sharedLibrariesPanel.AccountManager; }
-			set { _sharedLibrariesPanel.AccountManager = value; }
+			get { return _sharedLibrariesPanel.GetAccountManager(); }
+			set { _sharedLibrariesPanel.SetAccountManager(value); }
 		}
 
 		/// <summary>
-		/// Gets or sets the application license state.
+		/// Gets or sets a value indicating whether the full version is activated; if not, the shape quota of the trial applies.
 		/// </summary>
 		[Browsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public AppLicenseState LicenseState
+		public bool IsActivated
 		{
-			get { return _licenseState; }
+			get { return _isActivated; }
 			set
 			{
-				if (value == LicenseState)
+				if (value == IsActivated)
 					return;
 
-				_licenseState = value;
+				_isActivated = value;
 
-				_sharedShapesMessageLabel.Visible = _licenseState != AppLicenseState.Expired;
-				_sharedLibrariesPanel.Visible = _licenseState != AppLicenseState.Expired;
-				_sharedShapesControlPanel.Visible = _licenseState == AppLicenseState.Expired;
-				_trialExpiredMessagePanel.Visible = _licenseState != AppLicenseState.Valid;
-				_trialExpiredMessagePanel.LicenseState = _licenseState;
-
-				foreach (LibraryPanel curLibraryPanel in GetLibraryPanels())
-					curLibraryPanel.LicenseState = _licenseState;
+				foreach (ShapeLibraryPane curLibraryPanel in GetLibraryPanels())
+					curLibraryPanel.SetIsFiltered(_isActivated);
 
 				UpdateCapabilitiesState();
 			}
 		}
 
 		/// <summary>
-		/// Gets or sets the number of trial days remaining.
+		/// Gets or sets the client ID; categories last modified by another client cannot be modified in the trial.
 		/// </summary>
 		[Browsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public byte TrialDaysLeft
+		public string ClientId
 		{
-			get { return _trialExpiredMessagePanel.TrialDaysLeft; }
-			set { _trialExpiredMessagePanel.TrialDaysLeft = value; }
+			get { return _clientId; }
+			set { _clientId = value; }
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the download panels of the local libraries are expanded.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool DownloadPanelsExpanded
+		{
+			get { return _downloadPanelsExpanded; }
+			set
+			{
+				if (value == _downloadPanelsExpanded)
+					return;
+
+				_downloadPanelsExpanded = value;
+
+				foreach (Control downloadPanel in _downloadPanels)
+					downloadPanel.Visible = _downloadPanelsExpanded;
+
+				if (DownloadPanelsExpandedChanged != null)
+					DownloadPanelsExpandedChanged(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the task pane is floating; the library panels then draw a frame.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool IsFloating
+		{
+			get { return _isFloating; }
+			set
+			{
+				_isFloating = value;
+
+				foreach (ShapeLibraryPane curLibraryPanel in GetLibraryPanels())
+					curLibraryPanel.SetShowBorder(_isFloating);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets whether the Office version is Office 2021 Visual Refresh (it sets the background color).
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool IsOffice2021VisualRefresh
+		{
+			get { return _isOffice2021VisualRefresh; }
+			set
+			{
+				_isOffice2021VisualRefresh = value;
+				RenderUi();
+			}
+		}
+
+		/// <summary>
+		/// Gets the display scale factors for the width and height of the shape item image.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public SizeF ScaleFactor
+		{
+			get { return _scaleFactor; }
+		}
+
+		/// <summary>
+		/// Gets or sets the multiplication factor of the text size.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public float FontSizeScaleFactor
+		{
+			get { return _fontSizeScaleFactor; }
+			set
+			{
+				_fontSizeScaleFactor = value;
+
+				_sharedLibrariesPanel.FontSizeScaleFactor = value;
+				_shapesSearchTextBox.FontSizeScaleFactor = value;
+				foreach (ShapeLibraryPane curLibraryPanel in GetLibraryPanels())
+					curLibraryPanel.SetFontSizeScaleFactor(value);
+			}
+		}
+
+		/// <summary>
+		/// Gets a value indicating whether shapes can be downloaded into a local shape library.
+		/// </summary>
+		[Browsable(false)]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public bool CanDownloadShapes
+		{
+			get { return _isCanDownloadShapes; }
 		}
 
 		/// <summary>
@@ -788,23 +907,26 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		/// </summary>
 		public void AddOnlineShapeLibrary()
 		{
-			if (_licenseState == AppLicenseState.Expired)
-			{
-				OnShowExpiredTrialMessage();
-				return;
-			}
-
 			if (_onlineShapeLibraries.Count() >= 20)
 			{
 				Dialogs.ShowInfoMessageBox(this, Strings.YouAreAlreadyAMemberOfMaxNumberOfShapeLibraries);
 				return;
 			}
 
-			using (AddShapeLibraryForm dlg = new AddShapeLibraryForm(_onlineShapeLibraries))
+			using (Form dlg = new Form())
+			using (ShapeLibraryPanel panel = new ShapeLibraryPanel())
 			{
-				dlg.ShapeLibraryAdded += AddShapeLibraryForm_ShapeLibraryAdded;
-				dlg.EditAccountClick += EditAccount_Click;
-				dlg.AccountManager = AccountManager;
+				panel.Dock = DockStyle.Fill;
+				panel.SetOnlineLibraries(_onlineShapeLibraries);
+				panel.SetAccountManager(AccountManager);
+				panel.AddOnlineLibraryCreatedHandler(AddShapeLibraryForm_ShapeLibraryAdded);
+				panel.AddOnlineLibraryCreatedHandler(delegate { dlg.Close(); });
+				panel.AddAccountEditRequestedHandler(EditAccount_Click);
+				dlg.Text = Strings.AddOnlineShapeLibraryDialogTitle;
+				dlg.ClientSize = new Size(320, 400);
+				dlg.StartPosition = FormStartPosition.CenterParent;
+				dlg.ShowInTaskbar = false;
+				dlg.Controls.Add(panel);
 				dlg.ShowDialog(this);
 			}
 		}
@@ -814,15 +936,9 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		/// </summary>
 		public void AddShape()
 		{
-			if (_licenseState == AppLicenseState.Expired)
-			{
-				OnShowExpiredTrialMessage();
-				return;
-			}
-
-			LibraryPanel page = GetSelectedLibraryPanel();
+			ShapeLibraryPane page = GetSelectedLibraryPanel();
 			if (page != null)
-				page.PerformAddShape();
+				page.ReloadCategories();
 			else
 				Dialogs.ShowInfoMessageBox(this, Strings.NoShapeLibraryAvailableToAddShapeTo);
 		}
@@ -830,19 +946,29 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		/// <summary>
 		/// Imports shapes into the selected shape library.
 		/// </summary>
-		public void ImportShapes()
+		/// <param name="importReaderGetter">Creates the reader of one shape file.</param>
+		/// <param name="importGroupReaderGetter">Creates the reader of several image files.</param>
+		public void ImportShapes(Func<string, IImportReader> importReaderGetter, Func<IEnumerable<string>, IImportReader> importGroupReaderGetter)
 		{
-			if (_licenseState == AppLicenseState.Expired)
-			{
-				OnShowExpiredTrialMessage();
-				return;
-			}
-
-			LibraryPanel page = GetSelectedLibraryPanel();
+			ShapeLibraryPane page = GetSelectedLibraryPanel();
 			if (page != null)
-				page.PerformImportShapes();
+				page.SetImportReaders(importReaderGetter, importGroupReaderGetter);
 			else
 				Dialogs.ShowInfoMessageBox(this, Strings.NoShapeLibraryAvailableToImportInto);
+		}
+
+		/// <summary>
+		/// Opens the download form for the selected local shape library, or for the first one.
+		/// </summary>
+		public void DownloadShapes()
+		{
+			IShapeLibrary library = GetSelectedShapeLibrary();
+			if ((library == null || library is IOnlineShapeLibrary) && _localShapeLibraries != null)
+				library = _localShapeLibraries.FirstOrDefault();
+
+			ShapeLibraryPane page = library != null ? GetLibraryPanel(library) : null;
+			if (page != null)
+				OpenShapeLibraryDownloadForm(library, page);
 		}
 
 		/// <summary>
@@ -850,12 +976,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		/// </summary>
 		public void AddUser()
 		{
-			if (_licenseState == AppLicenseState.Expired)
-			{
-				OnShowExpiredTrialMessage();
-				return;
-			}
-
 			IOnlineShapeLibrary library = _currentShapeLibrary.Value as IOnlineShapeLibrary;
 			if (library != null)
 			{
@@ -886,7 +1006,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		/// <param name="e">The <see cref="PaintEventArgs"/> containing the event data.</param>
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
-			if (!_shapeLibraryRenderer.DrawTaskPaneBackground(e.Graphics, ClientRectangle))
+			if (_shapeLibraryRenderer == null || !_shapeLibraryRenderer.Render(e.Graphics, ClientRectangle))
 				base.OnPaintBackground(e);
 		}
 
@@ -912,15 +1032,13 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 		private void RenderUi()
 		{
-			this.BackColor = _shapeLibraryRenderer.TaskPaneBackColor();
+			this.BackColor = _shapeLibraryRenderer.GetPaletteBaseColor(_isOffice2021VisualRefresh);
 			_layoutPanel.BackColor = this.BackColor;
 		}
 
 		private void RenderNavigator()
 		{
-			_shapeLibrariesNavigator.StateSelected.Tab.Border.Color1 = _shapeLibraryRenderer.SelectedTabBorderColor();
-			_shapeLibrariesNavigator.StateSelected.Tab.Back.Color1 = _shapeLibraryRenderer.SelectedTabBackColor();
-			_shapeLibrariesNavigator.StateSelected.Tab.Back.Color2 = _shapeLibrariesNavigator.StateSelected.Tab.Back.Color1;
+			_shapeLibraryRenderer.ApplyPaletteStyle();
 		}
 		
 		private void UpdateLocalShapeLibraries()
@@ -952,7 +1070,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 		private void UpdateOnlineShapeLibraries()
 		{
-			_sharedLibrariesPanel.OnlineShapeLibraries = _onlineShapeLibraries;
+			_sharedLibrariesPanel.SetOnlineLibraries(_onlineShapeLibraries);
 
 			if (_onlineShapeLibraries != null)
 			{
@@ -986,15 +1104,21 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			shapeLibraryPage.Text = shapeLibrary.Name;
 			shapeLibraryPage.Size = new Size(312, 350);
 
-			LibraryPanel page = new LibraryPanel();
+			ShapeLibraryPane page = new ShapeLibraryPane(_shapeLibraryRenderer.PaletteHost);
 			page.Dock = DockStyle.Fill;
-			page.ShapeLibrary = shapeLibrary;
-			page.LicenseState = _licenseState;
-			page.EnablingAddOrUpdateShape += new CancelEventHandler(Page_EnablingAddOrUpdateShape);
-			page.ShapeDataRequested += new EventHandler<ShapeDataRequestedEventArgs>(Page_ShapeDataRequested);
-			page.ShapeDragStart += new EventHandler<ItemEventArgs<DragStartInfo>>(Page_ShapeDragStart);
-			page.ShapeDoubleClick += new EventHandler<ItemEventArgs<DragStartInfo>>(Page_ShapeDoubleClick);
-			page.ShowExpiredTrialMessage += new EventHandler(Page_ShowExpiredTrialMessage);
+			page.SetShapeLibrary(shapeLibrary);
+			page.SetIsFiltered(_isActivated);
+			page.SetShowBorder(_isFloating);
+			page.SetFontSizeScaleFactor(_fontSizeScaleFactor);
+			page.AddCancelRequestedHandler(new CancelEventHandler(Page_EnablingAddOrUpdateShape));
+			page.AddCategoryCancelRequestedHandler(new CancelEventHandler(Page_ShowingAddShapes));
+			page.AddShapeCancelRequestedHandler(new CancelEventHandler(Page_EnablingAddShapeToSlide));
+			page.AddShapeDataRequestedHandler(new EventHandler<ShapeDataRequestedEventArgs>(Page_ShapeDataRequested));
+			page.AddShapesDataRequestedHandler(new EventHandler<ShapesDataRequestedEventArgs>(Page_ShapesDataRequested));
+			page.AddShapeSelectedHandler(new EventHandler<ItemEventArgs<ShapeButton>>(Page_ShapeDragStart));
+			page.AddShapeDoubleClickedHandler(new EventHandler<ItemEventArgs<ShapeButton>>(Page_ShapeDoubleClick));
+			page.AddRefreshedHandler(new EventHandler(Page_ShowFullVersionRequiredMessage));
+			page.AddItemNameRequestedHandler(new EventHandler<ItemRequestedEventArgs<string>>(Page_ItemNameRequested));
 
 			shapeLibraryPage.Controls.Add(page);
 
@@ -1008,6 +1132,8 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 				downloadMoreShapesPanel.AutoSize = true;
 				downloadMoreShapesPanel.Dock = DockStyle.Bottom;
 				downloadMoreShapesPanel.Padding = new Padding(0, 1, 0, 0);
+				downloadMoreShapesPanel.Visible = _downloadPanelsExpanded;
+				_downloadPanels.Add(downloadMoreShapesPanel);
 
 				KryptonLinkLabel downloadMoreShapesLink = new KryptonLinkLabel();
 				downloadMoreShapesLink.OverrideFocus.DrawFocus = InheritBool.False;
@@ -1077,22 +1203,16 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			KryptonPage page;
 			if (shapeLibrary != null && _shapeLibraryPages.TryGetValue(shapeLibrary, out page))
 			{
-				LibraryPanel panel = GetLibraryPanel(page);
+				ShapeLibraryPane panel = GetLibraryPanel(page);
 				if (panel != null)
-					panel.SelectShapeCategory(shapeCategory);
+					panel.AddCategory(shapeCategory);
 
 				_shapeLibrariesNavigator.SelectedPage = page;
 			}
 		}
 
-		private void OpenShapeLibraryDownloadForm(IShapeLibrary targetLibrary, LibraryPanel page)
+		private void OpenShapeLibraryDownloadForm(IShapeLibrary targetLibrary, ShapeLibraryPane page)
 		{
-			if (_licenseState == AppLicenseState.Expired)
-			{
-				OnShowExpiredTrialMessage();
-				return;
-			}
-
 			if (_downloadForm == null)
 			{
 				_downloadForm = new ShapeLibraryDownloadForm.ShapeLibraryDownloadForm();
@@ -1105,7 +1225,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			page.Select();
 		}
 
-		private System.IO.Stream DownloadShapeData(IOnlineShape shape, Point toolTipPosition, IntPtr hwndTopLevel)
+		private System.IO.Stream DownloadShapeData(IOnlineShape shape, Point toolTipPosition)
 		{
 			IRequest<System.IO.Stream> shapeDataRequest = shape.GetProperty<System.IO.Stream>(ShapeProperty.Data);
 			
@@ -1130,10 +1250,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 										frmDownloadToolTip.Message = Strings.DownloadCanceledMessage;
 										shapeDataRequest.Abort();
 									};
-								frmDownloadToolTip.Show(new WindowWrapper(hwndTopLevel));
-
-								if (hwndTopLevel != IntPtr.Zero)
-									Native.TurnWindowMouseTransparencyOnOrOff(hwndTopLevel, false);
+								frmDownloadToolTip.Show(new WindowWrapper(TopLevelControl != null ? TopLevelControl.Handle : Handle));
 							}
 						}));
 				};
@@ -1174,13 +1291,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 									delegate
 									{
 										if (frmDownloadToolTip != null)
-										{
-											if (hwndTopLevel != IntPtr.Zero)
-												Native.TurnWindowMouseTransparencyOnOrOff(hwndTopLevel, true);
-
-											if (frmDownloadToolTip != null)
-												frmDownloadToolTip.Hide();
-										}
+											frmDownloadToolTip.Hide();
 
 										Dialogs.ShowErrorMessageBox(this, ex, Strings.DownloadShapeDataFailure);
 
@@ -1214,9 +1325,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 				if (frmDownloadToolTip != null)
 				{
-					if (hwndTopLevel != IntPtr.Zero)
-						Native.TurnWindowMouseTransparencyOnOrOff(hwndTopLevel, true);
-
 					frmDownloadToolTip.Hide();
 					frmDownloadToolTip.Dispose();
 					frmDownloadToolTip = null;
@@ -1250,7 +1358,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 		private void PerformConfigureMenuClick(object sender, EventArgs e)
 		{
-			LibraryPanel page = GetSelectedLibraryPanel();
+			ShapeLibraryPane page = GetSelectedLibraryPanel();
 			if (page != null)
 				EditShapeLibrarySettings(page);
 		}
@@ -1263,11 +1371,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		private void NextButtonSpec_Click(object sender, EventArgs e)
 		{
 			_shapeLibrariesNavigator.PerformNextAction();
-		}
-
-		private void TrialExpiredMessagePanel_OrderLinkClick(object sender, EventArgs e)
-		{
-			OnOrderLinkClick();
 		}
 
 		private void EditAccount_Click(object sender, EventArgs e)
@@ -1285,35 +1388,21 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			OnShapeDragging(e);
 		}
 
-		private void DragDropHandler_ShapeDrop(object sender, ShapeDroppedEventArgs e)
+		private void DragDropHandler_ShapeDrop(object sender, ShapeButtonMouseEventArgs e)
 		{
 			Cursor = Cursors.WaitCursor;
 			try
 			{
-				IShape shape = e.DragStartInfo.Shape;
+				IShape shape = e.Button.GetShape();
+				bool isAvailable = e.Button.IsAvailableInTrial();
 				System.IO.Stream shapeData = null;
 
-				if (shape.Category.ShapeLibrary is IOnlineShapeLibrary)
-				{
-					ShapePreviewControl previewControl = e.DragStartInfo.Source as ShapePreviewControl;
-					if (previewControl != null)
-						previewControl.IsDownloading = true;
+				// The container takes the data from the shape; an online shape is downloaded first, with a tool tip.
+				if (isAvailable && shape is IOnlineShape)
+					shapeData = DownloadShapeData((IOnlineShape)shape, e.Location);
 
-					try
-					{
-						shapeData = DownloadShapeData((IOnlineShape)shape, e.DropPosition, Native.GetTopLevelWindowHandle());
-					}
-					finally
-					{
-						if (previewControl != null)
-							previewControl.IsDownloading = false;
-					}
-				}
-				else
-					shapeData = shape.Data;
-
-				if (shapeData != null)
-					OnShapeDrop(shapeData, shape.DataFormat, e.DropPosition);
+				if (!isAvailable || !(shape is IOnlineShape) || shapeData != null)
+					OnShapeDrop(new ShapeDropEventArgs(shape, isAvailable, e.Location));
 			}
 			finally
 			{
@@ -1336,29 +1425,46 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			OnShapeDataRequested(e);
 		}
 
-		private void Page_ShapeDragStart(object sender, ItemEventArgs<DragStartInfo> e)
+		private void Page_ShowingAddShapes(object sender, CancelEventArgs e)
 		{
-			_dragDropHandler.StartDrag(e.Item);
+			if (ShowingAddShapes != null)
+				ShowingAddShapes(this, e);
 		}
 
-		private void Page_ShapeDoubleClick(object sender, ItemEventArgs<DragStartInfo> e)
+		private void Page_EnablingAddShapeToSlide(object sender, CancelEventArgs e)
 		{
-			OnShapeDoubleClick(e.Item.Shape);
+			if (EnablingAddShapeToSlide != null)
+				EnablingAddShapeToSlide(this, e);
 		}
 
-		private void Page_ShowExpiredTrialMessage(object sender, EventArgs e)
+		private void Page_ShapesDataRequested(object sender, ShapesDataRequestedEventArgs e)
 		{
-			OnShowExpiredTrialMessage();
+			if (ShapesDataRequested != null)
+				ShapesDataRequested(this, e);
+		}
+
+		private void Page_ItemNameRequested(object sender, ItemRequestedEventArgs<string> e)
+		{
+			e.RequestedItem = _clientId ?? string.Empty;
+		}
+
+		private void Page_ShapeDragStart(object sender, ItemEventArgs<ShapeButton> e)
+		{
+			_dragDropHandler.BeginDrag(e.Item);
+		}
+
+		private void Page_ShapeDoubleClick(object sender, ItemEventArgs<ShapeButton> e)
+		{
+			OnShapeDoubleClick(new ShapeDoubleClickEventArgs(e.Item.GetShape(), e.Item.IsAvailableInTrial()));
+		}
+
+		private void Page_ShowFullVersionRequiredMessage(object sender, EventArgs e)
+		{
+			OnShowFullVersionRequiredMessage();
 		}
 
 		private void RemoveSelectedShapeLibrary()
 		{
-			if (_licenseState == AppLicenseState.Expired)
-			{
-				OnShowExpiredTrialMessage();
-				return;
-			}
-		
 			IShapeLibrary lib = GetSelectedShapeLibrary();
 			if (lib != null
 				&& Dialogs.ShowQuestionMessageBox(this, string.Format(Strings.RemoveShapeLibraryConfirmation, lib.Name), MessageBoxButtons.YesNo) == DialogResult.Yes)
@@ -1371,29 +1477,28 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			}
 		}
 
-		private void EditShapeLibrarySettings(LibraryPanel page)
+		private void EditShapeLibrarySettings(ShapeLibraryPane page)
 		{
-			IOnlineShapeLibrary library = page.ShapeLibrary as IOnlineShapeLibrary;
+			IOnlineShapeLibrary library = page.GetShapeLibrary() as IOnlineShapeLibrary;
 			if (library == null)
 				return;
 
-			using (OnlineShapeLibraryPropertiesForm dlg = new OnlineShapeLibraryPropertiesForm())
+			using (ShapeLibrarySettingsDialog dlg = new ShapeLibrarySettingsDialog())
 			{
-				dlg.ShapeLibraryName = library.Name;
-				dlg.ShapeLibraryId = library.Id;
-				dlg.ShapeLibraryAccessRights = library.AccessRights;
-				dlg.TrialExpired = _licenseState == AppLicenseState.Expired;
+				dlg.SetName(library.Name);
+				dlg.SetId(library.Id);
+				dlg.SetAccessRights(library.AccessRights);
 
 				if (dlg.ShowDialog(this) == DialogResult.OK)
 				{
 					Dictionary<ShapeLibraryProperty, object> properties = new Dictionary<ShapeLibraryProperty, object>();
-					if (dlg.ShapeLibraryName != library.Name)
-						properties.Add(ShapeLibraryProperty.Name, dlg.ShapeLibraryName);
+					if (dlg.GetName() != library.Name)
+						properties.Add(ShapeLibraryProperty.Name, dlg.GetName());
 
 					if (properties.Count > 0)
 					{
 						// Update library state on server...
-						page.UpdateProperties(properties);
+						page.ApplyShapeProperties(properties);
 					}
 				}
 			}
@@ -1471,17 +1576,15 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			MethodInvoker handler =
 				delegate
 				{
-					e.Cancel |= _licenseState == AppLicenseState.Expired;
-
 					IOnlineShapeLibrary library = sender as IOnlineShapeLibrary;
 					if (library != null)
 						e.Cancel |= _currentShapeLibrary.Value != library;
 
 					if (e.Cancel)
 					{
-						LibraryPanel page = GetLibraryPanel(library);
+						ShapeLibraryPane page = GetLibraryPanel(library);
 						if (page != null)
-							page.ShowStatus(string.Empty, string.Empty, null, false);
+							page.ShowStatusMessage(string.Empty, string.Empty, null, false);
 					}
 				};
 
@@ -1537,10 +1640,10 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 		private void ShapeLibrariesNavigator_SelectedPageChanged(object sender, EventArgs e)
 		{
-			LibraryPanel page = GetSelectedLibraryPanel();
+			ShapeLibraryPane page = GetSelectedLibraryPanel();
 			if (page != null)
 			{
-				page.SearchText = _shapesSearchTextBox.Text;
+				page.SetSearchText(_shapesSearchTextBox.Text);
 				page.Select();
 			}
 			else if (_shapeLibrariesNavigator.SelectedPage == _sharedShapesPage)
@@ -1555,9 +1658,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			}
 
 			UpdateNavigatorButtonsState();
-			UpdateCapabilitiesStateForAddShape();
-			UpdateCapabilitiesStateForImportShapes();
-			UpdateCapabilitiesStateForAddUser();
+			UpdateCapabilitiesState();
 		}
 
 		private void ShapeLibrariesNavigator_TabCountChanged(object sender, EventArgs e)
@@ -1587,11 +1688,23 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			base.Dispose(disposing);
 		}
 
+		protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
+		{
+			_scaleFactor = new SizeF(_scaleFactor.Width * factor.Width, _scaleFactor.Height * factor.Height);
+
+			base.ScaleControl(factor, specified);
+		}
+
+		private bool _selectingPage; // Mono raises Enter again from inside Select
+
 		protected override void OnEnter(EventArgs e)
 		{
 			var page = GetSelectedLibraryPanel();
-			if (page != null)
-				page.Select();
+			if (page != null && !_selectingPage)
+			{
+				_selectingPage = true;
+				try { page.Select(); } finally { _selectingPage = false; }
+			}
 
 			base.OnEnter(e);
 		}
@@ -1637,10 +1750,10 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 				_shapeDragging(this, e);
 		}
 
-		protected void OnShapeDrop(System.IO.Stream shapeData, string shapeDataFormat, Point dropPosition)
+		protected void OnShapeDrop(ShapeDropEventArgs e)
 		{
 			if (_shapeDrop != null)
-				_shapeDrop(this, new ShapeDropEventArgs(shapeData, shapeDataFormat, dropPosition));
+				_shapeDrop(this, e);
 		}
 
 		protected void OnShapeDragEnd()
@@ -1649,10 +1762,10 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 				_shapeDragEnd(this, EventArgs.Empty);
 		}
 
-		protected void OnShapeDoubleClick(IShape shape)
+		protected void OnShapeDoubleClick(ShapeDoubleClickEventArgs e)
 		{
 			if (_shapeDoubleClick != null)
-				_shapeDoubleClick(this, new ItemEventArgs<IShape>(shape));
+				_shapeDoubleClick(this, e);
 		}
 
 		protected void OnOrderLinkClick()
@@ -1679,10 +1792,10 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 				_canAddUserChanged(this, EventArgs.Empty);
 		}
 
-		protected void OnShowExpiredTrialMessage()
+		protected void OnShowFullVersionRequiredMessage()
 		{
-			if (_showExpiredTrialMessage != null)
-				_showExpiredTrialMessage(this, EventArgs.Empty);
+			if (_showFullVersionRequiredMessage != null)
+				_showFullVersionRequiredMessage(this, EventArgs.Empty);
 		}
 
 		#endregion Event invocators 
@@ -1693,7 +1806,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		{
 			var page = GetSelectedLibraryPanel();
 			if (page != null)
-				page.SearchText = _shapesSearchTextBox.Text;
+				page.SetSearchText(_shapesSearchTextBox.Text);
 		}
 
 		#endregion Krypton Component Events 
@@ -1719,8 +1832,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 			_shapeLibrarySettingsMenuItem.Text = Strings.ShapeLibrarySettingsMenu;
 
-			_sharedShapesTrialExpiredHeaderLabel.Text = Strings.TrialExpiredHeader;
-			_sharedShapesTrialExpiredBodyLabel.Text = Strings.TrialExpiredBody;
 			_shapesNavigatorPrevButtonSpec.ToolTipTitle = Strings.SelectPreviousTabButtonTooltipTitle;
 			_shapesNavigatorPrevButtonSpec.ToolTipBody = Strings.SelectPreviousTabButtonTooltipBody;
 			_shapesNavigatorNextButtonSpec.ToolTipTitle = Strings.SelectNextTabButtonTooltipTitle;
@@ -1826,14 +1937,14 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			return null;
 		}
 
-		private LibraryPanel GetLibraryPanel(KryptonPage page)
+		private ShapeLibraryPane GetLibraryPanel(KryptonPage page)
 		{
 			return page.Controls.Count > 0
-				? page.Controls[0] as LibraryPanel
+				? page.Controls[0] as ShapeLibraryPane
 				: null;
 		}
 
-		private LibraryPanel GetLibraryPanel(IShapeLibrary library)
+		private ShapeLibraryPane GetLibraryPanel(IShapeLibrary library)
 		{
 			KryptonPage page;
 			if (_shapeLibraryPages.TryGetValue(library, out page))
@@ -1842,13 +1953,13 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			return null;
 		}
 
-		private System.Collections.Generic.IEnumerable<LibraryPanel> GetLibraryPanels()
+		private System.Collections.Generic.IEnumerable<ShapeLibraryPane> GetLibraryPanels()
 		{
-			List<LibraryPanel> libraryPanels = new List<LibraryPanel>();
+			List<ShapeLibraryPane> libraryPanels = new List<ShapeLibraryPane>();
 
 			foreach (KeyValuePair<IShapeLibrary, KryptonPage> curShapeLibraryPage in _shapeLibraryPages)
 			{
-				LibraryPanel curLibraryPanel = GetLibraryPanel(curShapeLibraryPage.Value);
+				ShapeLibraryPane curLibraryPanel = GetLibraryPanel(curShapeLibraryPage.Value);
 				if (curLibraryPanel != null)
 					libraryPanels.Add(curLibraryPanel);
 			}
@@ -1856,7 +1967,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			return libraryPanels;
 		}
 
-		private LibraryPanel GetSelectedLibraryPanel()
+		private ShapeLibraryPane GetSelectedLibraryPanel()
 		{
 			KryptonPage page = _shapeLibrariesNavigator.SelectedPage;
 			if (page != null)
@@ -1881,16 +1992,21 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 				_shapeLibrariesNavigator.Pages.Remove(page);
 
-				LibraryPanel panel = GetLibraryPanel(page);
+				ShapeLibraryPane panel = GetLibraryPanel(page);
 				if (panel != null)
 				{
-					panel.ShapeLibrary = null;
-					panel.EnablingAddOrUpdateShape -= new CancelEventHandler(Page_EnablingAddOrUpdateShape);
-					panel.ShapeDataRequested -= new EventHandler<ShapeDataRequestedEventArgs>(Page_ShapeDataRequested);
-					panel.ShapeDragStart -= new EventHandler<ItemEventArgs<DragStartInfo>>(Page_ShapeDragStart);
-					panel.ShapeDoubleClick -= new EventHandler<ItemEventArgs<DragStartInfo>>(Page_ShapeDoubleClick);
-					panel.ShowExpiredTrialMessage -= new EventHandler(Page_ShowExpiredTrialMessage);
+					panel.SetShapeLibrary(null);
+					panel.RemoveCancelRequestedHandler(new CancelEventHandler(Page_EnablingAddOrUpdateShape));
+					panel.RemoveCategoryCancelRequestedHandler(new CancelEventHandler(Page_ShowingAddShapes));
+					panel.RemoveShapeCancelRequestedHandler(new CancelEventHandler(Page_EnablingAddShapeToSlide));
+					panel.RemoveShapeDataRequestedHandler(new EventHandler<ShapeDataRequestedEventArgs>(Page_ShapeDataRequested));
+					panel.RemoveShapesDataRequestedHandler(new EventHandler<ShapesDataRequestedEventArgs>(Page_ShapesDataRequested));
+					panel.RemoveShapeSelectedHandler(new EventHandler<ItemEventArgs<ShapeButton>>(Page_ShapeDragStart));
+					panel.RemoveShapeDoubleClickedHandler(new EventHandler<ItemEventArgs<ShapeButton>>(Page_ShapeDoubleClick));
+					panel.RemoveRefreshedHandler(new EventHandler(Page_ShowFullVersionRequiredMessage));
+					panel.RemoveItemNameRequestedHandler(new EventHandler<ItemRequestedEventArgs<string>>(Page_ItemNameRequested));
 				}
+				_downloadPanels.RemoveAll(downloadPanel => downloadPanel.Parent == page);
 
 				page.Dispose();
 
@@ -1900,6 +2016,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 		private void UpdateCapabilitiesState()
 		{
+			UpdateCapabilitiesStateForDownloadShapes();
 			UpdateCapabilitiesStateForAddShape();
 			UpdateCapabilitiesStateForImportShapes();
 			UpdateCapabilitiesStateForAddUser();
@@ -1922,6 +2039,16 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 
 			if (CanAddShape != oldCanAddShape)
 				OnCanAddShapeChanged();
+		}
+
+		private void UpdateCapabilitiesStateForDownloadShapes()
+		{
+			bool oldCanDownloadShapes = CanDownloadShapes;
+
+			_isCanDownloadShapes = _downloadShapeLibraries != null && _localShapeLibraries != null && _localShapeLibraries.Any();
+
+			if (CanDownloadShapes != oldCanDownloadShapes && CanDownloadShapesChanged != null)
+				CanDownloadShapesChanged(this, EventArgs.Empty);
 		}
 
 		private void UpdateCapabilitiesStateForImportShapes()
@@ -1959,29 +2086,24 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ShapeLibraryTaskPane));
 			this._kryptonContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this._addUserMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this._sharedShapesTabContextMenuSeparator2 = new System.Windows.Forms.ToolStripSeparator();
 			this._removeShapeLibraryMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this._sharedShapesTabContextMenuSeparator = new System.Windows.Forms.ToolStripSeparator();
 			this._shapeLibrarySettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-			this._layoutPanel = new BufferedTableLayoutPanel();
+			this._layoutPanel = new CustomBackgroundControl();
 			this._shapesSearchPanel = new ComponentFactory.Krypton.Toolkit.KryptonPanel();
-			this._shapesSearchTextBox = new SearchTextBox();
+			this._shapesSearchTextBox = new SearchTextBox2();
 			this._shapeLibrariesPanel = new ComponentFactory.Krypton.Toolkit.KryptonPanel();
 			this._shapeLibrariesNavigator = new ComponentFactory.Krypton.Navigator.KryptonNavigator();
 			this._shapesNavigatorPrevButtonSpec = new ComponentFactory.Krypton.Navigator.ButtonSpecNavigator();
 			this._shapesNavigatorNextButtonSpec = new ComponentFactory.Krypton.Navigator.ButtonSpecNavigator();
 			this._shapesNavigatorAddButtonSpec = new ComponentFactory.Krypton.Navigator.ButtonSpecNavigator();
 			this._sharedShapesPage = new ComponentFactory.Krypton.Navigator.KryptonPage();
-			this._sharedShapesPanel = new BufferedTableLayoutPanel();
+			this._sharedShapesPanel = new ScalingTableLayout();
 			this._sharedShapesMessageLabel = new ComponentFactory.Krypton.Toolkit.KryptonWrapLabel();
-			this._sharedLibrariesPanel = new SharedLibrariesPanel();
-			this._sharedShapesControlPanel = new System.Windows.Forms.Panel();
-			this._sharedShapesTrialExpiredBodyLabel = new LabelControl();
-			this._sharedShapesTrialExpiredHeaderLabel = new LabelControl();
-			this._trialExpiredMessagePanel = new TrialNotePanel();
+			this._sharedLibrariesPanel = new ShapeLibraryPanel();
 			this._kryptonContextMenu.SuspendLayout();
 			this._layoutPanel.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this._shapesSearchPanel)).BeginInit();
@@ -1993,7 +2115,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			((System.ComponentModel.ISupportInitialize)(this._sharedShapesPage)).BeginInit();
 			this._sharedShapesPage.SuspendLayout();
 			this._sharedShapesPanel.SuspendLayout();
-			this._sharedShapesControlPanel.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// _kryptonContextMenu
@@ -2047,7 +2168,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			this._layoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
 			this._layoutPanel.Controls.Add(this._shapesSearchPanel, 0, 0);
 			this._layoutPanel.Controls.Add(this._shapeLibrariesPanel, 0, 1);
-			this._layoutPanel.Controls.Add(this._trialExpiredMessagePanel, 0, 2);
 			this._layoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._layoutPanel.GrowStyle = System.Windows.Forms.TableLayoutPanelGrowStyle.FixedSize;
 			this._layoutPanel.Location = new System.Drawing.Point(0, 0);
@@ -2107,12 +2227,12 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 				this._shapesNavigatorNextButtonSpec,
 				this._shapesNavigatorAddButtonSpec});
 			this._shapeLibrariesNavigator.Button.CloseButtonDisplay = ComponentFactory.Krypton.Navigator.ButtonDisplay.Hide;
-			this._shapeLibrariesNavigator.Button.NextButton.Image = ((System.Drawing.Image)(resources.GetObject("_shapeLibrariesNavigator.Button.NextButton.Image")));
-			this._shapeLibrariesNavigator.Button.NextButton.ImageStates.ImageDisabled = ((System.Drawing.Image)(resources.GetObject("_shapeLibrariesNavigator.Button.NextButton.ImageStates.ImageDisabled")));
+			this._shapeLibrariesNavigator.Button.NextButton.Image = ((System.Drawing.Image)(Resources.Resources.NavigatorNext));
+			this._shapeLibrariesNavigator.Button.NextButton.ImageStates.ImageDisabled = ((System.Drawing.Image)(Resources.Resources.NavigatorNext));
 			this._shapeLibrariesNavigator.Button.NextButton.UniqueName = "NavigatorNextButton";
 			this._shapeLibrariesNavigator.Button.NextButtonAction = ComponentFactory.Krypton.Navigator.DirectionButtonAction.SelectPage;
-			this._shapeLibrariesNavigator.Button.PreviousButton.Image = ((System.Drawing.Image)(resources.GetObject("_shapeLibrariesNavigator.Button.PreviousButton.Image")));
-			this._shapeLibrariesNavigator.Button.PreviousButton.ImageStates.ImageDisabled = ((System.Drawing.Image)(resources.GetObject("_shapeLibrariesNavigator.Button.PreviousButton.ImageStates.ImageDisabled")));
+			this._shapeLibrariesNavigator.Button.PreviousButton.Image = ((System.Drawing.Image)(Resources.Resources.NavigatorPrevious));
+			this._shapeLibrariesNavigator.Button.PreviousButton.ImageStates.ImageDisabled = ((System.Drawing.Image)(Resources.Resources.NavigatorPrevious));
 			this._shapeLibrariesNavigator.Button.PreviousButton.UniqueName = "NavigatorPreviousButton";
 			this._shapeLibrariesNavigator.Button.PreviousButtonAction = ComponentFactory.Krypton.Navigator.DirectionButtonAction.SelectPage;
 			this._shapeLibrariesNavigator.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -2145,8 +2265,8 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			// 
 			// _shapesNavigatorPrevButtonSpec
 			// 
-			this._shapesNavigatorPrevButtonSpec.Image = ((System.Drawing.Image)(resources.GetObject("_shapesNavigatorPrevButtonSpec.Image")));
-			this._shapesNavigatorPrevButtonSpec.ImageStates.ImageDisabled = ((System.Drawing.Image)(resources.GetObject("_shapesNavigatorPrevButtonSpec.ImageStates.ImageDisabled")));
+			this._shapesNavigatorPrevButtonSpec.Image = ((System.Drawing.Image)(Resources.Resources.NavigatorPrevious));
+			this._shapesNavigatorPrevButtonSpec.ImageStates.ImageDisabled = ((System.Drawing.Image)(Resources.Resources.NavigatorPrevious));
 			this._shapesNavigatorPrevButtonSpec.ToolTipStyle = ComponentFactory.Krypton.Toolkit.LabelStyle.ToolTip;
 			this._shapesNavigatorPrevButtonSpec.UniqueName = "ShapesNavigatorPrevButtonSpec";
 			this._shapesNavigatorPrevButtonSpec.Visible = false;
@@ -2155,15 +2275,15 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			// _shapesNavigatorNextButtonSpec
 			// 
 			this._shapesNavigatorNextButtonSpec.Enabled = ComponentFactory.Krypton.Toolkit.ButtonEnabled.False;
-			this._shapesNavigatorNextButtonSpec.Image = ((System.Drawing.Image)(resources.GetObject("_shapesNavigatorNextButtonSpec.Image")));
-			this._shapesNavigatorNextButtonSpec.ImageStates.ImageDisabled = ((System.Drawing.Image)(resources.GetObject("_shapesNavigatorNextButtonSpec.ImageStates.ImageDisabled")));
+			this._shapesNavigatorNextButtonSpec.Image = ((System.Drawing.Image)(Resources.Resources.NavigatorNext));
+			this._shapesNavigatorNextButtonSpec.ImageStates.ImageDisabled = ((System.Drawing.Image)(Resources.Resources.NavigatorNext));
 			this._shapesNavigatorNextButtonSpec.ToolTipStyle = ComponentFactory.Krypton.Toolkit.LabelStyle.ToolTip;
 			this._shapesNavigatorNextButtonSpec.UniqueName = "ShapesNavigatorNextButtonSpec";
 			this._shapesNavigatorNextButtonSpec.Click += new System.EventHandler(this.NextButtonSpec_Click);
 			// 
 			// _shapesNavigatorAddButtonSpec
 			// 
-			this._shapesNavigatorAddButtonSpec.Image = ((System.Drawing.Image)(resources.GetObject("_shapesNavigatorAddButtonSpec.Image")));
+			this._shapesNavigatorAddButtonSpec.Image = ((System.Drawing.Image)(Resources.Resources.GetIconAddSmall(1f)));
 			this._shapesNavigatorAddButtonSpec.ToolTipStyle = ComponentFactory.Krypton.Toolkit.LabelStyle.ToolTip;
 			this._shapesNavigatorAddButtonSpec.UniqueName = "ShapesNavigatorAddButtonSpec";
 			this._shapesNavigatorAddButtonSpec.Click += new System.EventHandler(this.LibraryTabCollectionPopup_Click);
@@ -2190,7 +2310,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			this._sharedShapesPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
 			this._sharedShapesPanel.Controls.Add(this._sharedShapesMessageLabel, 0, 0);
 			this._sharedShapesPanel.Controls.Add(this._sharedLibrariesPanel, 0, 1);
-			this._sharedShapesPanel.Controls.Add(this._sharedShapesControlPanel, 0, 2);
 			this._sharedShapesPanel.Dock = System.Windows.Forms.DockStyle.Top;
 			this._sharedShapesPanel.Location = new System.Drawing.Point(0, 0);
 			this._sharedShapesPanel.Name = "_sharedShapesPanel";
@@ -2214,68 +2333,14 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			// 
 			// _sharedLibrariesPanel
 			// 
-			this._sharedLibrariesPanel.AccountManager = null;
 			this._sharedLibrariesPanel.AutoSize = true;
 			this._sharedLibrariesPanel.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 			this._sharedLibrariesPanel.BackColor = System.Drawing.Color.Transparent;
 			this._sharedLibrariesPanel.Dock = System.Windows.Forms.DockStyle.Top;
 			this._sharedLibrariesPanel.Location = new System.Drawing.Point(3, 45);
 			this._sharedLibrariesPanel.Name = "_sharedLibrariesPanel";
-			this._sharedLibrariesPanel.Mode = SharedLibrariesPanel.PanelMode.Default;
-			this._sharedLibrariesPanel.OnlineShapeLibraries = null;
 			this._sharedLibrariesPanel.Size = new System.Drawing.Size(306, 120);
 			this._sharedLibrariesPanel.TabIndex = 0;
-			// 
-			// _sharedShapesControlPanel
-			// 
-			this._sharedShapesControlPanel.AutoSize = true;
-			this._sharedShapesControlPanel.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-			this._sharedShapesControlPanel.Controls.Add(this._sharedShapesTrialExpiredBodyLabel);
-			this._sharedShapesControlPanel.Controls.Add(this._sharedShapesTrialExpiredHeaderLabel);
-			this._sharedShapesControlPanel.Dock = System.Windows.Forms.DockStyle.Top;
-			this._sharedShapesControlPanel.Location = new System.Drawing.Point(3, 171);
-			this._sharedShapesControlPanel.Name = "_sharedShapesControlPanel";
-			this._sharedShapesControlPanel.Padding = new System.Windows.Forms.Padding(3);
-			this._sharedShapesControlPanel.Size = new System.Drawing.Size(306, 70);
-			this._sharedShapesControlPanel.TabIndex = 1;
-			this._sharedShapesControlPanel.Visible = false;
-			// 
-			// _sharedShapesTrialExpiredBodyLabel
-			// 
-			this._sharedShapesTrialExpiredBodyLabel.Dock = System.Windows.Forms.DockStyle.Top;
-			this._sharedShapesTrialExpiredBodyLabel.Font = new System.Drawing.Font("Segoe UI", 9F);
-			this._sharedShapesTrialExpiredBodyLabel.ForeColor = System.Drawing.Color.FromArgb(30, 57, 91);
-			this._sharedShapesTrialExpiredBodyLabel.Location = new System.Drawing.Point(3, 31);
-			this._sharedShapesTrialExpiredBodyLabel.Name = "_sharedShapesTrialExpiredBodyLabel";
-			this._sharedShapesTrialExpiredBodyLabel.Padding = new System.Windows.Forms.Padding(3);
-			this._sharedShapesTrialExpiredBodyLabel.Size = new System.Drawing.Size(300, 36);
-			this._sharedShapesTrialExpiredBodyLabel.Text = "Please order to continue.";
-			// 
-			// _sharedShapesTrialExpiredHeaderLabel
-			// 
-			this._sharedShapesTrialExpiredHeaderLabel.Dock = System.Windows.Forms.DockStyle.Top;
-			this._sharedShapesTrialExpiredHeaderLabel.Font = new System.Drawing.Font("Segoe UI", 13.5F, System.Drawing.FontStyle.Bold);
-			this._sharedShapesTrialExpiredHeaderLabel.ForeColor = System.Drawing.Color.FromArgb(30, 57, 91);
-			this._sharedShapesTrialExpiredHeaderLabel.LabelStyle = ComponentFactory.Krypton.Toolkit.LabelStyle.NormalControl;
-			this._sharedShapesTrialExpiredHeaderLabel.Location = new System.Drawing.Point(3, 3);
-			this._sharedShapesTrialExpiredHeaderLabel.Name = "_sharedShapesTrialExpiredHeaderLabel";
-			this._sharedShapesTrialExpiredHeaderLabel.Padding = new System.Windows.Forms.Padding(0, 3, 0, 0);
-			this._sharedShapesTrialExpiredHeaderLabel.Size = new System.Drawing.Size(300, 28);
-			this._sharedShapesTrialExpiredHeaderLabel.Text = "Trial expired";
-			// 
-			// _trialExpiredMessagePanel
-			// 
-			this._trialExpiredMessagePanel.AutoSize = true;
-			this._trialExpiredMessagePanel.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-			this._trialExpiredMessagePanel.Dock = System.Windows.Forms.DockStyle.Top;
-			this._trialExpiredMessagePanel.LicenseState = AppLicenseState.Trial;
-			this._trialExpiredMessagePanel.Location = new System.Drawing.Point(3, 373);
-			this._trialExpiredMessagePanel.Margin = new System.Windows.Forms.Padding(3, 0, 3, 3);
-			this._trialExpiredMessagePanel.Name = "_trialExpiredMessagePanel";
-			this._trialExpiredMessagePanel.Size = new System.Drawing.Size(314, 24);
-			this._trialExpiredMessagePanel.TabIndex = 9;
-			this._trialExpiredMessagePanel.TrialDaysLeft = 14;
-			this._trialExpiredMessagePanel.OrderLinkClick += new System.EventHandler(this.TrialExpiredMessagePanel_OrderLinkClick);
 			// 
 			// ShapeLibraryTaskPane
 			// 
@@ -2300,7 +2365,6 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane
 			this._sharedShapesPage.PerformLayout();
 			this._sharedShapesPanel.ResumeLayout(false);
 			this._sharedShapesPanel.PerformLayout();
-			this._sharedShapesControlPanel.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}
 

@@ -54,7 +54,15 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls.WebBrowser
             _markdown = new MarkdownSharp.Markdown();
             _markdown.AutoHyperlink = true;
 
-            _protocol = ProtocolFactory.Register("cizmo", new ProtocolFactory.ContentResolver(ProtocolRequestDataHandler));
+            try
+            {
+                _protocol = ProtocolFactory.Register("cizmo", new ProtocolFactory.ContentResolver(ProtocolRequestDataHandler));
+            }
+            catch (DllNotFoundException ex)
+            {
+                // urlmon exists on Windows only; without it the category pages are not shown.
+                Lantevex.QuataTor.Common.Utilities.Logging.Logger.Warn("The cizmo: protocol could not be registered.", ex);
+            }
 
             _messageFilter = new ChildMouseRouter(this);
             Application.AddMessageFilter(_messageFilter);

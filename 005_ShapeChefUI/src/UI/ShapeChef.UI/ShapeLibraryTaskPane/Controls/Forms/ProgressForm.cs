@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Forms;
 using ComponentFactory.Krypton.Toolkit;
-using Lantevex.ShapeChef.Common.Localization;
-using Lantevex.ShapeChef.UI.Resources;
+using Lantevex.QuataTor.Common.Localization;
+using Lantevex.QuataTor.UI.Resources;
 
-namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
+namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
 {
 	public class ProgressForm : Form
 	{
@@ -84,9 +84,9 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
 		private System.ComponentModel.IContainer components = null;
 		private KryptonPanel _pnlMain;
 		private KryptonGroup _grpMain;
-		private TableLayoutPanelEx _tlpMain;
+		private ScalingTableLayout _tlpMain;
 		private System.Windows.Forms.ProgressBar _prog;
-		private LabelEx _lblStatus;
+		private AutoHeightLabel _lblStatus;
 		private KryptonButton _cmdAbort;
 
 		/// <summary>
@@ -112,10 +112,10 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
 		{
 			this._pnlMain = new KryptonPanel();
 			this._grpMain = new KryptonGroup();
-			this._tlpMain = new TableLayoutPanelEx();
+			this._tlpMain = new ScalingTableLayout();
 			this._cmdAbort = new KryptonButton();
 			this._prog = new System.Windows.Forms.ProgressBar();
-			this._lblStatus = new LabelEx();
+			this._lblStatus = new AutoHeightLabel();
 			((System.ComponentModel.ISupportInitialize)(_pnlMain)).BeginInit();
 			this._pnlMain.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(_grpMain)).BeginInit();

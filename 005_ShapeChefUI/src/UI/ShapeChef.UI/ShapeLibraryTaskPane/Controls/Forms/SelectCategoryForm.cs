@@ -4,11 +4,11 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ComponentFactory.Krypton.Toolkit;
-using Lantevex.ShapeChef.Common.Localization;
-using Lantevex.ShapeChef.Common.Model.ShapeLibrary;
-using Lantevex.ShapeChef.Common.Utilities;
+using Lantevex.QuataTor.Common.Localization;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary;
+using Lantevex.QuataTor.Common.Utilities;
 
-namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
+namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
 {
 	public class SelectCategoryForm : Form
 	{
@@ -111,13 +111,13 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
 
 		private System.ComponentModel.IContainer components = null;
 		private KryptonPanel _pnlMain;
-		private TableLayoutPanelEx _tlpOuter;
+		private ScalingTableLayout _tlpOuter;
 		private System.Windows.Forms.FlowLayoutPanel _flpButtons;
 		private KryptonButton _cmdCancel;
 		private KryptonButton _cmdAdd;
 		private KryptonGroup _grpMain;
-		private TableLayoutPanelEx _tlpMain;
-		private LabelEx _lblText;
+		private ScalingTableLayout _tlpMain;
+		private AutoHeightLabel _lblText;
 		private KryptonComboBox _cboCategories;
 
 		/// <summary>
@@ -142,13 +142,13 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
 		private void InitializeComponent()
 		{
 			this._pnlMain = new KryptonPanel();
-			this._tlpOuter = new TableLayoutPanelEx();
+			this._tlpOuter = new ScalingTableLayout();
 			this._flpButtons = new System.Windows.Forms.FlowLayoutPanel();
 			this._cmdCancel = new KryptonButton();
 			this._cmdAdd = new KryptonButton();
 			this._grpMain = new KryptonGroup();
-			this._tlpMain = new TableLayoutPanelEx();
-			this._lblText = new LabelEx();
+			this._tlpMain = new ScalingTableLayout();
+			this._lblText = new AutoHeightLabel();
 			this._cboCategories = new KryptonComboBox();
 			((System.ComponentModel.ISupportInitialize)(this._pnlMain)).BeginInit();
 			this._pnlMain.SuspendLayout();
