@@ -83,12 +83,14 @@ namespace ShapeChef.Tests
         public void TrialLimitsEndAfter180DaysFromInstallation()
         {
             var settings = new SettingsManager();
+            var installed = settings.InstallationDate;
             settings.InstallationDate = DateTime.UtcNow.AddDays(-10);
             Assert.Equal(8, settings.TrialShapesTotal);
             Assert.Equal(4, settings.TrialShapesPerCategory);
             settings.InstallationDate = DateTime.UtcNow.AddDays(-181);
             Assert.Equal(0, settings.TrialShapesTotal);
             Assert.Equal(0, settings.TrialShapesPerCategory);
+            settings.InstallationDate = installed;
         }
 
         [Fact]

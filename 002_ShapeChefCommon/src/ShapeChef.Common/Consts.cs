@@ -65,6 +65,7 @@ namespace Lantevex.QuataTor.Common
         public const string RegOverwriteProofingLanguage = "OverwriteProofingLanguage";
         public const string RegTaskPaneDockPosition = "TaskPaneDockPosition";
         public const string RegTaskPaneHeight = "TaskPaneHeight";
+        public const string RegTaskPaneVisible = "Visible";
         public const string RegTaskPaneWidth = "TaskPaneWidth";
         public const string RegWebApiUrl = "WebApiUrl";
     }

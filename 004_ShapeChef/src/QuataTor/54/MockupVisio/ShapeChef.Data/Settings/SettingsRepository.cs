@@ -334,7 +334,7 @@ namespace Lantevex.QuataTor.Data.Settings
                 {
                     if (key != null)
                     {
-                        result.Visible = Convert.ToBoolean(key.GetValue(Consts.RegDownloadPanelVisible, 1));
+                        result.Visible = Convert.ToBoolean(key.GetValue(Consts.RegTaskPaneVisible, 1));
                         result.Width = Math.Max(Math.Min(Convert.ToInt32(key.GetValue(Consts.RegTaskPaneWidth, 350)), 1500), 50);
                         result.Height = Math.Max(Math.Min(Convert.ToInt32(key.GetValue(Consts.RegTaskPaneHeight, 300)), 1500), 50);
                         result.DockPosition = (TaskPaneDockPosition)key.GetValue(Consts.RegTaskPaneDockPosition, (int)TaskPaneDockPosition.Right);
@@ -361,7 +361,7 @@ namespace Lantevex.QuataTor.Data.Settings
                 {
                     if (key != null)
                     {
-                        key.SetValue(Consts.RegDownloadPanelVisible, Convert.ToInt32(taskPaneSettings.Visible));
+                        key.SetValue(Consts.RegTaskPaneVisible, Convert.ToInt32(taskPaneSettings.Visible));
                         key.SetValue(Consts.RegTaskPaneWidth, taskPaneSettings.Width);
                         key.SetValue(Consts.RegTaskPaneHeight, taskPaneSettings.Height);
                         key.SetValue(Consts.RegTaskPaneDockPosition, (int)taskPaneSettings.DockPosition);

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using AddinExpress.MSO;
+using Lantevex.QuataTor.AddIn;
+using Lantevex.QuataTor.AddIn.TaskPanes;
+using Lantevex.QuataTor.Common;
+using Lantevex.QuataTor.Common.Localization;
+using Microsoft.Win32;
+using PowerPointHost;
+using Xunit;
+
+namespace ShapeChef.Tests
+{
+    /// <summary>The add-in as PowerPoint (the host stand-in) loads it; every test class that starts the host is in this collection.</summary>
+    [CollectionDefinition("Host")]
+    public class HostCollection { }
+
+    [Collection("Host")]
+    public class AddInTests
+    {
+        internal const string ShowShapesId = "adxRibbonToggleButton_ShapeChef_ShowShapes";
+
+        internal static ADXTaskPane.ADXCustomTaskPaneInstance TaskPane(Host host) =>
+            host.Invoke(() => host.Module.TaskPanes[0][host.Application.ActiveWindow]);
+
+        /// <summary>Waits (up to 20 s) until the condition, checked on the host's UI thread, holds.</summary>
+        internal static void WaitFor(Host host, Func<bool> condition)
+        {
+            var end = DateTime.UtcNow.AddSeconds(20);
+            while (!host.Invoke(condition))
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out");
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void StartsOnFreshProfileAndRemembersThePane()
+        {
+            Host host = Host.Start(typeof(AddinModule));
+            try
+            {
+                Assert.Empty(host.Errors.Where(e => !(e is NotImplementedException)));
+                Assert.True(Directory.GetFiles(Consts.LogFileDirectory, "*.log").Any());
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Consts.AppRegistrySubKey))
+                    Assert.NotNull(key);
+
+                var pane = TaskPane(host);
+                var container = (ShapeLibraryTaskPaneContainer)pane.Control;
+                Assert.True(host.Invoke(() => pane.Visible));
+                Assert.True(Directory.Exists(Path.Combine(Consts.LocalShapeLibrariesDirectory, Strings.MyShapeLibraryName)));
+                WaitFor(host, () => container.LocalShapeLibraries.Any());
+                Assert.Equal(new[] { Strings.MyShapeLibraryName }, host.Invoke(() => container.LocalShapeLibraries.Select(l => l.Name).ToArray()));
+
+                host.Invoke(() => pane.Width = 333);
+                Assert.True(host.ClickRibbonControl(ShowShapesId));
+                Assert.False(host.Invoke(() => pane.Visible));
+            }
+            finally
+            {
+                host.Close();
+            }
+
+            host = Host.Start(typeof(AddinModule));
+            try
+            {
+                var pane = TaskPane(host);
+                Assert.False(host.Invoke(() => pane.Visible));
+                Assert.True(host.ClickRibbonControl(ShowShapesId));
+                Assert.True(host.Invoke(() => pane.Visible));
+                Assert.Equal(333, host.Invoke(() => pane.Width));
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+    }
+}
