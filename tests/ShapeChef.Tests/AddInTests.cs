@@ -46,6 +46,8 @@ namespace ShapeChef.Tests
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Consts.AppRegistrySubKey))
                     Assert.NotNull(key);
 
+                Assert.Null(host.FindRibbonControl("adxRibbonButton_ShapeChef_StressTest"));
+                Assert.Null(host.FindRibbonControl("adxRibbonGroup_ShapeChef_Manage"));
                 var pane = TaskPane(host);
                 var container = (ShapeLibraryTaskPaneContainer)pane.Control;
                 Assert.True(host.Invoke(() => pane.Visible));
