@@ -1,7 +1,7 @@
 // Stand-in for Add-in Express (AddinExpress.MSO.2005): the add-in module base class, its events, event args and enums.
 // The host (stubs/PowerPointHost) drives a module through the internal members below the public ones, the way
 // Add-in Express does inside Office: Connect (AddinInitialize), StartupComplete, CreateTaskPanes/DestroyTaskPanes per
-// document window, Disconnect (AddinBeginShutdown, AddinFinalize). Exceptions thrown by the add-in's handlers are
+// document window, ChangeColorScheme (OfficeColorSchemeChanged), Disconnect (AddinBeginShutdown, AddinFinalize). Exceptions thrown by the add-in's handlers are
 // reported through OnError; when not handled there they go to UnhandledError (the host records them).
 using System;
 using System.Collections.ObjectModel;
@@ -77,6 +77,7 @@ namespace AddinExpress.MSO
         private IContainer _container;
         private SynchronizationContext _context;
         private bool _shuttingDown;
+        private OfficeColorScheme _colorScheme = OfficeColorScheme.Office2016White;
 
         public ADXAddinModule()
         {
@@ -94,8 +95,8 @@ namespace AddinExpress.MSO
         public int HostMajorVersion { get; private set; }
         public int HostBitness => IntPtr.Size * 8;
 
-        /// <summary>The stand-in reports the Office 2016 "White" scheme and never changes it.</summary>
-        public OfficeColorScheme OfficeColorScheme => OfficeColorScheme.Office2016White;
+        /// <summary>The stand-in starts with the Office 2016 "White" scheme; the host can change it (ChangeColorScheme).</summary>
+        public OfficeColorScheme OfficeColorScheme => _colorScheme;
 
         public event ADXEvents_EventHandler AddinInitialize;
         public event ADXEvents_EventHandler AddinStartupComplete;
@@ -155,8 +156,15 @@ namespace AddinExpress.MSO
                 appEvents.Connect(this, application as EApplication_Event);
             }
             Guard(() => AddinInitialize?.Invoke(this, EventArgs.Empty));
-            // Office tells a connected add-in its colour scheme (the stand-in has one scheme, told once).
-            Guard(() => OfficeColorSchemeChanged?.Invoke(this, OfficeColorScheme));
+            // Office tells a connected add-in its colour scheme.
+            ChangeColorScheme(_colorScheme);
+        }
+
+        /// <summary>Office's colour scheme is set (File > Account > Office Theme): raises OfficeColorSchemeChanged.</summary>
+        internal void ChangeColorScheme(OfficeColorScheme scheme)
+        {
+            _colorScheme = scheme;
+            Guard(() => OfficeColorSchemeChanged?.Invoke(this, scheme));
         }
 
         internal void StartupComplete() => Guard(() => AddinStartupComplete?.Invoke(this, EventArgs.Empty));

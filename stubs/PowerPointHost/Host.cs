@@ -1,7 +1,7 @@
 // Stand-in for PowerPoint as the program that loads the add-in the way Add-in Express does. Run it as
 // `mono PowerPointHost.exe [path/to/ShapeChef.AddIn.dll]` (by default the dll beside the host), or from a test:
 //   Host host = Host.Start(typeof(AddinModule));        // or Host.Start("path/to/ShapeChef.AddIn.dll")
-//   host.ClickRibbonControl(id); host.Invoke(() => ...); host.Close();
+//   host.ClickRibbonControl(id); host.ChangeColorScheme(scheme); host.Invoke(() => ...); host.Close();
 // Start: the first time in a user profile (no HKCU\Software\Microsoft\Office\PowerPoint\Addins\{ProgId} key) the module
 // type is registered like regasm does (its [ComRegisterFunction] methods, which call ADXAddinModule.ADXRegister and so
 // raise OnRegister). Then the module is created, AddinInitialize and AddinStartupComplete are raised, and a blank
@@ -120,6 +120,9 @@ namespace PowerPointHost
         public T Invoke<T>(Func<T> function) => _uiThread.InvokeRequired ? (T)_uiThread.Invoke(function) : function();
 
         public void Invoke(Action action) => Invoke(() => { action(); return 0; });
+
+        /// <summary>Changes Office's colour scheme as the user does in PowerPoint's options (the add-in is told of it).</summary>
+        public void ChangeColorScheme(OfficeColorScheme scheme) => Invoke(() => Module.ChangeColorScheme(scheme));
 
         /// <summary>Opens a new blank presentation in a new window (its task panes are created and it is activated).</summary>
         public DocumentWindow OpenWindow() => Invoke(() => OpenWindowCore());

@@ -220,10 +220,16 @@ namespace Lantevex.QuataTor.Common.Utilities
         #region Windows and user
 
         /// <summary>
-        /// Opens a URL or document with its default program.
+        /// Opens a URL or document with its default program; on Linux through the desktop's opener (xdg-open), which
+        /// Mono's shell execute finds but does not start.
         /// </summary>
         public static void Execute(string command)
         {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + command + "\"") { UseShellExecute = false }).Dispose();
+                return;
+            }
             Process.Start(command);
         }
 
