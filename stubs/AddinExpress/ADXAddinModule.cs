@@ -2,7 +2,8 @@
 // The host (stubs/PowerPointHost) drives a module through the internal members below the public ones, the way
 // Add-in Express does inside Office: Connect (AddinInitialize), StartupComplete, CreateTaskPanes/DestroyTaskPanes per
 // document window, ChangeColorScheme (OfficeColorSchemeChanged), Disconnect (AddinBeginShutdown, AddinFinalize).
-// Exceptions thrown by the add-in's handlers are reported through OnError; when not handled there they go to UnhandledError (the host records them).
+// Exceptions thrown by the add-in's handlers are reported through OnError; when not handled there they go to
+// UnhandledError (the host records them).
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
