@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Lantevex.QuataTor.AddIn;
+using Lantevex.QuataTor.Common.Localization;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties;
+using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms;
+using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls;
+using PowerPointHost;
+using Xunit;
+
+namespace ShapeChef.Tests
+{
+    /// <summary>Issue 9: organising a local library through the task pane, its menus and keys.</summary>
+    [Collection("Host")]
+    public class OrganiseLibraryTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private static object Get(object o, string field) => o.GetType().GetField(field, Any).GetValue(o);
+
+        private static object Call(object o, string method, params object[] args) => o.GetType().GetMethod(method, Any).Invoke(o, args);
+
+        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        private static ShapeLibraryPane Pane(Host host, string library) => host.Invoke(() =>
+            All((Control)AddInTests.TaskPane(host).Control).OfType<ShapeLibraryPane>().First(p => p.GetShapeLibrary().Name == library));
+
+        /// <summary>Starts the host and loads the default library as its first paint does.</summary>
+        private static CategoryContainer Start(out Host host)
+        {
+            host = Host.Start(typeof(AddinModule));
+            Host h = host;
+            AddInTests.WaitFor(h, () => All((Control)AddInTests.TaskPane(h).Control).OfType<ShapeLibraryPane>().Any());
+            ShapeLibraryPane pane = Pane(h, Strings.MyShapeLibraryName);
+            h.Invoke(() => pane.LoadShapes(true));
+            return h.Invoke(() => pane.GetCategoryContainer());
+        }
+
+        /// <summary>Clicks a menu item like the mouse does (move, press, release over it).</summary>
+        private static void Click(ToolStripItem item)
+        {
+            ToolStrip strip = item.Owner;
+            Point p = new Point(item.Bounds.X + item.Bounds.Width / 2, item.Bounds.Y + item.Bounds.Height / 2);
+            foreach (string m in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+                Call(strip, m, new MouseEventArgs(m == "OnMouseMove" ? MouseButtons.None : MouseButtons.Left, 1, p.X, p.Y, 0));
+        }
+
+        private static ToolStripItem Item(ToolStrip strip, string text) =>
+            strip.Items.Cast<ToolStripItem>().First(i => i.Text.Replace("...", "") == text.Replace("...", ""));
+
+        /// <summary>Runs an action that opens a modal form on the UI thread and hands the form to a driver.</summary>
+        private static void Modal(Host host, Action action, Action<Form> drive)
+        {
+            Task task = Task.Run(() => host.Invoke(action));
+            Form form = null;
+            AddInTests.WaitFor(host, () => (form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal)) != null || task.IsCompleted);
+            Assert.NotNull(form);
+            host.Invoke(() => drive(form));
+            task.Wait();
+        }
+
+        private static bool Key(Control c, Keys keys) => (bool)Call(c, "ProcessDialogKey", keys);
+
+        /// <summary>Types a name into the inline rename box and presses Enter.</summary>
+        private static void Type(CategoryContainer cats, string text)
+        {
+            var box = (Control)Get(cats, "renameTextBox");
+            Assert.True(box.Visible);
+            box.Text = text;
+            var inner = box.Controls[0];
+            var m = Message.Create(inner.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+            if (!inner.PreProcessMessage(ref m))
+                inner.GetType().GetMethod("WndProc", Any).Invoke(inner, new object[] { m });
+        }
+
+        private static IEnumerable<IElement> Elements(IElement e) => e.GetChildren().SelectMany(c => new[] { c }.Concat(Elements(c)));
+
+        private static ShapeButton Button(CategoryContainer cats, string shape) =>
+            Elements(cats).OfType<ShapeButton>().First(b => b.GetShape().Name == shape);
+
+        private static CategoryControl Control(CategoryContainer cats, string category) =>
+            Elements(cats).OfType<CategoryControl>().First(c => c.GetCategory().Name == category);
+
+        /// <summary>Selects an element (a shape button or a category header) and presses a key in the focused pane.</summary>
+        private static bool Press(CategoryContainer cats, IElement element, Keys keys)
+        {
+            cats.Focus();
+            cats.SetSelectedElement(element);
+            return Key(cats, keys);
+        }
+
+        /// <summary>Right-clicks a shape, a category header or the background (null) and clicks an item of the menu that opens.</summary>
+        private static void Menu(CategoryContainer cats, IElement target, string text)
+        {
+            Rectangle r = target != null ? target.GetAbsoluteBounds() : new Rectangle(2, cats.ClientSize.Height - 4, 1, 1);
+            var args = new MouseEventArgs(MouseButtons.Right, 1, r.X + r.Width / 2 + cats.AutoScrollPosition.X, r.Y + r.Height / 2 + cats.AutoScrollPosition.Y, 0);
+            foreach (string m in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+                Call(cats, m, args);
+            ToolStrip strip = new[] { Get(Get(cats, "shapeMenu"), "contextMenu"), Get(Get(cats, "categoryMenu"), "m_rootMenu"), Get(Get(cats, "libraryMenu"), "_menuStrip") }
+                .Cast<ToolStrip>().Single(s => s.Visible);
+            ToolStripItem item = strip.Items.Cast<ToolStripItem>().Concat(strip.Items.OfType<ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()))
+                .First(i => i.Text.TrimEnd('.') == text.TrimEnd('.'));
+            if (item.Owner != strip)
+                Click(strip.Items.OfType<ToolStripMenuItem>().First(i => i.DropDownItems.Contains(item)));
+            Assert.True(item.Visible && item.Enabled, text);
+            Click(item);
+        }
+
+        /// <summary>Clicks a button of a modal form (a message box or a dialog) by its text.</summary>
+        private static void Answer(Form form, string text) =>
+            ((IButtonControl)All(form).First(b => b is IButtonControl && b.Text.Replace("&", "") == text)).PerformClick();
+
+        private static string Tree(IShapeLibrary library)
+        {
+            Func<ICategory, string> tree = null;
+            tree = c => c.Name + "(" + string.Join(",", c.Shapes.Select(s => s.Name).Concat(c.Categories.Select(tree))) + ")";
+            return string.Join(" ", library.Categories.OrderBy(c => c.Name).Select(tree));
+        }
+
+        /// <summary>Empties the default library and fills it through the library's own objects.</summary>
+        private static ICategory Fill(Host host, CategoryContainer cats, string category, params string[] shapes) => host.Invoke(() =>
+        {
+            IShapeLibrary library = cats.GetShapeLibrary();
+            ICategory parent = library.Categories.FirstOrDefault(c => c.Name == category.Split('/')[0]);
+            ICategory target = category.Contains("/") ? parent.AddCategory(category.Split('/')[1]).Execute() : library.AddCategory(category).Execute();
+            foreach (string shape in shapes)
+                target.AddShape(new Bitmap(16, 16), new Bitmap(32, 32), new MemoryStream(Encoding.UTF8.GetBytes(shape)), "pptx", string.Empty, null,
+                    shape.Split(':')[0], shape.Contains(":") ? shape.Split(':')[1] : string.Empty).Execute();
+            cats.PerformLayout();
+            return target;
+        });
+
+        private static void Clear(Host host, CategoryContainer cats) => host.Invoke(() =>
+        {
+            IShapeLibrary library = cats.GetShapeLibrary();
+            foreach (ICategory c in library.Categories.ToList())
+                library.RemoveCategory(c).Execute();
+        });
+
+        /// <summary>Closes PowerPoint and starts it again: the default library is read back from disk.</summary>
+        private static CategoryContainer Restart(ref Host host)
+        {
+            host.Close();
+            return Start(out host);
+        }
+
+        [Fact]
+        public void SearchFiltersShapesByNameTagAndCategory()
+        {
+            CategoryContainer cats = Start(out Host host);
+            try
+            {
+                Clear(host, cats);
+                Fill(host, cats, "Arrows", "Left:west, pointer", "Right");
+                Fill(host, cats, "Arrows/Curved", "Bend");
+                Fill(host, cats, "Boxes", "Square");
+                Control search = host.Invoke(() => All((Control)AddInTests.TaskPane(host).Control).First(c => c.GetType().Name == "SearchTextBox2"));
+                Func<string, string> find = text => host.Invoke(() =>
+                {
+                    search.Text = text;
+                    return string.Join(",", Elements(cats).OfType<ShapeButton>().Where(b => b.IsEffectivelyEnabled()).Select(b => b.GetShape().Name).OrderBy(n => n));
+                });
+                Assert.Equal("Left", find("WEST"));
+                Assert.Equal("Bend", find("curved"));
+                Assert.Equal("Bend,Left,Right", find("arrows"));
+                Assert.Equal("Left", find("arrows point"));
+                Assert.Equal("", find("square arrows"));
+                Assert.Equal("Bend,Left,Right,Square", find(""));
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void ShapesAreRenamedConfiguredAndDeleted()
+        {
+            CategoryContainer cats = Start(out Host host);
+            string icon = Path.Combine(Path.GetTempPath(), "sc-icon.png");
+            using (var bitmap = new Bitmap(40, 40)) { bitmap.SetPixel(1, 1, Color.Red); bitmap.Save(icon); }
+            try
+            {
+                Clear(host, cats);
+                ICategory stars = Fill(host, cats, "Stars", "Star", "Moon", "Comet");
+                // names are shown: F2 and the shape menu rename inline
+                host.Invoke(() => { Press(cats, Button(cats, "Star"), Keys.F2); Type(cats, "Sun"); });
+                host.Invoke(() => { Menu(cats, Button(cats, "Moon"), Strings.RenameShapeMenuItem); Type(cats, "Luna"); });
+                // without names and with 32 px icons, F2 opens the settings dialog, like the shape menu does
+                host.Invoke(() => stars.SetProperty(CategoryProperty.ShowShapeNames, false).Execute());
+                Modal(host, () => Press(cats, Button(cats, "Sun"), Keys.F2), form =>
+                {
+                    var settings = (ShapeSettingsForm)form;
+                    settings.SetName("Sol");
+                    Call(settings, "LoadIcon", icon);
+                    settings.SetTags("hot, bright, hot");
+                    settings.SetExtraValue("Title 1");
+                    Answer(form, Strings.OkButton);
+                });
+                Modal(host, () => Menu(cats, Button(cats, "Luna"), Strings.ShapeSettingsMenuItem), form =>
+                {
+                    ((ShapeSettingsForm)form).SetTags("night");
+                    Answer(form, Strings.OkButton);
+                });
+                Modal(host, () => Press(cats, Button(cats, "Comet"), Keys.Delete), form => Answer(form, "Yes"));
+                Modal(host, () => Menu(cats, Button(cats, "Luna"), Strings.RemoveShapeMenuItem), form => Answer(form, "No"));
+                cats = Restart(ref host);
+                IShapeLibrary library = host.Invoke(() => cats.GetShapeLibrary());
+                Assert.Equal("Stars(Luna,Sol)", Tree(library));
+                IShape sol = library.Categories.Single().Shapes.Single(x => x.Name == "Sol");
+                Assert.Equal(new object[] { "hot;bright", "Title 1", Color.Red.ToArgb(), "night" },
+                    new object[] { sol.Tags, sol.EditShapeName, ((Bitmap)sol.Icon).GetPixel(1, 1).ToArgb(), library.Categories.Single().Shapes.First().Tags });
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+    }
+}
