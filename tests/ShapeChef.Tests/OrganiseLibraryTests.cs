@@ -7,8 +7,10 @@ using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ComponentFactory.Krypton.Navigator;
 using Lantevex.QuataTor.AddIn;
 using Lantevex.QuataTor.Common.Localization;
+using Lantevex.QuataTor.Common.Utilities;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties;
 using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms;
@@ -30,18 +32,28 @@ namespace ShapeChef.Tests
 
         private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
-        private static ShapeLibraryPane Pane(Host host, string library) => host.Invoke(() =>
-            All((Control)AddInTests.TaskPane(host).Control).OfType<ShapeLibraryPane>().First(p => p.GetShapeLibrary().Name == library));
+        private static KryptonNavigator Tabs(Host host) => host.Invoke(() => All((Control)AddInTests.TaskPane(host).Control).OfType<KryptonNavigator>().First());
 
-        /// <summary>Starts the host and loads the default library as its first paint does.</summary>
+        /// <summary>The panes of the library tabs, by library name.</summary>
+        private static ShapeLibraryPane Pane(Host host, string library) => host.Invoke(() =>
+            Tabs(host).Pages.SelectMany(p => p.Controls.OfType<ShapeLibraryPane>()).FirstOrDefault(p => p.GetShapeLibrary().Name == library));
+
+        /// <summary>Starts the host and shows the default library.</summary>
         private static CategoryContainer Start(out Host host)
         {
             host = Host.Start(typeof(AddinModule));
             Host h = host;
-            AddInTests.WaitFor(h, () => All((Control)AddInTests.TaskPane(h).Control).OfType<ShapeLibraryPane>().Any());
-            ShapeLibraryPane pane = Pane(h, Strings.MyShapeLibraryName);
-            h.Invoke(() => pane.LoadShapes(true));
-            return h.Invoke(() => pane.GetCategoryContainer());
+            AddInTests.WaitFor(h, () => Pane(h, Strings.MyShapeLibraryName) != null);
+            return Show(h, Strings.MyShapeLibraryName);
+        }
+
+        /// <summary>Selects the tab of a library; its first paint loads it.</summary>
+        private static CategoryContainer Show(Host host, string library)
+        {
+            ShapeLibraryPane pane = Pane(host, library);
+            host.Invoke(() => { Tabs(host).SelectedPage = (KryptonPage)pane.Parent; pane.LoadShapes(true); });
+            AddInTests.WaitFor(host, () => pane.GetShapeLibrary().IsLoaded);
+            return host.Invoke(() => pane.GetCategoryContainer());
         }
 
         /// <summary>Clicks a menu item like the mouse does (move, press, release over it).</summary>
@@ -107,10 +119,10 @@ namespace ShapeChef.Tests
             ToolStrip strip = new[] { Get(Get(cats, "shapeMenu"), "contextMenu"), Get(Get(cats, "categoryMenu"), "m_rootMenu"), Get(Get(cats, "libraryMenu"), "_menuStrip") }
                 .Cast<ToolStrip>().Single(s => s.Visible);
             ToolStripItem item = strip.Items.Cast<ToolStripItem>().Concat(strip.Items.OfType<ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()))
-                .First(i => i.Text.TrimEnd('.') == text.TrimEnd('.'));
+                .Where(i => i.Text.TrimEnd('.') == text.TrimEnd('.')).OrderBy(i => !i.Available).First();
             if (item.Owner != strip)
-                Click(strip.Items.OfType<ToolStripMenuItem>().First(i => i.DropDownItems.Contains(item)));
-            Assert.True(item.Visible && item.Enabled, text);
+                strip.Items.OfType<ToolStripMenuItem>().First(i => i.DropDownItems.Contains(item)).ShowDropDown();
+            Assert.True(item.Available && item.Enabled, text);
             Click(item);
         }
 
@@ -143,6 +155,7 @@ namespace ShapeChef.Tests
             IShapeLibrary library = cats.GetShapeLibrary();
             foreach (ICategory c in library.Categories.ToList())
                 library.RemoveCategory(c).Execute();
+            cats.PerformLayout();
         });
 
         /// <summary>Closes PowerPoint and starts it again: the default library is read back from disk.</summary>
@@ -218,6 +231,94 @@ namespace ShapeChef.Tests
                 IShape sol = library.Categories.Single().Shapes.Single(x => x.Name == "Sol");
                 Assert.Equal(new object[] { "hot;bright", "Title 1", Color.Red.ToArgb(), "night" },
                     new object[] { sol.Tags, sol.EditShapeName, ((Bitmap)sol.Icon).GetPixel(1, 1).ToArgb(), library.Categories.Single().Shapes.First().Tags });
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void CategoriesAreAddedRenamedConfiguredDeletedAndFolded()
+        {
+            CategoryContainer cats = Start(out Host host);
+            try
+            {
+                Clear(host, cats);
+                Func<string, ToggleButton> header = name => Control(cats, name).GetHeader();
+                host.Invoke(() => { Menu(cats, null, Strings.AddRootCategoryMenu); Type(cats, "Arrows"); });
+                host.Invoke(() => { Menu(cats, header("Arrows"), Strings.AddSubCategoryMenu); Type(cats, "Curved"); });
+                host.Invoke(() => { Menu(cats, header("Arrows"), Strings.AddRootCategoryMenu); Type(cats, "Spare"); });
+                host.Invoke(() => { Press(cats, header("Curved"), Keys.F2); Type(cats, "Bent"); });
+                host.Invoke(() => { Menu(cats, header("Spare"), Strings.RenameCategoryMenu); Type(cats, "Extra"); });
+                Modal(host, () => Menu(cats, header("Arrows"), Strings.CategorySettingsMenu), form =>
+                {
+                    var settings = (CategorySettingsForm)form;
+                    Assert.False(settings.GetShowCategoryFields()); // the extra fields are for public online libraries
+                    settings.SetCategoryName("Pointers");
+                    settings.SetIconSize(ShapeIconSize.Size64);
+                    settings.SetShowShapeNames(false);
+                    settings.SetSortKey("a");
+                    Answer(form, Strings.OkButton);
+                });
+                Modal(host, () => Press(cats, header("Extra"), Keys.Delete), form => Answer(form, "Yes"));
+                Modal(host, () => Menu(cats, header("Bent"), Strings.RemoveCategoryMenu), form => Answer(form, "No"));
+                Func<string> expanded = () => host.Invoke(() => string.Join(",", Elements(cats).OfType<CategoryControl>().Select(c => c.GetCategory().Name + (c.IsHeaderExpanded() ? "+" : "-"))));
+                host.Invoke(() => Menu(cats, header("Bent"), Strings.CollapseAllMenu));
+                Assert.Equal("Pointers-", expanded());
+                host.Invoke(() => Menu(cats, header("Pointers"), Strings.ExpandAllBelowMenu));
+                Assert.Equal("Pointers+,Bent+", expanded());
+                host.Invoke(() => Menu(cats, header("Pointers"), Strings.CollapseAllBelowMenu));
+                Assert.Equal("Pointers+,Bent-", expanded());
+                host.Invoke(() => Menu(cats, header("Pointers"), Strings.ExpandAllMenu));
+                Assert.Equal("Pointers+,Bent+", expanded());
+                cats = Restart(ref host);
+                ICategory pointers = host.Invoke(() => cats.GetShapeLibrary().Categories.Single());
+                Assert.Equal("Pointers(Bent())", Tree(pointers.ShapeLibrary));
+                Assert.Equal(new object[] { ShapeIconSize.Size64, false, "a" }, new object[] { pointers.ShapeIconSize, pointers.ShowShapeNames, pointers.SortKey });
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void ShapesAndCategoriesAreCutCopiedAndPastedWithinAndBetweenLibraries()
+        {
+            CategoryContainer cats = Start(out Host host);
+            try
+            {
+                var container = (Lantevex.QuataTor.AddIn.TaskPanes.ShapeLibraryTaskPaneContainer)AddInTests.TaskPane(host).Control;
+                host.Invoke(() => { if (!container.LocalShapeLibraries.Any(l => l.Name == "Second")) container.LocalShapeLibraries.AddShapeLibrary("Second"); });
+                AddInTests.WaitFor(host, () => Pane(host, "Second") != null);
+                CategoryContainer second = Show(host, "Second");
+                Clear(host, second);
+                Fill(host, second, "C");
+                cats = Show(host, Strings.MyShapeLibraryName);
+                Clear(host, cats);
+                Fill(host, cats, "A", "s1", "s2");
+                Fill(host, cats, "B");
+                var events = new List<string>();
+                foreach (CategoryContainer c in new[] { cats, second })
+                {
+                    c.AddItemPastingHandler((s, e) => events.Add("pasting " + ((INamed)e.Source).Name + ">" + ((INamed)e.Destination).Name));
+                    c.AddItemPastedHandler((s, e) => events.Add("pasted " + ((INamed)e.Source).Name + ">" + ((INamed)e.Destination).Name));
+                }
+                Func<string, ToggleButton> header = name => Control(cats, name).GetHeader();
+                // within a library: keys and menus
+                host.Invoke(() => { Press(cats, Button(cats, "s1"), Keys.Control | Keys.C); Press(cats, header("B"), Keys.Control | Keys.V); });
+                host.Invoke(() => { Menu(cats, Button(cats, "s2"), Strings.CutShapeMenu); Menu(cats, header("B"), Strings.PasteShapeMenu); });
+                host.Invoke(() => { Menu(cats, header("A"), Strings.CopyCategoryMenu); Menu(cats, header("B"), Strings.PasteCategoryMenu); });
+                host.Invoke(() => { Press(cats, header("A"), Keys.Control | Keys.Insert); Menu(cats, null, Strings.PasteCategoryMenu); });
+                // between libraries: cut in one, paste in the other
+                host.Invoke(() => Press(cats, header("B"), Keys.Shift | Keys.Delete));
+                second = Show(host, "Second");
+                host.Invoke(() => Press(second, Control(second, "C").GetHeader(), Keys.Shift | Keys.Insert));
+                Assert.Equal(new[] { "pasting s1>B", "pasted s1>B", "pasting s2>B", "pasted s2>B", "pasted A>B", "pasting A>My shapes", "pasted A>My shapes", "pasted B>C" }, events);
+                cats = Restart(ref host);
+                Assert.Equal("A(s1) A 2(s1)", Tree(host.Invoke(() => cats.GetShapeLibrary())));
+                Assert.Equal("C(B(s1,s2,A(s1)))", Tree(Show(host, "Second").GetShapeLibrary()));
             }
             finally
             {

@@ -781,7 +781,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Base
 						throw new RequestAbortedException();
 					activeRequest = removeRequest;
 				}
-				EventHandler<ProgressEventArgs> removeProgress = (__, e) => request.OnProgress(0.98f + (e.Progress * 0.02f));
+				EventHandler<ProgressEventArgs> removeProgress = (__, e) => request.OnProgress(0.98 + (e.Progress * 0.02));
 				removeRequest.Progress += removeProgress;
 				removeRequest.Execute();
 
