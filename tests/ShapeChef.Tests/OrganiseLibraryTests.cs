@@ -13,6 +13,7 @@ using Lantevex.QuataTor.Common.Localization;
 using Lantevex.QuataTor.Common.Utilities;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties;
+using Lantevex.QuataTor.UI.Licensing;
 using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms;
 using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls;
 using PowerPointHost;
@@ -126,6 +127,15 @@ namespace ShapeChef.Tests
             Click(item);
         }
 
+        /// <summary>Right-clicks the tab of a library (it is selected, its menu opens) and clicks an item of the menu.</summary>
+        private static void TabMenu(Host host, string library, string text)
+        {
+            var page = (KryptonPage)Pane(host, library).Parent;
+            Tabs(host).SelectedPage = page;
+            page.ContextMenuStrip.Show(Tabs(host), Point.Empty);
+            Click(page.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Available && i.Text == text));
+        }
+
         /// <summary>Clicks a button of a modal form (a message box or a dialog) by its text.</summary>
         private static void Answer(Form form, string text) =>
             ((IButtonControl)All(form).First(b => b is IButtonControl && b.Text.Replace("&", "") == text)).PerformClick();
@@ -229,6 +239,7 @@ namespace ShapeChef.Tests
                 IShapeLibrary library = host.Invoke(() => cats.GetShapeLibrary());
                 Assert.Equal("Stars(Luna,Sol)", Tree(library));
                 IShape sol = library.Categories.Single().Shapes.Single(x => x.Name == "Sol");
+                AddInTests.WaitFor(host, () => sol.Icon != null); // icons are read lazily
                 Assert.Equal(new object[] { "hot;bright", "Title 1", Color.Red.ToArgb(), "night" },
                     new object[] { sol.Tags, sol.EditShapeName, ((Bitmap)sol.Icon).GetPixel(1, 1).ToArgb(), library.Categories.Single().Shapes.First().Tags });
             }
@@ -319,6 +330,79 @@ namespace ShapeChef.Tests
                 cats = Restart(ref host);
                 Assert.Equal("A(s1) A 2(s1)", Tree(host.Invoke(() => cats.GetShapeLibrary())));
                 Assert.Equal("C(B(s1,s2,A(s1)))", Tree(Show(host, "Second").GetShapeLibrary()));
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void ReadOnlyLibrariesAndCategoriesOfOtherClientsRefuseChanges()
+        {
+            CategoryContainer cats = Start(out Host host);
+            IShapeLibrary library = host.Invoke(() => cats.GetShapeLibrary());
+            try
+            {
+                Clear(host, cats);
+                var locked = (LocalCategory)Fill(host, cats, "Locked", "Key");
+                Fill(host, cats, "Locked/Inner", "Pin");
+                // in the trial, categories last changed by another client are blocked: the full version is asked for
+                host.Invoke(() => locked.SetLastModifiedBy("another client"));
+                Modal(host, () => Press(cats, Button(cats, "Key"), Keys.F2), form => { Assert.IsType<TrialNoteForm>(form); form.Close(); });
+                Modal(host, () => Press(cats, Control(cats, "Inner").GetHeader(), Keys.Delete), form => { Assert.IsType<TrialNoteForm>(form); form.Close(); });
+                // a read-only library says so
+                host.Invoke(() => library.SetProperty(ShapeLibraryProperty.AccessRights, ShapeLibraryAccessRights.Read).Execute());
+                Modal(host, () => Press(cats, Button(cats, "Pin"), Keys.Delete), form =>
+                {
+                    Assert.Equal(Strings.RemoveShapeFailureReadOnly, Get(form, "msgbox_text"));
+                    Answer(form, "OK");
+                });
+                Modal(host, () => Press(cats, Control(cats, "Locked").GetHeader(), Keys.F2), form =>
+                {
+                    Assert.Equal(Strings.RenameCategoryFailureReadOnly, Get(form, "msgbox_text"));
+                    Answer(form, "OK");
+                });
+                Assert.Equal("Locked(Key,Inner(Pin))", Tree(library));
+            }
+            finally
+            {
+                host.Invoke(() => library.SetProperty(ShapeLibraryProperty.AccessRights, ShapeLibraryAccessRights.Admin).Execute());
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void LibrariesAreRenamedAndRemovedFromTheirTabsAndTheDefaultOneComesBack()
+        {
+            CategoryContainer cats = Start(out Host host);
+            try
+            {
+                var container = (Lantevex.QuataTor.AddIn.TaskPanes.ShapeLibraryTaskPaneContainer)AddInTests.TaskPane(host).Control;
+                host.Invoke(() => { if (!container.LocalShapeLibraries.Any(l => l.Name == "Second")) container.LocalShapeLibraries.AddShapeLibrary("Second"); });
+                AddInTests.WaitFor(host, () => Pane(host, "Second") != null);
+                Modal(host, () => TabMenu(host, "Second", Strings.ShapeLibrarySettingsMenu), form =>
+                {
+                    var settings = (ShapeLibrarySettingsDialog)form;
+                    Assert.Equal(new[] { "Second", Strings.AccessRightsAdmin }, new[] { settings.GetName(), ((Control)Get(settings, "_accessRightsTextBox")).Text });
+                    settings.SetName("Third");
+                    Answer(form, Strings.OkButton);
+                });
+                AddInTests.WaitFor(host, () => Tabs(host).Pages.Any(p => p.Text == "Third"));
+                cats = Restart(ref host);
+                Modal(host, () => TabMenu(host, "Third", Strings.RemoveShapeLibraryMenu), form => Answer(form, "No"));
+                foreach (string library in new[] { "Third", Strings.MyShapeLibraryName })
+                    Modal(host, () => TabMenu(host, library, Strings.RemoveShapeLibraryMenu), form =>
+                    {
+                        Assert.Equal(string.Format(Strings.RemoveShapeLibraryConfirmation, library), Get(form, "msgbox_text"));
+                        Answer(form, "Yes");
+                    });
+                AddInTests.WaitFor(host, () => Pane(host, Strings.MyShapeLibraryName) == null && Pane(host, "Third") == null);
+                Assert.Empty(Directory.GetDirectories(Lantevex.QuataTor.Common.Consts.LocalShapeLibrariesDirectory));
+                // with no library left, the next start makes the default one again
+                cats = Restart(ref host);
+                Assert.Equal(Strings.MyShapeLibraryName, host.Invoke(() => Tabs(host).Pages.Single(p => p.Controls.OfType<ShapeLibraryPane>().Any()).Text));
+                Assert.Equal(new[] { Strings.MyShapeLibraryName }, Directory.GetDirectories(Lantevex.QuataTor.Common.Consts.LocalShapeLibrariesDirectory).Select(Path.GetFileName));
             }
             finally
             {

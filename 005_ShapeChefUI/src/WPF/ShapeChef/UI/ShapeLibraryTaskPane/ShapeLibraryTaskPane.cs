@@ -1148,8 +1148,8 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 				downloadMoreShapesPanel.Controls.Add(downloadMoreShapesLink);
 				shapeLibraryPage.Controls.Add(downloadMoreShapesPanel);
 			}
-			else
-				shapeLibraryPage.ContextMenuStrip = _kryptonContextMenu;
+
+			shapeLibraryPage.ContextMenuStrip = _kryptonContextMenu; // the tab menu: remove, settings (and add user)
 
 			int index = 0;
 			object localLock = _localShapeLibraries != null ? _localShapeLibraries.SyncRoot : new object();
@@ -1479,14 +1479,14 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 
 		private void EditShapeLibrarySettings(ShapeLibraryPane page)
 		{
-			IOnlineShapeLibrary library = page.GetShapeLibrary() as IOnlineShapeLibrary;
+			IShapeLibrary library = page.GetShapeLibrary();
 			if (library == null)
 				return;
 
 			using (ShapeLibrarySettingsDialog dlg = new ShapeLibrarySettingsDialog())
 			{
 				dlg.SetName(library.Name);
-				dlg.SetId(library.Id);
+				dlg.SetId(library is IOnlineShapeLibrary ? ((IOnlineShapeLibrary)library).Id : string.Empty);
 				dlg.SetAccessRights(library.AccessRights);
 
 				if (dlg.ShowDialog(this) == DialogResult.OK)

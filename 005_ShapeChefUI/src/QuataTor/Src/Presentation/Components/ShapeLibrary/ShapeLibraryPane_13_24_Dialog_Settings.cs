@@ -63,7 +63,7 @@ internal sealed class ShapeLibrarySettingsDialog : AutoScalableForm
         _rights = value;
         _accessRightsTextBox.Text = AccessRightsFormatter.GetAccessRightsText(_rights);
         SuspendLayout();
-        _nameTextBox.ReadOnly = _isWeb || _rights != ShapeLibraryAccessRights.ReadWrite;
+        _nameTextBox.ReadOnly = _isWeb || _rights != ShapeLibraryAccessRights.Admin;
         _shapeLibraryManagerLink.Visible = !_nameTextBox.ReadOnly;
         ResumeLayout(true);
     }
@@ -129,7 +129,7 @@ internal sealed class ShapeLibrarySettingsDialog : AutoScalableForm
         }
 
         _isWeb = value;
-        _nameTextBox.ReadOnly = _isWeb || _rights != ShapeLibraryAccessRights.ReadWrite;
+        _nameTextBox.ReadOnly = _isWeb || _rights != ShapeLibraryAccessRights.Admin;
     }
 
     #region Overrides
