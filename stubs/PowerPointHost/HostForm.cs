@@ -114,6 +114,19 @@ namespace PowerPointHost
             Window.Activate();
         }
 
+        // PowerPoint's window is no Windows Forms form: an add-in's modal dialog disables it natively and leaves the Enabled
+        // state of the task pane's controls alone, as on Windows. Mono's ShowDialog also clears Enabled of every open form,
+        // which would hide what a task pane lays out meanwhile; that is undone here (Mono's modal loop still disables the window).
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            if (!Enabled)
+            {
+                Enabled = true;
+                return;
+            }
+            base.OnEnabledChanged(e);
+        }
+
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);

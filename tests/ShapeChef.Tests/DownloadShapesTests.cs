@@ -1,0 +1,171 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Lantevex.QuataTor.AddIn;
+using Lantevex.QuataTor.AddIn.TaskPanes;
+using Lantevex.QuataTor.Common;
+using Lantevex.QuataTor.Common.Model.Account;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary;
+using Lantevex.QuataTor.Core.ShapeLibrary;
+using Lantevex.QuataTor.Data.ShapeLibrary.Local;
+using Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls;
+using Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls.WebBrowser;
+using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls;
+using Microsoft.Win32;
+using PowerPointHost;
+using Xunit;
+using DownloadForm = Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.ShapeLibraryDownloadForm;
+
+namespace ShapeChef.Tests
+{
+    /// <summary>The server stand-in with a catalogue of two categories (Arrows, Stars; two shapes each), the add-in pointed at it.</summary>
+    public sealed class CatalogueServer : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "sc-catalogue-" + Guid.NewGuid().ToString("N"));
+        private readonly Stubs.ShapeLibraryServer server;
+
+        public CatalogueServer()
+        {
+            server = new Stubs.ShapeLibraryServer(Path.Combine(dir, "server"));
+            string url = server.Start();
+            var factory = new ShapeLibraryCollectionFactory(new SynchronizationContext(), 8, 4, new AccountCredentials(), "client", true, true);
+            var local = factory.CreateLocalShapeLibraryCollection(Path.Combine(dir, "source"), "client", dir, dir);
+            local.Load();
+            var source = local.AddShapeLibrary("Source");
+            var icon = new Bitmap(24, 24);
+            using (Graphics g = Graphics.FromImage(icon)) g.Clear(Color.Red);
+            var png = new MemoryStream();
+            icon.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            using (var web = new WebClient { BaseAddress = url })
+            {
+                Func<string, string, byte[], string> send = (path, type, body) =>
+                {
+                    web.Headers["Content-Type"] = type;
+                    if (path != "accounts") web.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("cat@example.com:pw"));
+                    return Encoding.UTF8.GetString(web.UploadData(path, body));
+                };
+                send("accounts", "application/json", Encoding.UTF8.GetBytes("{\"EmailAddress\":\"cat@example.com\",\"Name\":\"Cat\",\"Password\":\"pw\"}"));
+                send("shapelibraries", "application/json", Encoding.UTF8.GetBytes("{\"Id\":\"" + Consts.QuataTorShapesFileName + "\",\"Name\":\"Catalogue\",\"IsPublic\":true}"));
+                foreach (string name in new[] { "Arrows", "Stars" })
+                {
+                    ICategory category = source.AddCategory(name).Execute();
+                    foreach (string shape in new[] { " one", " two" })
+                        category.AddShape(new Bitmap(16, 16), new Bitmap(32, 32), new MemoryStream(Encoding.UTF8.GetBytes(name + shape)),
+                            "pptx", string.Empty, PointF.Empty, name + shape, "tag").Execute();
+                    // The client imports a catalogue archive with no password: it is the program's category archive, exported from a library archive without one.
+                    string file = Path.Combine(dir, name + ".zip");
+                    ((LocalCategory)category).GetArchive().CopyTo(new ShapeLibraryArchive(Path.Combine(dir, "plain", "package.cfg"), null, false, "sccat")).Export(file);
+                    var body = new MemoryStream();
+                    Action<string, byte[]> part = (field, data) =>
+                    {
+                        byte[] head = Encoding.UTF8.GetBytes("--b0undary\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + field + "\"\r\n\r\n");
+                        body.Write(head, 0, head.Length);
+                        body.Write(data, 0, data.Length);
+                        body.Write(new byte[] { 13, 10 }, 0, 2);
+                    };
+                    part("content", Encoding.UTF8.GetBytes("{\"Name\":\"" + name + "\",\"Description\":\"All the " + name + "\",\"Tags\":\"pointy, " + name + "\",\"IsPublic\":true}"));
+                    part("Icon", png.ToArray());
+                    part("Screenshot", png.ToArray());
+                    part("Archive", File.ReadAllBytes(file));
+                    body.Write(Encoding.UTF8.GetBytes("--b0undary--\r\n"), 0, 14);
+                    send("shapelibraries/" + Consts.QuataTorShapesFileName + "/categories", "multipart/form-data; boundary=b0undary", body.ToArray());
+                }
+            }
+            local.Dispose();
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Consts.AppRegistrySubKey))
+                key.SetValue(Consts.RegWebApiUrl, url);
+            // the catalogue cached by an earlier test class came from another server
+            if (Directory.Exists(Consts.DownloadShapeLibrariesDirectory)) Directory.Delete(Consts.DownloadShapeLibrariesDirectory, true);
+        }
+
+        public void Dispose()
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Consts.AppRegistrySubKey))
+                key.DeleteValue(Consts.RegWebApiUrl, false);
+            server.Stop();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>Ribbon "Download shapes": the download form lists the server's catalogue and downloads a category into the local library.</summary>
+    [Collection("Host")]
+    public class DownloadShapesTests : IClassFixture<CatalogueServer>
+    {
+        internal const string DownloadShapesId = "adxRibbonButton_ShapeChef_DownloadShapes";
+
+        private static T Find<T>(Host host, Form form, string name) where T : Control => (T)host.Invoke(() => form.Controls.Find(name, true)[0]);
+
+        /// <summary>Clicks the ribbon button (the form is modal, so the click is posted) and returns the form once it lists the catalogue.</summary>
+        private static DownloadForm OpenDownloadForm(Host host)
+        {
+            host.Invoke(() => host.MainForm.BeginInvoke(new Action(() => Assert.True(host.ClickRibbonControl(DownloadShapesId)))));
+            DownloadForm form = null;
+            AddInTests.WaitFor(host, () => (form = Application.OpenForms.OfType<DownloadForm>().FirstOrDefault(f => f.Visible)) != null);
+            var list = Find<ShapeLibraryListView>(host, form, "myShapeLibraryList");
+            AddInTests.WaitFor(host, () => list.SelectFirstVisibleCategory() && list.SelectedCategory.Icon != null);
+            return form;
+        }
+
+        /// <summary>Follows the details page's download link (/requestdownload.xml) as the browser reports it.</summary>
+        private static void ClickDownloadLink(Host host, Form form)
+        {
+            var browser = Find<CategoryWebBrowser>(host, form, "myBrowser");
+            MethodInfo navigating = typeof(WebBrowser).GetMethod("OnNavigating", BindingFlags.NonPublic | BindingFlags.Instance);
+            var link = new WebBrowserNavigatingEventArgs(new Uri("cizmo://download/requestdownload.xml"), string.Empty);
+            host.Invoke(() => form.BeginInvoke(new Action(() => navigating.Invoke(browser, new object[] { link }))));
+        }
+
+        private static void WaitForDownloaded(Host host, Form form)
+        {
+            var show = Find<Button>(host, form, "myShowButton");
+            AddInTests.WaitFor(host, () => show.Visible);
+        }
+
+        private static IShapeLibrary LocalLibrary(Host host)
+        {
+            var container = (ShapeLibraryTaskPaneContainer)AddInTests.TaskPane(host).Control;
+            AddInTests.WaitFor(host, () => container.LocalShapeLibraries.Any() && container.CanDownloadShapes);
+            return host.Invoke(() => container.LocalShapeLibraries.First());
+        }
+
+        [Fact]
+        public void DownloadsACatalogueCategoryIntoTheLocalLibrary()
+        {
+            Host host = Host.Start(typeof(AddinModule));
+            try
+            {
+                IShapeLibrary library = LocalLibrary(host);
+                DownloadForm form = OpenDownloadForm(host);
+                var list = Find<ShapeLibraryListView>(host, form, "myShapeLibraryList");
+                host.Invoke(() => Find<Control>(host, form, "mySearchBox").Text = "arr");
+                AddInTests.WaitFor(host, () => list.SelectFirstVisibleCategory() && list.SelectedCategory.Name == "Arrows");
+                AddInTests.WaitFor(host, () => Find<CategoryWebBrowser>(host, form, "myBrowser").GetCategory() == list.SelectedCategory);
+
+                ClickDownloadLink(host, form);
+                WaitForDownloaded(host, form);
+                host.Invoke(() => Find<Button>(host, form, "myShowButton").PerformClick());
+                AddInTests.WaitFor(host, () => !form.Visible);
+
+                ICategory arrows = host.Invoke(() => library.Categories.Single(c => c.Name == "Arrows"));
+                Assert.Equal(new[] { "Arrows one", "Arrows two" }, host.Invoke(() => arrows.Shapes.Select(s => s.Name).OrderBy(n => n).ToArray()));
+                using (var reader = new StreamReader(arrows.Shapes.First(s => s.Name == "Arrows two").Data)) Assert.Equal("Arrows two", reader.ReadToEnd());
+                // the task pane selects the downloaded category
+                var pane = host.Invoke(() => AllControls((Control)AddInTests.TaskPane(host).Control).OfType<ShapeLibraryPane>().First());
+                Assert.Same(arrows, host.Invoke(() => ((CategoryControl)pane.GetCategoryContainer().GetSelectedElement().GetParent()).GetCategory()));
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> AllControls(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(AllControls).Concat(new[] { c });
+    }
+}
