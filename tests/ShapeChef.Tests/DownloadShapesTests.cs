@@ -89,6 +89,7 @@ namespace ShapeChef.Tests
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Consts.AppRegistrySubKey))
                 key.DeleteValue(Consts.RegWebApiUrl, false);
             server.Stop();
+            if (Directory.Exists(Consts.DownloadShapeLibrariesDirectory)) Directory.Delete(Consts.DownloadShapeLibrariesDirectory, true);
             try { Directory.Delete(dir, true); } catch (IOException) { }
         }
     }
@@ -158,6 +159,49 @@ namespace ShapeChef.Tests
                 // the task pane selects the downloaded category
                 var pane = host.Invoke(() => AllControls((Control)AddInTests.TaskPane(host).Control).OfType<ShapeLibraryPane>().First());
                 Assert.Same(arrows, host.Invoke(() => ((CategoryControl)pane.GetCategoryContainer().GetSelectedElement().GetParent()).GetCategory()));
+                host.Invoke(() => library.RemoveCategory(arrows).Execute()); // the trial counts the shapes of every test
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void OverwriteQuestionCancelsKeepsBothOrReplaces()
+        {
+            Host host = Host.Start(typeof(AddinModule));
+            try
+            {
+                IShapeLibrary library = LocalLibrary(host);
+                ICategory mine = host.Invoke(() => library.AddCategory("Stars").Execute());
+                DownloadForm form = OpenDownloadForm(host);
+                var list = Find<ShapeLibraryListView>(host, form, "myShapeLibraryList");
+                host.Invoke(() => Find<Control>(host, form, "mySearchBox").Text = "star");
+                AddInTests.WaitFor(host, () => list.SelectFirstVisibleCategory() && list.SelectedCategory.Name == "Stars");
+                Func<string> stars = () => string.Join(" ", host.Invoke(() => library.Categories.Where(c => c.Name.StartsWith("Stars"))
+                    .Select(c => c.Name + ":" + c.Shapes.Count()).OrderBy(n => n).ToArray()));
+                // Cancel downloads nothing, No keeps both under a new name, Yes replaces the category of that name
+                var expected = new System.Collections.Generic.Dictionary<DialogResult, string>
+                    { { DialogResult.Cancel, "Stars:0" }, { DialogResult.No, "Stars 2:2 Stars:0" }, { DialogResult.Yes, "Stars 2:2 Stars:2" } };
+                foreach (var answer in expected.Keys)
+                {
+                    ClickDownloadLink(host, form);
+                    Form question = null;
+                    AddInTests.WaitFor(host, () => (question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Text == Consts.AppName)) != null);
+                    host.Invoke(() => question.DialogResult = answer);
+                    if (answer != DialogResult.Cancel)
+                    {
+                        WaitForDownloaded(host, form);
+                        host.Invoke(() => Find<Button>(host, form, "myContinueBrowsingButton").PerformClick());
+                    }
+                    AddInTests.WaitFor(host, () => !question.Visible);
+                    Assert.Equal(expected[answer], stars());
+                }
+                Assert.DoesNotContain(mine, host.Invoke(() => library.Categories.ToArray()));
+                host.Invoke(() => Find<Button>(host, form, "myCloseButton").PerformClick());
+                foreach (ICategory star in host.Invoke(() => library.Categories.Where(c => c.Name.StartsWith("Stars")).ToArray()))
+                    host.Invoke(() => library.RemoveCategory(star).Execute());
             }
             finally
             {
