@@ -44,11 +44,11 @@ namespace ShapeChef.Tests
             icon.Save(png, System.Drawing.Imaging.ImageFormat.Png);
             using (var web = new WebClient { BaseAddress = url })
             {
-                Func<string, string, byte[], string> send = (path, type, body) =>
+                Action<string, string, byte[]> send = (path, type, body) =>
                 {
                     web.Headers["Content-Type"] = type;
                     if (path != "accounts") web.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("cat@example.com:pw"));
-                    return Encoding.UTF8.GetString(web.UploadData(path, body));
+                    web.UploadData(path, body);
                 };
                 send("accounts", "application/json", Encoding.UTF8.GetBytes("{\"EmailAddress\":\"cat@example.com\",\"Name\":\"Cat\",\"Password\":\"pw\"}"));
                 send("shapelibraries", "application/json", Encoding.UTF8.GetBytes("{\"Id\":\"" + Consts.QuataTorShapesFileName + "\",\"Name\":\"Catalogue\",\"IsPublic\":true}"));
