@@ -51,8 +51,8 @@ namespace ShapeChef.Tests
                 var pane = TaskPane(host);
                 var container = (ShapeLibraryTaskPaneContainer)pane.Control;
                 Assert.True(host.Invoke(() => pane.Visible));
-                Assert.True(Directory.Exists(Path.Combine(Consts.LocalShapeLibrariesDirectory, Strings.MyShapeLibraryName)));
                 WaitFor(host, () => container.LocalShapeLibraries.Any());
+                Assert.True(Directory.Exists(Path.Combine(Consts.LocalShapeLibrariesDirectory, Strings.MyShapeLibraryName)));
                 Assert.Equal(new[] { Strings.MyShapeLibraryName }, host.Invoke(() => container.LocalShapeLibraries.Select(l => l.Name).ToArray()));
 
                 host.Invoke(() => pane.Width = 333);
