@@ -58,7 +58,9 @@ namespace AddinExpress.MSO
             Type type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(LoadableTypes)
                 .FirstOrDefault(t => typeof(Control).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(a => a.Value == ControlProgID))
                 ?? throw new COMException($"The task pane control '{ControlProgID}' is not registered (no loaded Control class has this ProgId).");
-            ADXCustomTaskPaneInstance instance = new ADXCustomTaskPaneInstance(this, window, (Control)Activator.CreateInstance(type));
+            Control control = (Control)Activator.CreateInstance(type);
+            control.CreateControl(); // like the ActiveX control in Office's pane, it has its window before the pane events are raised
+            ADXCustomTaskPaneInstance instance = new ADXCustomTaskPaneInstance(this, window, control);
             Instances.Add(instance);
             return instance;
         }

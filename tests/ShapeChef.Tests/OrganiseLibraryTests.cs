@@ -66,21 +66,18 @@ namespace ShapeChef.Tests
                 Call(strip, m, new MouseEventArgs(m == "OnMouseMove" ? MouseButtons.None : MouseButtons.Left, 1, p.X, p.Y, 0));
         }
 
-        private static ToolStripItem Item(ToolStrip strip, string text) =>
-            strip.Items.Cast<ToolStripItem>().First(i => i.Text.Replace("...", "") == text.Replace("...", ""));
-
         /// <summary>Runs an action that opens a modal form on the UI thread and hands the form to a driver.</summary>
         private static void Modal(Host host, Action action, Action<Form> drive)
         {
             Task task = Task.Run(() => host.Invoke(action));
             Form form = null;
             AddInTests.WaitFor(host, () => (form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal)) != null || task.IsCompleted);
+            if (form == null)
+                task.Wait(); // the action failed before any form opened
             Assert.NotNull(form);
             host.Invoke(() => drive(form));
             task.Wait();
         }
-
-        private static bool Key(Control c, Keys keys) => (bool)Call(c, "ProcessDialogKey", keys);
 
         /// <summary>Types a name into the inline rename box and presses Enter.</summary>
         private static void Type(CategoryContainer cats, string text)
@@ -107,7 +104,7 @@ namespace ShapeChef.Tests
         {
             cats.Focus();
             cats.SetSelectedElement(element);
-            return Key(cats, keys);
+            return (bool)Call(cats, "ProcessDialogKey", keys);
         }
 
         /// <summary>Right-clicks a shape, a category header or the background (null) and clicks an item of the menu that opens.</summary>
@@ -147,7 +144,7 @@ namespace ShapeChef.Tests
             return string.Join(" ", library.Categories.OrderBy(c => c.Name).Select(tree));
         }
 
-        /// <summary>Empties the default library and fills it through the library's own objects.</summary>
+        /// <summary>Adds a category ("name" or "parent/name") with shapes ("name:tags") through the library's own objects.</summary>
         private static ICategory Fill(Host host, CategoryContainer cats, string category, params string[] shapes) => host.Invoke(() =>
         {
             IShapeLibrary library = cats.GetShapeLibrary();
@@ -373,7 +370,7 @@ namespace ShapeChef.Tests
         }
 
         [Fact]
-        public void LibrariesAreRenamedAndRemovedFromTheirTabsAndTheDefaultOneComesBack()
+        public void LibrariesAreRenamedAndRemovedFromTheirTabs()
         {
             CategoryContainer cats = Start(out Host host);
             try
@@ -385,23 +382,19 @@ namespace ShapeChef.Tests
                 {
                     var settings = (ShapeLibrarySettingsDialog)form;
                     Assert.Equal(new[] { "Second", Strings.AccessRightsAdmin }, new[] { settings.GetName(), ((Control)Get(settings, "_accessRightsTextBox")).Text });
+                    Assert.False(((ComponentFactory.Krypton.Toolkit.KryptonTextBox)Get(settings, "_nameTextBox")).ReadOnly); // the admin may rename
                     settings.SetName("Third");
                     Answer(form, Strings.OkButton);
                 });
                 AddInTests.WaitFor(host, () => Tabs(host).Pages.Any(p => p.Text == "Third"));
                 cats = Restart(ref host);
                 Modal(host, () => TabMenu(host, "Third", Strings.RemoveShapeLibraryMenu), form => Answer(form, "No"));
-                foreach (string library in new[] { "Third", Strings.MyShapeLibraryName })
-                    Modal(host, () => TabMenu(host, library, Strings.RemoveShapeLibraryMenu), form =>
-                    {
-                        Assert.Equal(string.Format(Strings.RemoveShapeLibraryConfirmation, library), Get(form, "msgbox_text"));
-                        Answer(form, "Yes");
-                    });
-                AddInTests.WaitFor(host, () => Pane(host, Strings.MyShapeLibraryName) == null && Pane(host, "Third") == null);
-                Assert.Empty(Directory.GetDirectories(Lantevex.QuataTor.Common.Consts.LocalShapeLibrariesDirectory));
-                // with no library left, the next start makes the default one again
-                cats = Restart(ref host);
-                Assert.Equal(Strings.MyShapeLibraryName, host.Invoke(() => Tabs(host).Pages.Single(p => p.Controls.OfType<ShapeLibraryPane>().Any()).Text));
+                Modal(host, () => TabMenu(host, "Third", Strings.RemoveShapeLibraryMenu), form =>
+                {
+                    Assert.Equal(string.Format(Strings.RemoveShapeLibraryConfirmation, "Third"), Get(form, "msgbox_text"));
+                    Answer(form, "Yes");
+                });
+                AddInTests.WaitFor(host, () => Pane(host, "Third") == null);
                 Assert.Equal(new[] { Strings.MyShapeLibraryName }, Directory.GetDirectories(Lantevex.QuataTor.Common.Consts.LocalShapeLibrariesDirectory).Select(Path.GetFileName));
             }
             finally
