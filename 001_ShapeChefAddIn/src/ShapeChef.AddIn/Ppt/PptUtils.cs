@@ -1530,6 +1530,7 @@ namespace Lantevex.QuataTor.AddIn.Ppt
                                         // Nothing to account for here.
                                         break;
                                     case PasteMode.MouseMiddle:
+                                    case PasteMode.Center:
                                         topleft.X -= out_shape.Width / 2;
                                         topleft.Y -= out_shape.Height / 2;
                                         break;
