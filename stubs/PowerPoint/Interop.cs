@@ -127,6 +127,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         void SaveAs(string FileName);
         void SaveCopyAs(string FileName);
         void Close();
+        // Hidden member that the add-in calls late-bound (InvokeMember "addundo") to name the undo entry of its paste.
+        void addundo(string Text);
     }
 
     public interface PageSetup

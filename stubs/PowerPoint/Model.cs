@@ -174,6 +174,11 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void SaveCopyAs(string FileName) => ShapeXml.Save(this, FileName);
 
+        /// <summary>The undo entries named through addundo, the last one last.</summary>
+        internal readonly List<string> UndoEntries = new List<string>();
+
+        public void addundo(string Text) => UndoEntries.Add(Text);
+
         public void Close() => App.Close(this);
     }
 
