@@ -58,7 +58,10 @@ namespace AddinExpress.MSO
             Type type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(LoadableTypes)
                 .FirstOrDefault(t => typeof(Control).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(a => a.Value == ControlProgID))
                 ?? throw new COMException($"The task pane control '{ControlProgID}' is not registered (no loaded Control class has this ProgId).");
-            ADXCustomTaskPaneInstance instance = new ADXCustomTaskPaneInstance(this, window, (Control)Activator.CreateInstance(type));
+            Control control = (Control)Activator.CreateInstance(type);
+            // Office sites the control in its task pane window at once: it has its window handles before the add-in's events.
+            control.CreateControl();
+            ADXCustomTaskPaneInstance instance = new ADXCustomTaskPaneInstance(this, window, control);
             Instances.Add(instance);
             return instance;
         }
