@@ -58,7 +58,12 @@ namespace AddinExpress.MSO
             Type type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(LoadableTypes)
                 .FirstOrDefault(t => typeof(Control).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(a => a.Value == ControlProgID))
                 ?? throw new COMException($"The task pane control '{ControlProgID}' is not registered (no loaded Control class has this ProgId).");
-            ADXCustomTaskPaneInstance instance = new ADXCustomTaskPaneInstance(this, window, (Control)Activator.CreateInstance(type));
+            Control control = (Control)Activator.CreateInstance(type);
+            // Office sites the control in the pane's window when it creates the pane, before AfterCreate and BeforeShow.
+            // Its window is made here too: on Mono a control whose window is still being made tells other threads that
+            // no Invoke is required, so handlers the add-in connects in BeforeShow would build controls on worker threads.
+            control.CreateControl();
+            ADXCustomTaskPaneInstance instance = new ADXCustomTaskPaneInstance(this, window, control);
             Instances.Add(instance);
             return instance;
         }

@@ -188,8 +188,9 @@ namespace ShapeChef.Tests
                 {
                     ClickDownloadLink(host, form);
                     Form question = null;
-                    AddInTests.WaitFor(host, () => (question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Text == Consts.AppName)) != null);
-                    host.Invoke(() => question.DialogResult = answer);
+                    AddInTests.WaitFor(host, () => (question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && f.Text == Consts.AppName)) != null);
+                    // answered from the question's own message loop (Mono resets DialogResult while the dialog starts)
+                    host.Invoke(() => question.BeginInvoke(new Action(() => question.DialogResult = answer)));
                     if (answer != DialogResult.Cancel)
                     {
                         WaitForDownloaded(host, form);
