@@ -46,6 +46,8 @@ namespace ShapeChef.Stubs
         HttpListener listener;
 
         public int Port { get; private set; }
+        /// <summary>Users a library may have (its admin included); one more gives MaxUsersReached.</summary>
+        public int MaxUsersPerLibrary { get; set; } = 10;
         public string BaseUrl => "http://127.0.0.1:" + Port + "/";
 
         public ShapeLibraryServer(string dataDir)
@@ -74,10 +76,11 @@ namespace ShapeChef.Stubs
 
         public static int Main(string[] args)
         {
-            int port = 5123; string data = "shapelibrary-data";
+            int port = 5123, maxUsers = 10; string data = "shapelibrary-data";
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--port") port = int.Parse(args[++i]); else if (args[i] == "--data") data = args[++i];
-            var server = new ShapeLibraryServer(data);
+                else if (args[i] == "--max-users") maxUsers = int.Parse(args[++i]);
+            var server = new ShapeLibraryServer(data) { MaxUsersPerLibrary = maxUsers };
             Console.WriteLine("listening on " + server.Start(port));
             var done = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
@@ -289,6 +292,9 @@ namespace ShapeChef.Stubs
             bool remove = rights == "" || rights.Equals("None", StringComparison.OrdinalIgnoreCase);
             rights = remove ? null : Rights.FirstOrDefault(r => r.Equals(rights, StringComparison.OrdinalIgnoreCase))
                 ?? throw new ApiError(400, "InvalidRequestBody", "Unknown access rights '" + rights + "'.");
+            if (old != null && !remove) throw new ApiError(409, "UserExistsAlready", "This user is already a member of the shape library.");
+            if (old == null && !remove && lib.Users.Count >= MaxUsersPerLibrary)
+                throw new ApiError(402, "MaxUsersReached", "The maximum number of users for this shape library has been reached.");
             if (old?.AccessRights == "Admin" && rights != "Admin" && lib.Users.Values.Count(u => u.AccessRights == "Admin") == 1)
                 throw new ApiError(402, "CannotDeleteLastAdmin", "The last admin of a shape library cannot be removed.");
             if (remove) lib.Users.Remove(key);

@@ -6,6 +6,6 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online
         RootCategories = 1,
         All = 2,
         // names Core uses
-        Default = All, Images = All, Categories = RootCategories, Revision = None, Validate = None
+        Default = All, Images = All, Categories = RootCategories, Revision = All, Validate = None
     }
 }

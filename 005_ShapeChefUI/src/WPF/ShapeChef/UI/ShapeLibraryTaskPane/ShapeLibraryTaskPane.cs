@@ -74,6 +74,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 		private ButtonSpecNavigator _shapesNavigatorAddButtonSpec;
 		private ContextMenuStrip _kryptonContextMenu;
 		private ToolStripMenuItem _removeShapeLibraryMenuItem;
+		private ToolStripMenuItem _removeShapeLibraryCompletelyMenuItem;
 		private ToolStripSeparator _sharedShapesTabContextMenuSeparator;
 		private ToolStripMenuItem _shapeLibrarySettingsMenuItem;
 		private CustomBackgroundControl _layoutPanel;
@@ -1339,6 +1340,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 			IOnlineShapeLibrary library = _currentShapeLibrary.Value as IOnlineShapeLibrary;
 			_addUserMenuItem.Visible = library != null && library.AccessRights == ShapeLibraryAccessRights.Admin;
 			_sharedShapesTabContextMenuSeparator2.Visible = library != null && library.AccessRights == ShapeLibraryAccessRights.Admin;
+			_removeShapeLibraryCompletelyMenuItem.Visible = library != null && library.AccessRights == ShapeLibraryAccessRights.Admin;
 		}
 
 		private void LibraryTabCollectionPopup_Click(object sender, EventArgs e)
@@ -1354,6 +1356,20 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 		private void PerformDeleteMenuClick(object sender, EventArgs e)
 		{
 			RemoveSelectedShapeLibrary();
+		}
+
+		private void PerformDeleteCompletelyMenuClick(object sender, EventArgs e)
+		{
+			IShapeLibrary lib = GetSelectedShapeLibrary();
+			if (lib is IOnlineShapeLibrary && _onlineShapeLibraries != null
+				&& Dialogs.ShowQuestionMessageBox(this, string.Format(Strings.RemoveShapeLibraryCompletelyConfirmation, lib.Name), MessageBoxButtons.YesNo) == DialogResult.Yes)
+			{
+				_onlineShapeLibraries.RemoveShapeLibraryCompletely(lib).ExecuteAsync(r => { }, ex =>
+				{
+					Logger.Error(Strings.RemoveShapeLibraryFailure, ex);
+					ControlUtils.ExecuteThreadSafeAsync(this, () => Dialogs.ShowErrorMessageBox(this, ex, Strings.RemoveShapeLibraryFailure));
+				});
+			}
 		}
 
 		private void PerformConfigureMenuClick(object sender, EventArgs e)
@@ -1829,6 +1845,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 			_addUserMenuItem.Text = Strings.AddUserMenu;
 
 			_removeShapeLibraryMenuItem.Text = Strings.RemoveShapeLibraryMenu;
+			_removeShapeLibraryCompletelyMenuItem.Text = Strings.RemoveShapeLibraryCompletelyMenu;
 
 			_shapeLibrarySettingsMenuItem.Text = Strings.ShapeLibrarySettingsMenu;
 
@@ -2090,6 +2107,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 			this._addUserMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this._sharedShapesTabContextMenuSeparator2 = new System.Windows.Forms.ToolStripSeparator();
 			this._removeShapeLibraryMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this._removeShapeLibraryCompletelyMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this._sharedShapesTabContextMenuSeparator = new System.Windows.Forms.ToolStripSeparator();
 			this._shapeLibrarySettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this._layoutPanel = new CustomBackgroundControl();
@@ -2124,6 +2142,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 				this._addUserMenuItem,
 				this._sharedShapesTabContextMenuSeparator2,
 				this._removeShapeLibraryMenuItem,
+				this._removeShapeLibraryCompletelyMenuItem,
 				this._sharedShapesTabContextMenuSeparator,
 				this._shapeLibrarySettingsMenuItem});
 			this._kryptonContextMenu.Name = "_kryptonContextMenu";
@@ -2148,6 +2167,13 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane
 			this._removeShapeLibraryMenuItem.Size = new System.Drawing.Size(155, 22);
 			this._removeShapeLibraryMenuItem.Text = "Remove";
 			this._removeShapeLibraryMenuItem.Click += new System.EventHandler(this.PerformDeleteMenuClick);
+			// 
+			// _removeShapeLibraryCompletelyMenuItem
+			// 
+			this._removeShapeLibraryCompletelyMenuItem.Name = "_removeShapeLibraryCompletelyMenuItem";
+			this._removeShapeLibraryCompletelyMenuItem.Size = new System.Drawing.Size(155, 22);
+			this._removeShapeLibraryCompletelyMenuItem.Text = "Delete for All Users";
+			this._removeShapeLibraryCompletelyMenuItem.Click += new System.EventHandler(this.PerformDeleteCompletelyMenuClick);
 			// 
 			// _sharedShapesTabContextMenuSeparator
 			// 
