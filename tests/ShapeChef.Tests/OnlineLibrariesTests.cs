@@ -34,13 +34,15 @@ namespace ShapeChef.Tests
     {
         const string AddShapeLibraryId = "adxRibbonButton_ShapeChef_AddShapeLibrary1", AddUserId = "adxRibbonButton_ShapeChef_AddShape3", AccountId = "adxRibbonButton_ShapeChef_Account";
         const string Ann = "ann@example.org", Pwd = "secret1";
-        readonly ShapeLibraryServer server = new ShapeLibraryServer(TempDir());
+        readonly string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        readonly ShapeLibraryServer server;
         readonly List<IOnlineShapeLibraryCollection> clients = new List<IOnlineShapeLibraryCollection>();
         readonly Host host;
         readonly ShapeLibraryTaskPaneContainer container;
 
         public OnlineLibrariesTests()
         {
+            server = new ShapeLibraryServer(Path.Combine(temp, "server"));
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Consts.AppRegistrySubKey))
                 key.SetValue(Consts.RegWebApiUrl, server.Start());
             host = Host.Start(typeof(AddinModule));
@@ -57,8 +59,8 @@ namespace ShapeChef.Tests
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Consts.AppRegistrySubKey))
                 key.DeleteValue(Consts.RegWebApiUrl, false);
             File.Delete(Consts.AccountConfigFileName);
-            if (Directory.Exists(Consts.OnlineShapeLibrariesDirectory))
-                Directory.Delete(Consts.OnlineShapeLibrariesDirectory, true);
+            foreach (string dir in new[] { Consts.OnlineShapeLibrariesDirectory, temp }.Where(Directory.Exists))
+                Directory.Delete(dir, true);
         }
 
         /// <summary>Waits (up to 20 s) on the test thread: the library's own state is locked while its update reports to the UI thread.</summary>
@@ -67,8 +69,6 @@ namespace ShapeChef.Tests
             for (var end = DateTime.UtcNow.AddSeconds(20); !condition(); Thread.Sleep(50))
                 Assert.True(DateTime.UtcNow < end, "timed out");
         }
-
-        static string TempDir() => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 
         Form WaitForm(Func<Form, bool> match)
         {
@@ -115,7 +115,7 @@ namespace ShapeChef.Tests
         IOnlineShapeLibraryCollection Client(string email, string password)
         {
             var factory = host.Invoke(() => new ShapeLibraryCollectionFactory(SynchronizationContext.Current, 8, 4, new AccountCredentials(email, password), "other", true, true));
-            var client = factory.CreateOnlineShapeLibraryCollection(TempDir());
+            var client = factory.CreateOnlineShapeLibraryCollection(Path.Combine(temp, "client" + clients.Count));
             client.Load();
             clients.Add(client);
             return client;
@@ -179,7 +179,7 @@ namespace ShapeChef.Tests
             host.Invoke(() => Find<RadioButton>(dlg, "_yourGlobalOptionRadioButton").PerformClick());
             Click(dlg, "_createAccountCreateShapeLibraryButton");
             Assert.Equal(string.Format(Strings.CreateShapeLibrarySuccess, Ann), Message());
-            Poll(() => container.OnlineShapeLibraries.Count() == 3);
+            Poll(() => container.OnlineShapeLibraries.Count() == 3 && container.OnlineShapeLibraries.Cast<IOnlineShapeLibrary>().All(l => l.LastUpdated > DateTime.MinValue));
         }
 
         [Fact]
@@ -232,6 +232,9 @@ namespace ShapeChef.Tests
             ICategory sub = root.AddCategory("Small").Execute();
             IShape shape = sub.AddShape(new Bitmap(8, 8), new Bitmap(16, 16), new MemoryStream(new byte[] { 1, 2, 3 }), "fmt", "", null, "Box", "").Execute();
             shape.SetProperty(ShapeProperty.Name, "Square").Execute();
+            sub.SetProperty(CategoryProperty.Name, "Tiny").Execute();
+            sub.RemoveShape(sub.AddShape(new Bitmap(8, 8), new Bitmap(16, 16), new MemoryStream(new byte[] { 5 }), "fmt", "", null, "Tmp", "").Execute()).Execute();
+            root.RemoveCategory(root.AddCategory("Gone").Execute()).Execute();
             root.SetProperties(new Dictionary<CategoryProperty, object> { { CategoryProperty.Name, "Crates" }, { CategoryProperty.Icon, new Bitmap(4, 4) } }).Execute();
             ICategory local = container.LocalShapeLibraries.First().AddCategory("Local").Execute();
             local.AddShape(new Bitmap(8, 8), new Bitmap(16, 16), new MemoryStream(new byte[] { 7 }), "fmt", "", null, "Star", "").Execute().CopyTo(root).Execute();
@@ -241,8 +244,10 @@ namespace ShapeChef.Tests
             ICategory otherRoot = other.Categories.Single();
             Assert.Equal("Crates", otherRoot.Name);
             Assert.Equal(new[] { "Star" }, otherRoot.Shapes.Select(s => s.Name));
+            Assert.Equal("Tiny", otherRoot.Categories.Single().Name);
             IShape otherShape = otherRoot.Categories.Single().Shapes.Single();
             Assert.Equal("Square", otherShape.Name);
+            Poll(() => otherShape.Icon != null && otherRoot.Icon != null);
             Assert.Equal(new byte[] { 1, 2, 3 }, ((MemoryStream)otherShape.GetProperty<Stream>(ShapeProperty.Data).Execute()).ToArray());
 
             otherRoot.Categories.Single().AddShape(new Bitmap(8, 8), new Bitmap(16, 16), new MemoryStream(new byte[] { 4 }), "fmt", "", null, "Disc", "").Execute();
