@@ -511,7 +511,23 @@ internal class LocalShapeLibrary : ShapeLibraryBase {
     /// <param name="stream">File stream.</param>
     /// <returns>IRequest object.</returns>
     private IRequest<ICategory> AddShapes(Stream stream, bool copyFiles) {
+        // Export writes the native category archive (with its sub-tree) under the .pmst name: read it as one, with the local libraries' password
+        if (IsCategoryArchive(stream)) {
+            return ImportShapesFile(stream, Lantevex.QuataTor.Core.Properties.Strings.Default.ShapesSubdirectory, null, copyFiles);
+        }
         return AddShapes(() => new PmstFileReader(stream), copyFiles);
+    }
+
+    private static bool IsCategoryArchive(Stream stream) {
+        try {
+            using (var zip = Ionic.Zip.ZipFile.Read(stream)) {
+                return zip.ContainsEntry("Category.xml");
+            }
+        } catch (Ionic.Zip.ZipException) {
+            return false;
+        } finally {
+            stream.Seek(0, SeekOrigin.Begin);
+        }
     }
 
     private IRequest<ICategory> AddShapes(Func<IImportReader> readerFactory, bool copyFiles) {

@@ -32,11 +32,16 @@ namespace ShapeChef.Tests
     {
         private const string ImportShapesId = "adxRibbonButton_ShapeChef_AddShapeLibrary2";
         private const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "sc-import-" + Guid.NewGuid().ToString("N"));
+        // one folder for every test, emptied and kept: Mono's file dialog opens in the last folder used and refuses one that is gone
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "sc-import");
 
         public ImportExportTests() => Directory.CreateDirectory(dir);
 
-        public void Dispose() => Directory.Delete(dir, true);
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+            Directory.CreateDirectory(dir);
+        }
 
         private static IEnumerable<Control> All(Control control) => new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(All));
 
@@ -226,7 +231,7 @@ namespace ShapeChef.Tests
         }
 
         [Fact]
-        public void ExportWritesTheCategoryAndItsSubTree() => Run((host, shown) =>
+        public void ExportedCategoryImportsBack() => Run((host, shown) =>
         {
             Import(host, new[] { Pmst("arrows.pmst", "Arrows") });
             host.Invoke(() => shown.GetShapeLibrary().Categories.Last(c => c.Name == "Arrows").AddCategory("Curved").Execute());
@@ -254,6 +259,11 @@ namespace ShapeChef.Tests
             Assert.Equal("Arrows", written.LoadCategoryConfig().Name);
             Assert.Equal("Cloud", written.GetShapes().Single().LoadShapeConfig().Name);
             Assert.Equal("Curved", written.GetSubCategories().Single().LoadCategoryConfig().Name);
+
+            // and "Import shapes" reads it back as a second Arrows with its shape and sub-category
+            Import(host, new[] { exported });
+            Assert.Equal(new[] { "Arrows=Cloud:Curved", "Arrows 2=Cloud:Curved" }, host.Invoke(() => shown.GetShapeLibrary().Categories.Where(c => c.Name.StartsWith("Arrows"))
+                .Select(c => c.Name + "=" + string.Join(",", c.Shapes.Select(s => s.Name)) + ":" + string.Join(",", c.Categories.Select(s => s.Name))).ToArray()));
         });
     }
 }
