@@ -518,6 +518,11 @@ internal class LocalShapeLibrary : ShapeLibraryBase {
         return AddShapes(() => new PmstFileReader(stream), copyFiles);
     }
 
+    /// <summary>
+    /// Checks whether a stream holds a native category archive (Category.xml at its root).
+    /// </summary>
+    /// <param name="stream">File stream.</param>
+    /// <returns>True for a category archive; otherwise, false.</returns>
     private static bool IsCategoryArchive(Stream stream) {
         try {
             using (var zip = Ionic.Zip.ZipFile.Read(stream)) {
