@@ -76,10 +76,11 @@ namespace ShapeChef.Tests
             ((Button)form.AcceptButton).PerformClick();
         };
 
-        /// <summary>Clicks the ribbon's Import shapes and picks the files in the file dialog, then answers the further dialogs.</summary>
-        private static void Import(Host host, string[] files, params Action<Form>[] then)
+        /// <summary>Clicks the ribbon's Import shapes and picks the files in the file dialog, then answers the further dialogs.
+        /// The files are written once the dialog shows: Mono's dialog makes thumbnails of listed images on a thread that fails when the dialog closes first.</summary>
+        private static void Import(Host host, Func<string[]> files, params Action<Form>[] then)
         {
-            Task dialogs = Answer(host, null, new[] { Choose(files) }.Concat(then).ToArray());
+            Task dialogs = Answer(host, null, new Action<Form>[] { form => Choose(files())(form) }.Concat(then).ToArray());
             Assert.True(host.ClickRibbonControl(ImportShapesId));
             dialogs.Wait();
         }
@@ -187,7 +188,7 @@ namespace ShapeChef.Tests
             archive.Close();
             string[] before = Categories(host, shown);
 
-            Import(host, new[] { Pmst("clouds.pmst", "Weather"), sbsx, File("a.png", Png()), File("b.jpg", Png()), archive.ArchiveFileName });
+            Import(host, () => new[] { Pmst("clouds.pmst", "Weather"), sbsx, File("a.png", Png()), File("b.jpg", Png()), archive.ArchiveFileName });
 
             Assert.Equal(new[] { "Boxes:Box", "Imported shapes:a,b", "Story:Hero", "Weather:Cloud" }, Categories(host, shown).Except(before).OrderBy(n => n));
             Assert.Equal(new[] { "person,big" }, host.Invoke(() => shown.GetShapeLibrary().Categories.Single(c => c.Name == "Story").Shapes.Select(s => s.Tags).ToArray()));
@@ -198,7 +199,7 @@ namespace ShapeChef.Tests
         {
             string[] before = Categories(host, shown);
             string caption = null;
-            Import(host, new[] { File("broken.pmst", "no zip") }, box => { caption = box.Text; box.Close(); });
+            Import(host, () => new[] { File("broken.pmst", "no zip") }, box => { caption = box.Text; box.Close(); });
             Assert.Equal(Consts.AppName, caption);
             Assert.Equal(before, Categories(host, shown));
             string log = string.Concat(Directory.GetFiles(Consts.LogFileDirectory, "*.log").Select(f => { using (var r = new StreamReader(new FileStream(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) return r.ReadToEnd(); }));
@@ -208,9 +209,8 @@ namespace ShapeChef.Tests
         [Fact]
         public void AbortInTheProgressFormStopsTheImport() => Run((host, shown) =>
         {
-            string[] images = Enumerable.Range(0, 40).Select(i => File("img" + i + ".png", Png(400))).ToArray();
             Task abort = Answer(host, f => f is ProgressForm, form => typeof(Control).GetMethod("OnClick", Hidden).Invoke(All(form).Single(c => c.Text == Strings.AbortButton), new object[] { EventArgs.Empty }));
-            Import(host, images);
+            Import(host, () => Enumerable.Range(0, 40).Select(i => File("img" + i + ".png", Png(400))).ToArray());
             abort.Wait();
             Assert.InRange(host.Invoke(() => shown.GetShapeLibrary().Categories.Last(c => c.Name == Strings.ImportShapesDefaultCategoryName).ShapeCount), 1, 39);
         });
@@ -233,7 +233,7 @@ namespace ShapeChef.Tests
         [Fact]
         public void ExportedCategoryImportsBack() => Run((host, shown) =>
         {
-            Import(host, new[] { Pmst("arrows.pmst", "Arrows") });
+            Import(host, () => new[] { Pmst("arrows.pmst", "Arrows") });
             host.Invoke(() => shown.GetShapeLibrary().Categories.Last(c => c.Name == "Arrows").AddCategory("Curved").Execute());
             string exported = Path.Combine(dir, "exported.pmst");
             Task dialog = Answer(host, null, Choose(exported));
@@ -261,7 +261,7 @@ namespace ShapeChef.Tests
             Assert.Equal("Curved", written.GetSubCategories().Single().LoadCategoryConfig().Name);
 
             // and "Import shapes" reads it back as a second Arrows with its shape and sub-category
-            Import(host, new[] { exported });
+            Import(host, () => new[] { exported });
             Assert.Equal(new[] { "Arrows=Cloud:Curved", "Arrows 2=Cloud:Curved" }, host.Invoke(() => shown.GetShapeLibrary().Categories.Where(c => c.Name.StartsWith("Arrows"))
                 .Select(c => c.Name + "=" + string.Join(",", c.Shapes.Select(s => s.Name)) + ":" + string.Join(",", c.Categories.Select(s => s.Name))).ToArray()));
         });
