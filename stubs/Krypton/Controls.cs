@@ -474,6 +474,16 @@ namespace ComponentFactory.Krypton.Toolkit
             }
         }
 
+        // An AutoSize group takes its panel's contents and its border (the panel fills it, which the layout of its parent skips).
+        public override Size GetPreferredSize(Size proposedSize) => Panel.GetPreferredSize(proposedSize - Padding.Size) + Padding.Size;
+
+        // The panel fills the group even while the group's layout is suspended, as Krypton lays it out itself.
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            Panel.Bounds = DisplayRectangle;
+        }
+
         public void BeginInit() { }
         public void EndInit() { }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using AddinExpress.MSO;
 using Lantevex.QuataTor.AddIn;
 using Lantevex.QuataTor.AddIn.TaskPanes;
@@ -34,6 +36,24 @@ namespace ShapeChef.Tests
                 System.Threading.Thread.Sleep(50);
             }
         }
+
+        /// <summary>
+        /// Fails when a shown dialog is smaller than its MinimumSize, or a visible control of it reaches out of its parent
+        /// (its layout left the control outside what the user sees).
+        /// </summary>
+        internal static Form AssertLaidOut(Host host, Form form)
+        {
+            host.Invoke(() =>
+            {
+                Assert.True(form.Width >= form.MinimumSize.Width && form.Height >= form.MinimumSize.Height, $"{form.Name} is {form.Size}, below {form.MinimumSize}");
+                foreach (Control parent in All(form))
+                    foreach (Control c in parent.Controls.Cast<Control>().Where(c => c.Visible))
+                        Assert.True(c.Right <= parent.ClientSize.Width && c.Bottom <= parent.ClientSize.Height, $"{form.Name}: {c.Name} {c.Bounds} outside {parent.Name} {parent.ClientSize}");
+            });
+            return form;
+        }
+
+        private static IEnumerable<Control> All(Control control) => new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(All));
 
         [Fact]
         public void StartsOnFreshProfileAndRemembersThePane()

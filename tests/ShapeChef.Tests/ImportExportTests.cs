@@ -56,6 +56,7 @@ namespace ShapeChef.Tests
                     Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && (match?.Invoke(f) ?? f.Modal));
                     if (form != null)
                     {
+                        AddInTests.AssertLaidOut(host, form);
                         answer(form);
                     }
                     return form != null;

@@ -27,7 +27,7 @@ namespace ShapeChef.Tests
         {
             Form form = null;
             AddInTests.WaitFor(host, () => (form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f))) != null);
-            return form;
+            return AddInTests.AssertLaidOut(host, form);
         }
 
         /// <summary>Waits until the modal form has closed and its caller's dialog takes input again.</summary>

@@ -74,7 +74,7 @@ namespace ShapeChef.Tests
         {
             Form form = null;
             AddInTests.WaitFor(host, () => (form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f))) != null);
-            return form;
+            return AddInTests.AssertLaidOut(host, form);
         }
 
         /// <summary>Clicks a ribbon button without waiting for the dialog it opens.</summary>

@@ -75,6 +75,7 @@ namespace ShapeChef.Tests
             if (form == null)
                 task.Wait(); // the action failed before any form opened
             Assert.NotNull(form);
+            AddInTests.AssertLaidOut(host, form);
             host.Invoke(() => drive(form));
             task.Wait();
         }

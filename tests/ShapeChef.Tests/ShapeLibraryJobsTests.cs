@@ -77,6 +77,7 @@ namespace ShapeChef.Tests
         {
             T form = null;
             AddInTests.WaitFor(host, () => (form = System.Windows.Forms.Application.OpenForms.OfType<T>().FirstOrDefault(match ?? (f => true))) != null);
+            AddInTests.AssertLaidOut(host, form);
             return form;
         }
 

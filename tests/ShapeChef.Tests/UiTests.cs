@@ -87,7 +87,7 @@ namespace ShapeChef.Tests
         {
             host.Invoke(() => host.MainForm.BeginInvoke(show));
             AddInTests.WaitFor(host, () => Application.OpenForms.OfType<T>().Any(f => f.Visible));
-            return host.Invoke(() => Application.OpenForms.OfType<T>().First());
+            return (T)AddInTests.AssertLaidOut(host, host.Invoke(() => Application.OpenForms.OfType<T>().First()));
         }
 
         private static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();

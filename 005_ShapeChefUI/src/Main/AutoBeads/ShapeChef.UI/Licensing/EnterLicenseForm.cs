@@ -119,6 +119,12 @@ namespace Lantevex.QuataTor.UI.Licensing
             }
         }
 
+        // At least MinimumSize: Mono's AutoSize layout skips that clamp.
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            base.SetBoundsCore(x, y, Math.Max(width, MinimumSize.Width), Math.Max(height, MinimumSize.Height), specified);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

@@ -90,6 +90,14 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
 		private KryptonButton _cmdAbort;
 
 		/// <summary>
+		/// Sets the bounds of the form, at least its MinimumSize (Mono's AutoSize layout skips that clamp).
+		/// </summary>
+		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+		{
+			base.SetBoundsCore(x, y, Math.Max(width, this.MinimumSize.Width), Math.Max(height, this.MinimumSize.Height), specified);
+		}
+
+		/// <summary>
 		/// Clean up any resources being used.
 		/// </summary>
 		protected override void Dispose(bool disposing)

@@ -135,6 +135,20 @@ namespace Lantevex.QuataTor.UI.Common.Controls
         }
 
         /// <summary>
+        /// Sets the bounds of the form, at least its <see cref="Form.MinimumSize"/>.
+        /// </summary>
+        /// <remarks>Mono's AutoSize layout skips the <see cref="Form.MinimumSize"/> clamp that Windows applies.</remarks>
+        /// <param name="x">The new left position.</param>
+        /// <param name="y">The new top position.</param>
+        /// <param name="width">The new width.</param>
+        /// <param name="height">The new height.</param>
+        /// <param name="specified">One of the <see cref="BoundsSpecified"/> values.</param>
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            base.SetBoundsCore(x, y, Math.Max(width, this.MinimumSize.Width), Math.Max(height, this.MinimumSize.Height), specified);
+        }
+
+        /// <summary>
         /// Scales the form's container.
         /// </summary>
         /// <param name="factor">The <see cref="SizeF"/> for the scale.</param>
