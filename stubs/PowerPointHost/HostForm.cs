@@ -47,7 +47,7 @@ namespace PowerPointHost
                 FlowLayoutPanel page = AddTab(tab.Caption);
                 foreach (ADXRibbonCustomControl group in tab.Controls.Where(g => g.Visible))
                 {
-                    FlowLayoutPanel items = new FlowLayoutPanel { Dock = DockStyle.Fill, WrapContents = false };
+                    FlowLayoutPanel items = new FlowLayoutPanel { Location = new Point(3, 16), WrapContents = false };
                     group.Controls.Where(c => c.Visible).ToList().ForEach(c => items.Controls.Add(MakeControl(c)));
                     GroupBox box = new GroupBox { Text = group.Caption, AutoSize = true, Height = 96 };
                     box.Controls.Add(items);

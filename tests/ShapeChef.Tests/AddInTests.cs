@@ -1,6 +1,8 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using AddinExpress.MSO;
 using Lantevex.QuataTor.AddIn;
 using Lantevex.QuataTor.AddIn.TaskPanes;
@@ -35,6 +37,22 @@ namespace ShapeChef.Tests
             }
         }
 
+        /// <summary>Asserts that every button the add-in's ribbon shows lies whole inside its group's visible bounds in the host window.</summary>
+        internal static void AssertRibbonShowsEveryButton(Host host) => host.Invoke(() =>
+        {
+            foreach (ADXRibbonButton button in host.Module.GetContainer().Components.OfType<ADXRibbonTab>().Where(t => t.Visible)
+                .SelectMany(t => t.Controls.Where(g => g.Visible)).SelectMany(g => g.Controls.OfType<ADXRibbonButton>().Where(b => b.Visible)))
+            {
+                Control shown = host.MainForm.Controls.Find(button.Id, true).Single(), page = shown;
+                while (!(page is TabPage)) page = page.Parent;
+                ((TabControl)page.Parent).SelectedTab = (TabPage)page; // as the user opens the tab
+                Rectangle bounds = shown.RectangleToScreen(shown.ClientRectangle), visible = bounds;
+                for (Control c = shown.Parent; c != null; c = c.Parent)
+                    visible.Intersect(c.RectangleToScreen(c.ClientRectangle));
+                Assert.True(bounds == visible, button.Caption + " lies outside its group's visible bounds");
+            }
+        });
+
         [Fact]
         public void StartsOnFreshProfileAndRemembersThePane()
         {
@@ -48,6 +66,7 @@ namespace ShapeChef.Tests
 
                 Assert.Null(host.FindRibbonControl("adxRibbonButton_ShapeChef_StressTest"));
                 Assert.Null(host.FindRibbonControl("adxRibbonGroup_ShapeChef_Manage"));
+                AssertRibbonShowsEveryButton(host);
                 var pane = TaskPane(host);
                 var container = (ShapeLibraryTaskPaneContainer)pane.Control;
                 Assert.True(host.Invoke(() => pane.Visible));

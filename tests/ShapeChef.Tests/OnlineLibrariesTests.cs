@@ -264,6 +264,7 @@ namespace ShapeChef.Tests
             var library = NewLibrary("Team");
             SelectTab("Team");
             Form form = OpenDialog(AddUserId, f => f is AddUserForm);
+            AddInTests.AssertRibbonShowsEveryButton(host); // with Add User and My Account
             Type(form, "_NameTextBox", "Bob");
             Type(form, "_EmailAddressTextBox", "bob@example.org");
             host.Invoke(() => Find<ComboBox>(form, "_AccessRightsDropDown").SelectedIndex = (int)ShapeLibraryAccessRights.Read);
