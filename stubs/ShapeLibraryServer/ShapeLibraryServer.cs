@@ -84,7 +84,6 @@ namespace ShapeChef.Stubs
             Console.WriteLine("listening on " + server.Start(port));
             var done = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-            new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
             done.WaitOne();
             server.Stop();
             return 0;
