@@ -2,9 +2,10 @@
 // It speaks the protocol of the data layer's WebApiClient (notes/external.md §6): accounts, shape libraries,
 // root and sub-categories, shapes, library users, the public download catalogue and category archives.
 // Basic auth, JSON or multipart ("content" field + file parts) bodies, {"Code","Message"} errors.
-// Data lives in one folder: state.json (accounts and library trees) and blobs/<sha256> (icons, previews, shape data, archives).
-// Extensions the real client never sends (for seeding the catalogue): POST of a library may carry "Id" and "IsPublic";
-// a root category's multipart add/update may carry a file part whose name contains "archive" (served by .../archive).
+// Data lives in one folder: state.json (accounts and library trees) and blobs/<sha256> (icons, previews, shape data).
+// A root category's archive is built when it is asked for: the category with its shapes and sub-categories, written by
+// the program's own archive classes (ShapeChef.Data) as the category archive the client imports, without a password.
+// Extension the real client never sends (to create the catalogue, README): POST of a library may carry "Id" and "IsPublic".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,8 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using Lantevex.QuataTor.Data.ShapeLibrary.Local;
+using Lantevex.QuataTor.Data.ShapeLibrary.Local.Config;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -215,7 +218,7 @@ namespace ShapeChef.Stubs
             if (tail.Length == 1 && tail[0] != ShapesSegment)
             {
                 if (!get) throw NotAllowed();
-                return Blob(node, tail[0]);
+                return tail[0] == ArchiveSegment ? Archive(node) : Blob(node, tail[0]);
             }
             if (tail[0] != ShapesSegment || tail.Length > 3) throw NotFound("ResourceNotFound", "No resource at " + rawUrl);
             if (tail.Length == 1)
@@ -367,8 +370,38 @@ namespace ShapeChef.Stubs
         Reply Blob(Node n, string kind)
         {
             if (!n.Blobs.TryGetValue(kind, out var hash)) throw NotFound("ResourceNotFound", "No " + kind + " stored.");
-            var type = kind == DataSegment ? "application/octet-stream" : kind == ArchiveSegment ? "application/zip" : "image/png";
-            return new Reply(200, type, File.ReadAllBytes(Path.Combine(blobDir, hash)));
+            return new Reply(200, kind == DataSegment ? "application/octet-stream" : "image/png", File.ReadAllBytes(Path.Combine(blobDir, hash)));
+        }
+
+        Stream BlobStream(Node n, string kind) => n.Blobs.TryGetValue(kind, out var hash) ? new MemoryStream(File.ReadAllBytes(Path.Combine(blobDir, hash))) : null;
+
+        // The category exported from a library archive without a password, as the client's own Export writes it.
+        Reply Archive(Node root)
+        {
+            var dir = Path.Combine(dataDir, ArchiveSegment);
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            var category = new ShapeLibraryArchive(Path.Combine(dir, "package.cfg"), null, false, ArchiveSegment).AddCategory(Str(root.Props, "Name"), "");
+            Fill(category, root);
+            category.Export(Path.Combine(dir, "category.zip"));
+            var reply = new Reply(200, "application/zip", File.ReadAllBytes(Path.Combine(dir, "category.zip")));
+            Directory.Delete(dir, true);
+            return reply;
+        }
+
+        void Fill(ICategoryArchive category, Node node)
+        {
+            var config = new CategoryConfig(Str(node.Props, "Name"));
+            JsonConvert.PopulateObject(node.Props.ToString(), config);
+            category.SaveCategoryConfig(config);
+            foreach (var sub in node.Categories.Values) Fill(category.AddSubCategory(Str(sub.Props, "Name")), sub);
+            foreach (var s in node.Shapes.Values)
+            {
+                var shape = category.AddShape(Str(s.Props, "Name"));
+                shape.SaveShapeConfig(s.Props.ToObject<ShapeConfig>());
+                shape.SaveShapeData(BlobStream(s, DataSegment));
+                shape.SaveShapeIcon(BlobStream(s, IconSegment));
+                shape.SaveShapePreviewImage(BlobStream(s, PreviewSegment));
+            }
         }
 
         // ---------------------------------------------------------------- auth, bodies, persistence
@@ -443,7 +476,7 @@ namespace ShapeChef.Stubs
         static string FileKind(string name)
         {
             var n = name.ToLowerInvariant();
-            return new[] { ScreenshotSegment, PreviewSegment, IconSegment, ArchiveSegment }.FirstOrDefault(n.Contains) ?? DataSegment;
+            return new[] { ScreenshotSegment, PreviewSegment, IconSegment }.FirstOrDefault(n.Contains) ?? DataSegment;
         }
 
         static IEnumerable<(string, byte[])> Multipart(byte[] body, string boundary)

@@ -12,8 +12,8 @@ using Lantevex.QuataTor.AddIn.TaskPanes;
 using Lantevex.QuataTor.Common;
 using Lantevex.QuataTor.Common.Model.Account;
 using Lantevex.QuataTor.Common.Model.ShapeLibrary;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary.Properties;
 using Lantevex.QuataTor.Core.ShapeLibrary;
-using Lantevex.QuataTor.Data.ShapeLibrary.Local;
 using Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls;
 using Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls.WebBrowser;
 using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls;
@@ -24,7 +24,8 @@ using DownloadForm = Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.ShapeLibraryD
 
 namespace ShapeChef.Tests
 {
-    /// <summary>The server stand-in with a catalogue of two categories (Arrows, Stars; two shapes each), the add-in pointed at it.</summary>
+    /// <summary>The server stand-in with a catalogue of two public categories (Arrows: two shapes and a sub-category Bent with one; Stars:
+    /// two shapes), made as the README says, the add-in pointed at it.</summary>
     public sealed class CatalogueServer : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "sc-catalogue-" + Guid.NewGuid().ToString("N"));
@@ -34,52 +35,33 @@ namespace ShapeChef.Tests
         {
             server = new Stubs.ShapeLibraryServer(Path.Combine(dir, "server"));
             string url = server.Start();
-            var factory = new ShapeLibraryCollectionFactory(new SynchronizationContext(), 8, 4, new AccountCredentials(), "client", true, true);
-            var local = factory.CreateLocalShapeLibraryCollection(Path.Combine(dir, "source"), "client", dir, dir);
-            local.Load();
-            var source = local.AddShapeLibrary("Source");
-            var icon = new Bitmap(24, 24);
-            using (Graphics g = Graphics.FromImage(icon)) g.Clear(Color.Red);
-            var png = new MemoryStream();
-            icon.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-            using (var web = new WebClient { BaseAddress = url })
-            {
-                Action<string, string, byte[]> send = (path, type, body) =>
-                {
-                    web.Headers["Content-Type"] = type;
-                    if (path != "accounts") web.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("cat@example.com:pw"));
-                    web.UploadData(path, body);
-                };
-                send("accounts", "application/json", Encoding.UTF8.GetBytes("{\"EmailAddress\":\"cat@example.com\",\"Name\":\"Cat\",\"Password\":\"pw\"}"));
-                send("shapelibraries", "application/json", Encoding.UTF8.GetBytes("{\"Id\":\"" + Consts.QuataTorShapesFileName + "\",\"Name\":\"Catalogue\",\"IsPublic\":true}"));
-                foreach (string name in new[] { "Arrows", "Stars" })
-                {
-                    ICategory category = source.AddCategory(name).Execute();
-                    foreach (string shape in new[] { " one", " two" })
-                        category.AddShape(new Bitmap(16, 16), new Bitmap(32, 32), new MemoryStream(Encoding.UTF8.GetBytes(name + shape)),
-                            "pptx", string.Empty, PointF.Empty, name + shape, "tag").Execute();
-                    // The client imports a catalogue archive with no password: it is the program's category archive, exported from a library archive without one.
-                    string file = Path.Combine(dir, name + ".zip");
-                    ((LocalCategory)category).GetArchive().CopyTo(new ShapeLibraryArchive(Path.Combine(dir, "plain", "package.cfg"), null, false, "sccat")).Export(file);
-                    var body = new MemoryStream();
-                    Action<string, byte[]> part = (field, data) =>
-                    {
-                        byte[] head = Encoding.UTF8.GetBytes("--b0undary\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + field + "\"\r\n\r\n");
-                        body.Write(head, 0, head.Length);
-                        body.Write(data, 0, data.Length);
-                        body.Write(new byte[] { 13, 10 }, 0, 2);
-                    };
-                    part("content", Encoding.UTF8.GetBytes("{\"Name\":\"" + name + "\",\"Description\":\"All the " + name + "\",\"Tags\":\"pointy, " + name + "\",\"IsPublic\":true}"));
-                    part("Icon", png.ToArray());
-                    part("Screenshot", png.ToArray());
-                    part("Archive", File.ReadAllBytes(file));
-                    body.Write(Encoding.UTF8.GetBytes("--b0undary--\r\n"), 0, 14);
-                    send("shapelibraries/" + Consts.QuataTorShapesFileName + "/categories", "multipart/form-data; boundary=b0undary", body.ToArray());
-                }
-            }
-            local.Dispose();
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Consts.AppRegistrySubKey))
                 key.SetValue(Consts.RegWebApiUrl, url);
+            // the README's request: the public library with the catalogue's id, for a new account
+            using (var web = new WebClient { BaseAddress = url })
+            {
+                web.Headers["Content-Type"] = "application/json";
+                web.UploadString("shapelibraries", "{\"Id\":\"" + Consts.QuataTorShapesFileName + "\",\"Name\":\"Catalogue\",\"IsPublic\":true," +
+                    "\"AccountEmailAddress\":\"cat@example.com\",\"AccountName\":\"Cat\",\"AccountPassword\":\"secret1\"}");
+            }
+            // then what the user does in the add-in: logged in, adds the library, its categories and shapes, ticks "public" with an icon
+            var factory = new ShapeLibraryCollectionFactory(new SynchronizationContext(), 8, 4, new AccountCredentials("cat@example.com", "secret1"), "client", true, true);
+            var online = factory.CreateOnlineShapeLibraryCollection(Path.Combine(dir, "client"));
+            online.Load();
+            var catalogue = online.DownloadShapeLibrary(Consts.QuataTorShapesFileName).Execute();
+            var icon = new Bitmap(24, 24);
+            using (Graphics g = Graphics.FromImage(icon)) g.Clear(Color.Red);
+            Action<ICategory, string> addShape = (category, name) => category.AddShape(new Bitmap(16, 16), new Bitmap(32, 32),
+                new MemoryStream(Encoding.UTF8.GetBytes(name)), "pptx", string.Empty, PointF.Empty, name, "tag").Execute();
+            foreach (string name in new[] { "Arrows", "Stars" })
+            {
+                ICategory category = catalogue.AddCategory(name).Execute();
+                addShape(category, name + " one");
+                addShape(category, name + " two");
+                if (name == "Arrows") addShape(category.AddCategory("Bent").Execute(), "Arrows bent");
+                category.SetProperties(new System.Collections.Generic.Dictionary<CategoryProperty, object> { { CategoryProperty.IsPublic, true }, { CategoryProperty.Icon, icon } }).Execute();
+            }
+            online.Dispose();
             // the catalogue cached by an earlier test class came from another server
             if (Directory.Exists(Consts.DownloadShapeLibrariesDirectory)) Directory.Delete(Consts.DownloadShapeLibrariesDirectory, true);
         }
@@ -155,6 +137,7 @@ namespace ShapeChef.Tests
 
                 ICategory arrows = host.Invoke(() => library.Categories.Single(c => c.Name == "Arrows"));
                 Assert.Equal(new[] { "Arrows one", "Arrows two" }, host.Invoke(() => arrows.Shapes.Select(s => s.Name).OrderBy(n => n).ToArray()));
+                Assert.Equal("Arrows bent", host.Invoke(() => arrows.Categories.Single().Shapes.Single().Name));
                 using (var reader = new StreamReader(arrows.Shapes.First(s => s.Name == "Arrows two").Data)) Assert.Equal("Arrows two", reader.ReadToEnd());
                 // the task pane selects the downloaded category
                 var pane = host.Invoke(() => AllControls((Control)AddInTests.TaskPane(host).Control).OfType<ShapeLibraryPane>().First());
