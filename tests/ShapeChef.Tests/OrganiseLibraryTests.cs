@@ -107,13 +107,14 @@ namespace ShapeChef.Tests
             return (bool)Call(cats, "ProcessDialogKey", keys);
         }
 
-        /// <summary>Right-clicks a shape, a category header or the background (null) and clicks an item of the menu that opens.</summary>
+        /// <summary>Right-clicks a shape, a category header or the background (null) with the mouse's window messages (move,
+        /// right button down and up) and clicks an item of the menu that opens.</summary>
         private static void Menu(CategoryContainer cats, IElement target, string text)
         {
             Rectangle r = target != null ? target.GetAbsoluteBounds() : new Rectangle(2, cats.ClientSize.Height - 4, 1, 1);
-            var args = new MouseEventArgs(MouseButtons.Right, 1, r.X + r.Width / 2 + cats.AutoScrollPosition.X, r.Y + r.Height / 2 + cats.AutoScrollPosition.Y, 0);
-            foreach (string m in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
-                Call(cats, m, args);
+            var at = (IntPtr)((r.Y + r.Height / 2 + cats.AutoScrollPosition.Y) << 16 | (r.X + r.Width / 2 + cats.AutoScrollPosition.X));
+            foreach (int m in new[] { 0x200, 0x204, 0x205 })
+                Call(cats, "WndProc", Message.Create(cats.Handle, m, (IntPtr)(m == 0x204 ? 2 : 0), at));
             ToolStrip strip = new[] { Get(Get(cats, "shapeMenu"), "contextMenu"), Get(Get(cats, "categoryMenu"), "m_rootMenu"), Get(Get(cats, "libraryMenu"), "_menuStrip") }
                 .Cast<ToolStrip>().Single(s => s.Visible);
             ToolStripItem item = strip.Items.Cast<ToolStripItem>().Concat(strip.Items.OfType<ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()))
@@ -284,6 +285,25 @@ namespace ShapeChef.Tests
                 ICategory pointers = host.Invoke(() => cats.GetShapeLibrary().Categories.Single());
                 Assert.Equal("Pointers(Bent())", Tree(pointers.ShapeLibrary));
                 Assert.Equal(new object[] { ShapeIconSize.Size64, false, "a" }, new object[] { pointers.ShapeIconSize, pointers.ShowShapeNames, pointers.SortKey });
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void OnlyTheMenuAskedForOpensAndItClosesWhenAnItemIsChosen()
+        {
+            CategoryContainer cats = Start(out Host host);
+            try
+            {
+                Clear(host, cats);
+                Fill(host, cats, "Arrows", "Up");
+                Modal(host, () => Menu(cats, Control(cats, "Arrows").GetHeader(), Strings.CategorySettingsMenu), form => Answer(form, Strings.CancelButton));
+                var menus = new[] { Get(Get(cats, "shapeMenu"), "contextMenu"), Get(Get(cats, "categoryMenu"), "m_rootMenu"), Get(Get(cats, "libraryMenu"), "_menuStrip") }
+                    .Cast<ToolStrip>().Append(host.Invoke(() => Tabs(host).SelectedPage.ContextMenuStrip));
+                Assert.Empty(host.Invoke(() => menus.Where(m => m.Visible).ToList()));
             }
             finally
             {

@@ -1488,6 +1488,13 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
                 }
             }
 
+            // WM_CONTEXTMENU of a right click: the click opens the shape, category or library menu on mouse up; passed on,
+            // the message would also open the menu of the library page (its tab menu)
+            if (message.Msg == 0x7B && (int)(long)message.LParam != -1)
+            {
+                return;
+            }
+
             base.WndProc(ref message);
         }
 
