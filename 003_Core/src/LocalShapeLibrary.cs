@@ -511,9 +511,10 @@ internal class LocalShapeLibrary : ShapeLibraryBase {
     /// <param name="stream">File stream.</param>
     /// <returns>IRequest object.</returns>
     private IRequest<ICategory> AddShapes(Stream stream, bool copyFiles) {
-        // Export writes the native category archive (with its sub-tree) under the .pmst name: read it as one, with the local libraries' password
+        // Export writes the native category archive (with its sub-tree) under the .pmst name: read it as one, with the local libraries' password.
+        // It is added beside the categories, as a .pmst is: ImportShapesFile's last argument (the copy's overwrite) would replace a category of its name.
         if (IsCategoryArchive(stream)) {
-            return ImportShapesFile(stream, Lantevex.QuataTor.Core.Properties.Strings.Default.ShapesSubdirectory, null, copyFiles);
+            return ImportShapesFile(stream, Lantevex.QuataTor.Core.Properties.Strings.Default.ShapesSubdirectory, null, false);
         }
         return AddShapes(() => new PmstFileReader(stream), copyFiles);
     }

@@ -13,6 +13,7 @@ using Lantevex.QuataTor.AddIn;
 using Lantevex.QuataTor.AddIn.TaskPanes;
 using Lantevex.QuataTor.Common;
 using Lantevex.QuataTor.Common.Localization;
+using Lantevex.QuataTor.Common.Model.ShapeLibrary;
 using Lantevex.QuataTor.Data.ShapeLibrary.Local;
 using Lantevex.QuataTor.Data.ShapeLibrary.Local.Config;
 using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls;
@@ -218,14 +219,24 @@ namespace ShapeChef.Tests
         [Fact]
         public void ImportFolderIsImportedIntoTheFirstLibraryAtStartUp()
         {
-            Run((host, shown) => { }); // the first start makes the default library
+            // the first start makes the default library; a category of it is exported from the add-in and stays in it
+            Run((host, shown) => host.Invoke(() =>
+            {
+                ICategory kept = shown.GetShapeLibrary().AddCategory("Kept").Execute();
+                kept.AddShape(new Bitmap(16, 16), new Bitmap(32, 32), new MemoryStream(new byte[] { 1 }), "PowerPointStandIn.Shapes", string.Empty, null, "Up").Execute();
+                kept.Export(Path.Combine(dir, "My export.pmst"));
+            }));
             Directory.CreateDirectory(Consts.ImportDirectory);
-            string dropped = Path.Combine(Consts.ImportDirectory, "dropped.pmst");
+            string dropped = Path.Combine(Consts.ImportDirectory, "dropped.pmst"), exported = Path.Combine(Consts.ImportDirectory, "My export.pmst");
             System.IO.File.Copy(Pmst("dropped.pmst", "Dropped"), dropped);
+            System.IO.File.Copy(Path.Combine(dir, "My export.pmst"), exported);
             Run((host, shown) =>
             {
-                AddInTests.WaitFor(host, () => !System.IO.File.Exists(dropped));
-                Assert.Contains("Dropped:Cloud", Categories(host, shown));
+                AddInTests.WaitFor(host, () => !System.IO.File.Exists(dropped) && !System.IO.File.Exists(exported));
+                Assert.Subset(new HashSet<string>(Categories(host, shown)), new HashSet<string> { "Kept:Up", "Kept 2:Up", "Dropped:Cloud" });
+                // and the pane shows every category on this start
+                AddInTests.WaitFor(host, () => shown.GetChildElements().OfType<CategoryControl>().Select(c => c.GetCategory().Name).OrderBy(n => n)
+                    .SequenceEqual(shown.GetShapeLibrary().Categories.Select(c => c.Name).OrderBy(n => n)));
                 Assert.True(System.IO.File.Exists(Path.Combine(Consts.ImportBackupDirectory, "dropped.pmst")));
             });
         }
