@@ -413,7 +413,11 @@ namespace ComponentFactory.Krypton.Navigator
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            e.Graphics.Clear(Parent?.BackColor.A == 255 ? Parent.BackColor : SystemColors.Control);
+            // the bar shows what is behind the navigator: its first opaque ancestor (Mono gives a control under a
+            // transparent one the default colour, not the colour that shows through)
+            Control back = Parent?.Parent;
+            while (back != null && back.BackColor.A != 255) back = back.Parent;
+            e.Graphics.Clear(back?.BackColor ?? SystemColors.Control);
             e.Graphics.SetClip(new Rectangle(0, 0, TabAreaWidth, Height));
             foreach (KeyValuePair<KryptonPage, Rectangle> tab in Layout())
             {
