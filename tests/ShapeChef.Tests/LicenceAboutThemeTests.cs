@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -10,6 +11,7 @@ using Lantevex.QuataTor.Common;
 using Lantevex.QuataTor.Common.Localization;
 using Lantevex.QuataTor.UI.About;
 using Lantevex.QuataTor.UI.Licensing;
+using Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls;
 using Microsoft.Win32;
 using PowerPointHost;
 using Xunit;
@@ -137,18 +139,47 @@ namespace ShapeChef.Tests
             }
         }
 
+        /// <summary>The largest brightness difference between a pixel of the area and its background (its top left pixel),
+        /// as the painting draws it.</summary>
+        private static int Contrast(Size size, Action<PaintEventArgs> paint, Rectangle area)
+        {
+            using (var bitmap = new Bitmap(size.Width, size.Height))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    paint(new PaintEventArgs(g, new Rectangle(Point.Empty, size)));
+                Func<int, int, int> light = (x, y) => { Color c = bitmap.GetPixel(x, y); return (299 * c.R + 587 * c.G + 114 * c.B) / 1000; };
+                return Enumerable.Range(area.Left, area.Width).SelectMany(x => Enumerable.Range(area.Top, area.Height).Select(y => Math.Abs(light(x, y) - light(area.Left, area.Top)))).Max();
+            }
+        }
+
+        /// <summary>The library tab captions, the hint of the empty library and the shape names stand out from what is behind them.</summary>
+        private static void AssertReadable(Host host, CategoryContainer cats)
+        {
+            OrganiseLibraryTests.Clear(host, cats);
+            host.Invoke(() => Assert.InRange(Contrast(cats.ClientSize, cats.PaintElements, cats.ClientRectangle), 100, 255));
+            OrganiseLibraryTests.Fill(host, cats, "Arrows", "Up");
+            host.Invoke(() =>
+            {
+                Control bar = OrganiseLibraryTests.Tabs(host).Controls.Cast<Control>().Single(c => c.GetType().Name == "NavigatorTabBar");
+                Assert.InRange(Contrast(bar.Size, e => bar.GetType().GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { e }), bar.ClientRectangle), 100, 255);
+                Assert.InRange(Contrast(cats.ClientSize, cats.PaintElements, OrganiseLibraryTests.Button(cats, "Up").GetAbsoluteBounds()), 100, 255);
+            });
+        }
+
         [Fact]
         public void OfficeThemeFromTheRegistryReachesThePalette()
         {
             string common = @"Software\Microsoft\Office\16.0\Common";
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(common)) key.SetValue("UI Theme", 3); // Black
-            Host host = Host.Start(typeof(AddinModule));
+            CategoryContainer cats = OrganiseLibraryTests.Start(out Host host);
             try
             {
                 Assert.IsType<ThemePalette>(KryptonManager.CurrentGlobalPalette);
+                AssertReadable(host, cats);
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(common)) key.SetValue("UI Theme", 4); // Colorful
                 host.ChangeColorScheme(AddinExpress.MSO.OfficeColorScheme.Office2016White);
                 Assert.IsType<DarkKryptonPalette>(KryptonManager.CurrentGlobalPalette);
+                AssertReadable(host, cats);
             }
             finally
             {

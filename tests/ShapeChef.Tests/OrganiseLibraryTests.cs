@@ -33,14 +33,14 @@ namespace ShapeChef.Tests
 
         private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
-        private static KryptonNavigator Tabs(Host host) => host.Invoke(() => All((Control)AddInTests.TaskPane(host).Control).OfType<KryptonNavigator>().First());
+        internal static KryptonNavigator Tabs(Host host) => host.Invoke(() => All((Control)AddInTests.TaskPane(host).Control).OfType<KryptonNavigator>().First());
 
         /// <summary>The panes of the library tabs, by library name.</summary>
         private static ShapeLibraryPane Pane(Host host, string library) => host.Invoke(() =>
             Tabs(host).Pages.SelectMany(p => p.Controls.OfType<ShapeLibraryPane>()).FirstOrDefault(p => p.GetShapeLibrary().Name == library));
 
         /// <summary>Starts the host and shows the default library.</summary>
-        private static CategoryContainer Start(out Host host)
+        internal static CategoryContainer Start(out Host host)
         {
             host = Host.Start(typeof(AddinModule));
             Host h = host;
@@ -93,7 +93,7 @@ namespace ShapeChef.Tests
 
         private static IEnumerable<IElement> Elements(IElement e) => e.GetChildren().SelectMany(c => new[] { c }.Concat(Elements(c)));
 
-        private static ShapeButton Button(CategoryContainer cats, string shape) =>
+        internal static ShapeButton Button(CategoryContainer cats, string shape) =>
             Elements(cats).OfType<ShapeButton>().First(b => b.GetShape().Name == shape);
 
         private static CategoryControl Control(CategoryContainer cats, string category) =>
@@ -146,7 +146,7 @@ namespace ShapeChef.Tests
         }
 
         /// <summary>Adds a category ("name" or "parent/name") with shapes ("name:tags") through the library's own objects.</summary>
-        private static ICategory Fill(Host host, CategoryContainer cats, string category, params string[] shapes) => host.Invoke(() =>
+        internal static ICategory Fill(Host host, CategoryContainer cats, string category, params string[] shapes) => host.Invoke(() =>
         {
             IShapeLibrary library = cats.GetShapeLibrary();
             ICategory parent = library.Categories.FirstOrDefault(c => c.Name == category.Split('/')[0]);
@@ -158,7 +158,7 @@ namespace ShapeChef.Tests
             return target;
         });
 
-        private static void Clear(Host host, CategoryContainer cats) => host.Invoke(() =>
+        internal static void Clear(Host host, CategoryContainer cats) => host.Invoke(() =>
         {
             IShapeLibrary library = cats.GetShapeLibrary();
             foreach (ICategory c in library.Categories.ToList())

@@ -17,10 +17,11 @@ internal sealed class BorderPainter : PaletteHostBase, IBorderRenderer, DiagramA
     if (Palette == null) {
       return;
     }
-    // The own palettes name their list background; the Office palettes use the client colour.
-    var lightPalette = Palette as LightKryptonPalette;
-    Color backColor = lightPalette != null
-      ? lightPalette.GetBaseBackColor()
+    // The own palettes draw the shape names dark (ShapePainter) and fill the category margins with their list background
+    // (DividerRenderer): the list takes that colour, not GetBaseBackColor, the pane around it (dark in the dark palettes).
+    // The Office palettes use the client colour.
+    Color backColor = Palette is LightKryptonPalette
+      ? Palette.GetBackColor1(PaletteBackStyle.GridBackgroundList, PaletteState.Normal)
       : Palette.GetBackColor1(PaletteBackStyle.ControlClient, PaletteState.Normal);
     using (var brush = new SolidBrush(backColor)) {
       e.Graphics.FillRectangle(brush, bounds);

@@ -29,7 +29,8 @@ internal sealed class MenuTextRenderer : PaletteHostBase, IBorderRenderer, IFont
       return;
     }
     Font font = Palette.GetContentShortTextFont(PaletteContentStyle.LabelNormalControl, PaletteState.Normal, fontSizeScaleFactor);
-    Color color = Palette.GetContentShortTextColor1(PaletteContentStyle.LabelNormalControl, PaletteState.Normal);
+    // drawn on the list: the black palette's labels are light, so its messages take the colour of the shape names (ShapePainter)
+    Color color = Palette.GetContentShortTextColor1(Palette is DarkKryptonPalette ? PaletteContentStyle.ButtonAlternate : PaletteContentStyle.LabelNormalControl, PaletteState.Normal);
     TextRenderer.DrawText(e.Graphics, text, font, bounds, color, Flags);
   }
 }
