@@ -33,14 +33,14 @@ namespace ShapeChef.Tests
 
         private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
-        private static KryptonNavigator Tabs(Host host) => host.Invoke(() => All((Control)AddInTests.TaskPane(host).Control).OfType<KryptonNavigator>().First());
+        internal static KryptonNavigator Tabs(Host host) => host.Invoke(() => All((Control)AddInTests.TaskPane(host).Control).OfType<KryptonNavigator>().First());
 
         /// <summary>The panes of the library tabs, by library name.</summary>
         private static ShapeLibraryPane Pane(Host host, string library) => host.Invoke(() =>
             Tabs(host).Pages.SelectMany(p => p.Controls.OfType<ShapeLibraryPane>()).FirstOrDefault(p => p.GetShapeLibrary().Name == library));
 
         /// <summary>Starts the host and shows the default library.</summary>
-        private static CategoryContainer Start(out Host host)
+        internal static CategoryContainer Start(out Host host)
         {
             host = Host.Start(typeof(AddinModule));
             Host h = host;
@@ -94,7 +94,7 @@ namespace ShapeChef.Tests
 
         private static IEnumerable<IElement> Elements(IElement e) => e.GetChildren().SelectMany(c => new[] { c }.Concat(Elements(c)));
 
-        private static ShapeButton Button(CategoryContainer cats, string shape) =>
+        internal static ShapeButton Button(CategoryContainer cats, string shape) =>
             Elements(cats).OfType<ShapeButton>().First(b => b.GetShape().Name == shape);
 
         private static CategoryControl Control(CategoryContainer cats, string category) =>
@@ -108,13 +108,14 @@ namespace ShapeChef.Tests
             return (bool)Call(cats, "ProcessDialogKey", keys);
         }
 
-        /// <summary>Right-clicks a shape, a category header or the background (null) and clicks an item of the menu that opens.</summary>
+        /// <summary>Right-clicks a shape, a category header or the background (null) with the mouse's window messages (move,
+        /// right button down and up) and clicks an item of the menu that opens.</summary>
         private static void Menu(CategoryContainer cats, IElement target, string text)
         {
             Rectangle r = target != null ? target.GetAbsoluteBounds() : new Rectangle(2, cats.ClientSize.Height - 4, 1, 1);
-            var args = new MouseEventArgs(MouseButtons.Right, 1, r.X + r.Width / 2 + cats.AutoScrollPosition.X, r.Y + r.Height / 2 + cats.AutoScrollPosition.Y, 0);
-            foreach (string m in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
-                Call(cats, m, args);
+            var at = (IntPtr)((r.Y + r.Height / 2 + cats.AutoScrollPosition.Y) << 16 | (r.X + r.Width / 2 + cats.AutoScrollPosition.X));
+            foreach (int m in new[] { 0x200, 0x204, 0x205 })
+                Call(cats, "WndProc", Message.Create(cats.Handle, m, (IntPtr)(m == 0x204 ? 2 : 0), at));
             ToolStrip strip = new[] { Get(Get(cats, "shapeMenu"), "contextMenu"), Get(Get(cats, "categoryMenu"), "m_rootMenu"), Get(Get(cats, "libraryMenu"), "_menuStrip") }
                 .Cast<ToolStrip>().Single(s => s.Visible);
             ToolStripItem item = strip.Items.Cast<ToolStripItem>().Concat(strip.Items.OfType<ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()))
@@ -146,7 +147,7 @@ namespace ShapeChef.Tests
         }
 
         /// <summary>Adds a category ("name" or "parent/name") with shapes ("name:tags") through the library's own objects.</summary>
-        private static ICategory Fill(Host host, CategoryContainer cats, string category, params string[] shapes) => host.Invoke(() =>
+        internal static ICategory Fill(Host host, CategoryContainer cats, string category, params string[] shapes) => host.Invoke(() =>
         {
             IShapeLibrary library = cats.GetShapeLibrary();
             ICategory parent = library.Categories.FirstOrDefault(c => c.Name == category.Split('/')[0]);
@@ -158,7 +159,7 @@ namespace ShapeChef.Tests
             return target;
         });
 
-        private static void Clear(Host host, CategoryContainer cats) => host.Invoke(() =>
+        internal static void Clear(Host host, CategoryContainer cats) => host.Invoke(() =>
         {
             IShapeLibrary library = cats.GetShapeLibrary();
             foreach (ICategory c in library.Categories.ToList())
@@ -285,6 +286,25 @@ namespace ShapeChef.Tests
                 ICategory pointers = host.Invoke(() => cats.GetShapeLibrary().Categories.Single());
                 Assert.Equal("Pointers(Bent())", Tree(pointers.ShapeLibrary));
                 Assert.Equal(new object[] { ShapeIconSize.Size64, false, "a" }, new object[] { pointers.ShapeIconSize, pointers.ShowShapeNames, pointers.SortKey });
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void OnlyTheMenuAskedForOpensAndItClosesWhenAnItemIsChosen()
+        {
+            CategoryContainer cats = Start(out Host host);
+            try
+            {
+                Clear(host, cats);
+                Fill(host, cats, "Arrows", "Up");
+                Modal(host, () => Menu(cats, Control(cats, "Arrows").GetHeader(), Strings.CategorySettingsMenu), form => Answer(form, Strings.CancelButton));
+                var menus = new[] { Get(Get(cats, "shapeMenu"), "contextMenu"), Get(Get(cats, "categoryMenu"), "m_rootMenu"), Get(Get(cats, "libraryMenu"), "_menuStrip") }
+                    .Cast<ToolStrip>().Append(host.Invoke(() => Tabs(host).SelectedPage.ContextMenuStrip));
+                Assert.Empty(host.Invoke(() => menus.Where(m => m.Visible).ToList()));
             }
             finally
             {
