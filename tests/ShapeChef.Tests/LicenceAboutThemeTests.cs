@@ -170,13 +170,13 @@ namespace ShapeChef.Tests
         public void OfficeThemeFromTheRegistryReachesThePalette()
         {
             string common = @"Software\Microsoft\Office\16.0\Common";
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(common)) key.SetValue("UI Theme", 3); // Black
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(common)) key.SetValue("UI Theme", 3); // Dark Gray
             CategoryContainer cats = OrganiseLibraryTests.Start(out Host host);
             try
             {
                 Assert.IsType<ThemePalette>(KryptonManager.CurrentGlobalPalette);
                 AssertReadable(host, cats);
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(common)) key.SetValue("UI Theme", 4); // Colorful
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(common)) key.SetValue("UI Theme", 4); // Black
                 host.ChangeColorScheme(AddinExpress.MSO.OfficeColorScheme.Office2016White);
                 Assert.IsType<DarkKryptonPalette>(KryptonManager.CurrentGlobalPalette);
                 AssertReadable(host, cats);
