@@ -69,6 +69,9 @@ namespace ComponentFactory.Krypton.Toolkit
 
         protected override void Select(bool directed, bool forward) => TextBox.Select();
 
+        // a click on the border around the text goes to the text, as in the toolkit
+        protected override void OnMouseDown(MouseEventArgs e) { base.OnMouseDown(e); TextBox.Focus(); }
+
         private int BorderWidth => view.GetBorderDraw(PaletteState.Normal) == InheritBool.True ? Math.Max(1, view.GetBorderWidth(PaletteState.Normal)) : 0;
 
         private int PreferredHeight => TextBox.PreferredHeight + 2 * BorderWidth + 4;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using AddinExpress.MSO;
+using ComponentFactory.Krypton.Toolkit;
 using Lantevex.QuataTor.AddIn;
 using Lantevex.QuataTor.AddIn.TaskPanes;
 using Lantevex.QuataTor.Common;
@@ -39,8 +40,8 @@ namespace ShapeChef.Tests
         }
 
         /// <summary>
-        /// Fails when a shown dialog is smaller than its MinimumSize, or a visible control of it reaches out of its parent
-        /// (its layout left the control outside what the user sees).
+        /// Fails when a shown dialog is smaller than its MinimumSize, or a visible control of it reaches out of its parent or
+        /// has collapsed to a line (its layout left it where the user cannot see it); separator lines aside.
         /// </summary>
         internal static Form AssertLaidOut(Host host, Form form)
         {
@@ -49,12 +50,14 @@ namespace ShapeChef.Tests
                 Assert.True(form.Width >= form.MinimumSize.Width && form.Height >= form.MinimumSize.Height, $"{form.Name} is {form.Size}, below {form.MinimumSize}");
                 foreach (Control parent in All(form))
                     foreach (Control c in parent.Controls.Cast<Control>().Where(c => c.Visible))
-                        Assert.True(c.Right <= parent.ClientSize.Width && c.Bottom <= parent.ClientSize.Height, $"{form.Name}: {c.Name} {c.Bounds} outside {parent.Name} {parent.ClientSize}");
+                        Assert.True(c.Right <= parent.ClientSize.Width && c.Bottom <= parent.ClientSize.Height && (c.Width > 2 && c.Height > 2 || c is KryptonBorderEdge),
+                            $"{form.Name}: {c.Name} {c.Bounds} is not shown in {parent.Name} {parent.ClientSize}");
             });
             return form;
         }
 
         private static IEnumerable<Control> All(Control control) => new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(All));
+
         /// <summary>Asserts that every button the add-in's ribbon shows lies whole inside its group's visible bounds in the host window.</summary>
         internal static void AssertRibbonShowsEveryButton(Host host) => host.Invoke(() =>
         {

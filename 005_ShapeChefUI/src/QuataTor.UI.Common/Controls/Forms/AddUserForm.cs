@@ -551,7 +551,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
             this._AccessRightsTableLayoutPanel.ColumnCount = 2;
             this._AccessRightsTableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
             this._AccessRightsTableLayoutPanel.ColumnStyles.Add(new ColumnStyle());
-            this._AccessRightsTableLayoutPanel.Controls.Add(this._ToolTipImageBox, 0, 0);
+            this._AccessRightsTableLayoutPanel.Controls.Add(this._ToolTipImageBox, 1, 0);
             this._AccessRightsTableLayoutPanel.Controls.Add(this._AccessRightsDropDownPanel, 0, 0);
             this._AccessRightsTableLayoutPanel.Dock = DockStyle.Top;
             this._AccessRightsTableLayoutPanel.Location = new Point(97, 94);
