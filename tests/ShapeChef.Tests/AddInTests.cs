@@ -67,12 +67,18 @@ namespace ShapeChef.Tests
                 Control shown = host.MainForm.Controls.Find(button.Id, true).Single(), page = shown;
                 while (!(page is TabPage)) page = page.Parent;
                 ((TabControl)page.Parent).SelectedTab = (TabPage)page; // as the user opens the tab
-                Rectangle bounds = shown.RectangleToScreen(shown.ClientRectangle), visible = bounds;
-                for (Control c = shown.Parent; c != null; c = c.Parent)
-                    visible.Intersect(c.RectangleToScreen(c.ClientRectangle));
-                Assert.True(bounds == visible, button.Caption + " lies outside its group's visible bounds");
+                Assert.True(IsShownWhole(shown), button.Caption + " lies outside its group's visible bounds");
             }
         });
+
+        /// <summary>Whether the control lies whole inside each of its parents where the screen shows them (their windows, not only their bounds).</summary>
+        internal static bool IsShownWhole(Control shown)
+        {
+            Rectangle bounds = shown.RectangleToScreen(shown.ClientRectangle), visible = bounds;
+            for (Control c = shown.Parent; c != null; c = c.Parent)
+                visible.Intersect(c.RectangleToScreen(c.ClientRectangle));
+            return bounds == visible;
+        }
 
         [Fact]
         public void StartsOnFreshProfileAndRemembersThePane()

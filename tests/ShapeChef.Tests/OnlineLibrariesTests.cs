@@ -192,6 +192,8 @@ namespace ShapeChef.Tests
             Type(dlg, "_loginPasswordTextBox", Pwd);
             Click(dlg, "_loginLoginButton");
             WaitForLibraryList(dlg, "Team");
+            foreach (string name in new[] { "_shapeLibraryListBox", "_refreshShapeLibrariesAddButton" })
+                Assert.True(host.Invoke(() => Find<Control>(dlg, name) is var c && c.Visible && c.Width > 2 && c.Height > 2 && AddInTests.IsShownWhole(c)), name + " is not shown in the panel after the login");
             Click(dlg, "_refreshShapeLibrariesEditLink");
             Form form = WaitForm(f => f is Lantevex.QuataTor.UI.Account.AccountForm);
             Assert.Equal(Ann, host.Invoke(() => Find<Control>(form, "mLblAccountProfileName").Text));

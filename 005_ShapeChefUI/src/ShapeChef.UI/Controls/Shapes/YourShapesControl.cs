@@ -514,7 +514,8 @@ internal sealed class ShapeLibraryPanel : UserControl, IControlWithFontSizeScale
 
         UpdateGlobalOptionEnabledState(false);
 
-        if (ControlUtils.IsControlVisible(_shapeLibraryListBox))
+        // Mono's GetChildAtPoint creates the hidden list's window, under its parking window while the panel has none, and never moves it
+        if (IsHandleCreated && ControlUtils.IsControlVisible(_shapeLibraryListBox))
         {
             _account.UpdateShapeLibraries(true);
         }
