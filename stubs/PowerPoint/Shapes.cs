@@ -212,10 +212,27 @@ namespace Microsoft.Office.Interop.PowerPoint
             Clipboard.SetDataObject(data, true);
         }
 
+        /// <summary>The stand-in's own shapes from the clipboard, else a PNG picture as one picture shape in the slide's middle.</summary>
         public static List<ShapeImpl> ReadClipboard(SlideImpl slide)
         {
-            if (!(Clipboard.GetDataObject()?.GetData(ClipboardFormat) is Stream stream))
+            IDataObject data = Clipboard.GetDataObject();
+            if (!(data?.GetData(ClipboardFormat) is Stream stream))
             {
+                if (data?.GetData(PictureFormat) is Stream png)
+                {
+                    MemoryStream bytes = new MemoryStream();
+                    if (png.CanSeek)
+                    {
+                        png.Position = 0;
+                    }
+                    png.CopyTo(bytes);
+                    ShapeImpl picture = new ShapeImpl(slide, MsoShapeType.msoPicture) { Picture = bytes.ToArray(), Name = "Picture " + slide.NextId() };
+                    picture.W = picture.PictureImage.Width * 0.75f;
+                    picture.H = picture.PictureImage.Height * 0.75f;
+                    picture.X = (slide.Pres.SlideWidth - picture.W) / 2;
+                    picture.Y = (slide.Pres.SlideHeight - picture.H) / 2;
+                    return new List<ShapeImpl> { picture };
+                }
                 throw ApplicationClass.Error("Shapes.Paste : Invalid request. Clipboard is empty or contains data which may not be pasted here.");
             }
             if (stream.CanSeek)

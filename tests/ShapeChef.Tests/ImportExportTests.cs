@@ -194,6 +194,12 @@ namespace ShapeChef.Tests
 
             Assert.Equal(new[] { "Boxes:Box", "Imported shapes:a,b", "Story:Hero", "Weather:Cloud" }, Categories(host, shown).Except(before).OrderBy(n => n));
             Assert.Equal(new[] { "person,big" }, host.Invoke(() => shown.GetShapeLibrary().Categories.Single(c => c.Name == "Story").Shapes.Select(s => s.Tags).ToArray()));
+
+            // the pane's own insert puts an imported image on the slide as a picture
+            IShape image = host.Invoke(() => shown.GetShapeLibrary().Categories.Last(c => c.Name == Strings.ImportShapesDefaultCategoryName).Shapes.First());
+            ShapeLibraryJobsTests.PressEnter(host, (Control)AddInTests.TaskPane(host).Control, image);
+            Shapes slide = host.Invoke(() => ((Slide)host.Application.ActiveWindow.View.Slide).Shapes);
+            Assert.Equal(new[] { MsoShapeType.msoPicture }, host.Invoke(() => Enumerable.Range(1, slide.Count).Select(i => slide[i].Type).ToArray()));
         });
 
         [Fact]

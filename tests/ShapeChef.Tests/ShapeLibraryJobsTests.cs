@@ -60,7 +60,7 @@ namespace ShapeChef.Tests
             Categories(pane).GetChildElements().SelectMany(Walk).OfType<ShapeButton>().First(b => b.GetShape() == shape);
 
         /// <summary>Selects the shape's button in the task pane and presses Enter on it.</summary>
-        private static void PressEnter(Host host, Control pane, IShape shape) => host.Invoke(() =>
+        internal static void PressEnter(Host host, Control pane, IShape shape) => host.Invoke(() =>
         {
             CategoryContainer categories = Categories(pane);
             categories.SetSelectedElement(Button(pane, shape));
