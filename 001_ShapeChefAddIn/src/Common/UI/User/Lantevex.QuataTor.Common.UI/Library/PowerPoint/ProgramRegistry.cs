@@ -71,7 +71,7 @@ static class ProgramRegistry {
 					}
 
 					if (String.IsNullOrEmpty(program.GetUninstallString())) {
-						using (Microsoft.Win32.RegistryKey classKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(String.Format(@"SOFTWARE\Classes\{0}\CLSID", program.GetKeyName()), false)) {
+						using (Microsoft.Win32.RegistryKey classKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(String.Format(@"{0}\CLSID", program.GetKeyName()), false)) {
 							if (classKey == null) continue;
 
 							program.SetProgId((string)classKey.GetValue(string.Empty, string.Empty));
