@@ -405,7 +405,7 @@ namespace Lantevex.ShapeChef.AddIn
             Logger.Verbose("Initialize theme");
 
             var uiTheme = UiTheme.OfficeLightGray;
-            bool isOffice2013 = (this.HostMajorVersion == 14);
+            bool isOffice2013 = (this.HostMajorVersion >= 15);
 
             switch (this.OfficeColorScheme)
             {
