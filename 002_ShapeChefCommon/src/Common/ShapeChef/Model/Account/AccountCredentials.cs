@@ -111,7 +111,7 @@ public class AccountCredentials
     StringBuilder sb = new StringBuilder();
     sb.AppendFormat("Username: [{0}]", Username);
     sb.AppendLine();
-    sb.AppendFormat("Password: [{0}]", Password);
+    sb.Append("Password: [********]");
     return sb.ToString();
   }
 
