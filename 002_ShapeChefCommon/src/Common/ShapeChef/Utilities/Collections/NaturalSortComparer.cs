@@ -6,7 +6,7 @@ namespace Lantevex.ShapeChef.Common.Utilities.Collections;
 
 public class NaturalSortComparer : IComparer<string>
 {
-  private Regex _regex = new Regex(@"\d+|\D+", RegexOptions.Compiled);
+  private Regex _regex = new Regex(@"(\d+|\D+)", RegexOptions.Compiled);
   private Dictionary<string, string[]> _splitCache = new Dictionary<string, string[]>();
 
   private static int CompareNatural(string str1, string str2)
