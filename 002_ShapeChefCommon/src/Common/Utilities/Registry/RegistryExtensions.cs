@@ -19,7 +19,7 @@ namespace Lantevex.ShapeChef.Common.Utilities.Registry
 			string lpSubKey,
 			int ulOptions,
 			int samDesired,
-			out int phkResult);
+			out IntPtr phkResult);
 
 		#region Internals
 
@@ -87,13 +87,13 @@ namespace Lantevex.ShapeChef.Common.Utilities.Registry
 
 		private static RegistryKey OpenBaseKeyLegacy(RegistryHive hive, RegistryViewEx view)
 		{
-			int result;
+			IntPtr result;
 			// KEY_READ (131097) + view
 			if (RegOpenKeyEx(hive, string.Empty, 0, 131097 | (int)view, out result) != 0)
 			{
 				return null;
 			}
-			return ConvertSafeHandle((IntPtr)result, false, true);
+			return ConvertSafeHandle(result, false, true);
 		}
 
 		private static RegistryKey ConvertSafeHandle(IntPtr hKey, bool writable, bool ownsHandle)
