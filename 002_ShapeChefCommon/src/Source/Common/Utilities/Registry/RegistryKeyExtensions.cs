@@ -11,7 +11,7 @@ namespace Lantevex.QuataTor.Common.Utilities.Registry
     public static class RegistryKeyExtensions
     {
         [DllImport("advapi32.dll", EntryPoint = "RegOpenKeyEx", CharSet = CharSet.Auto)]
-        private static extern int RegOpenKeyEx(RegistryHive hKey, string lpSubKey, Int32 ulOptions, int samDesired, out int phkResult);
+        private static extern int RegOpenKeyEx(RegistryHive hKey, string lpSubKey, Int32 ulOptions, int samDesired, out IntPtr phkResult);
 
         private static bool Is32BitOperatingSystem()
         {
@@ -51,11 +51,11 @@ namespace Lantevex.QuataTor.Common.Utilities.Registry
 
         private static RegistryKey OpenBaseKeyDotNet2Plus(RegistryHive hKey, RegistryViewEx view)
         {
-            int handle = 0;
+            IntPtr handle = IntPtr.Zero;
             if (RegOpenKeyEx(hKey, String.Empty, 0, 131097 | (int)view, out handle) != 0)
                 return null;
 
-            return CreateRegistryKeyObject(new IntPtr(handle), false, true);
+            return CreateRegistryKeyObject(handle, false, true);
         }
 
         private static RegistryKey CreateRegistryKeyObject(IntPtr handle, bool writable, bool ownsHandle)
