@@ -39,7 +39,10 @@ namespace Lantevex.QuataTor.Common.Utilities.Requests
 				},
 				delegate(object result)
 				{
-					onComplete.Invoke();
+					if (onComplete != null)
+					{
+						onComplete.Invoke();
+					}
 				},
 				onError);
 		}
