@@ -50,17 +50,17 @@ internal sealed class Crc32 : HashAlgorithm
 
     public static uint Compute(byte[] buffer)
     {
-        return CalculateHash(InitializeTable(DefaultPolynomial), DefaultSeed, buffer, 0, buffer.Length);
+        return ~CalculateHash(InitializeTable(DefaultPolynomial), DefaultSeed, buffer, 0, buffer.Length);
     }
 
     public static uint ComputeWithSeed(uint seed, byte[] buffer)
     {
-        return CalculateHash(InitializeTable(DefaultPolynomial), seed, buffer, 0, buffer.Length);
+        return ~CalculateHash(InitializeTable(DefaultPolynomial), seed, buffer, 0, buffer.Length);
     }
 
     public static uint ComputeWithSeedAndInit(uint polynomial, uint seed, byte[] buffer)
     {
-        return CalculateHash(InitializeTable(polynomial), seed, buffer, 0, buffer.Length);
+        return ~CalculateHash(InitializeTable(polynomial), seed, buffer, 0, buffer.Length);
     }
 
     private static uint[] InitializeTable(uint polynomial)
