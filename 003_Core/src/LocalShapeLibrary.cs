@@ -100,6 +100,7 @@ internal class LocalShapeLibrary : ShapeLibraryBase {
                         return;
                     LoadingState.Value = true;
                 }
+                try {
                 Logger.Info("Start loading shape library '{0}'", GetArchive().ArchiveFileName);
 
                 // Clear local categories
@@ -227,6 +228,12 @@ internal class LocalShapeLibrary : ShapeLibraryBase {
                 lock (LoadingState.LockToken) {
                     LoadedState.Value = true;
                     LoadingState.Value = false;
+                }
+                }
+                finally {
+                    lock (LoadingState.LockToken) {
+                        LoadingState.Value = false;
+                    }
                 }
             },
             delegate {
