@@ -77,6 +77,10 @@ namespace ShapeChef.Tests
             var shape = reloaded.Categories.First().Shapes.First();
             using (var reader = new StreamReader(shape.Data)) Assert.Equal("data of Right", reader.ReadToEnd());
             Assert.Equal(new PointF(10, 20), shape.Position);
+            // a category copied into another local library lands there, and only there
+            var other = CreateCollection().AddShapeLibrary("Other");
+            reloaded.Categories.Last().CopyTo(other).Execute();
+            Assert.Equal(("Round()", expected), (Tree(other), Tree(reloaded)));
         }
 
         [Fact]

@@ -264,6 +264,7 @@ internal class LocalCategory : Lantevex.QuataTor.Core.ShapeLibrary.Base.Category
             {
                 // <VALIDATE>
                 var source = ShapeLibrary as LocalShapeLibrary;
+                var localTarget = (LocalShapeLibrary) target;
                 if (source == null)
                     throw new InvalidOperationException(@"The source shape library isn't an instance of Lantevex.QuataTor.Core.ShapeLibrary.Local.ShapeLibrary.");
                 if (abortSwitch.Value)
@@ -327,7 +328,7 @@ internal class LocalCategory : Lantevex.QuataTor.Core.ShapeLibrary.Base.Category
                         // </PROGRESSCODE>
 
                         // <COPYTO>
-                        ICategoryArchive copiedArchive = _categoryArchive.CopyTo(source.GetArchive(), PD);
+                        ICategoryArchive copiedArchive = _categoryArchive.CopyTo(localTarget.GetArchive(), PD);
                         // </COPYTO>
 
                         // <ADDCATEGORY>
@@ -336,7 +337,7 @@ internal class LocalCategory : Lantevex.QuataTor.Core.ShapeLibrary.Base.Category
                             if (abortSwitch.Value)
                                 throw new RequestAbortedException();
 
-                            copiedCategory = source.CreateLoader(copiedArchive);
+                            copiedCategory = localTarget.CreateLoader(copiedArchive);
 
                             if (progressDelegate != null)
                                 progressDelegate.Invoke(copiedCategory);
@@ -357,7 +358,7 @@ internal class LocalCategory : Lantevex.QuataTor.Core.ShapeLibrary.Base.Category
                             if (abortSwitch.Value)
                                 throw new RequestAbortedException();
 
-                            copiedCategory.Name = source.GenerateRootCategoryName(copiedCategory.Name);
+                            copiedCategory.Name = localTarget.GenerateRootCategoryName(copiedCategory.Name);
                         }
                         catch (RequestAbortedException)
                         {
@@ -365,7 +366,7 @@ internal class LocalCategory : Lantevex.QuataTor.Core.ShapeLibrary.Base.Category
                             throw;
                         }
 
-                        source.AddCategory(copiedCategory);
+                        localTarget.AddCategory(copiedCategory);
                         // </ADDCATEGORY>
                     }
                 }
