@@ -16,6 +16,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
         protected IDownloadManager DownloadManager;
         protected IShapeLibraryRepository Repository;
         protected IDictionary<object, IList<IRequestBase>> PendingRequests = new Dictionary<object, IList<IRequestBase>>();
+        private int runningDownloads;
 
         public FileDownloaderBase(IDownloadManager manager, IShapeLibraryRepository repository)
         {
@@ -145,7 +146,7 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
         {
             lock (this.SyncRoot)
             {
-                int tasks = this.PendingRequests.SelectMany(o => o.Value).Count();
+                int tasks = this.runningDownloads;
                 if (tasks >= this.DownloadManager.GetConcurrentDownloadCount())
                     return;
 
@@ -153,9 +154,18 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
                 if (task != null)
                 {
                     // continue with next task
+                    this.runningDownloads++;
                     task.BeginInvoke((IAsyncResult ar) =>
                     {
-                        task.EndInvoke(ar);
+                        try
+                        {
+                            task.EndInvoke(ar);
+                        }
+                        finally
+                        {
+                            lock (this.SyncRoot)
+                                this.runningDownloads--;
+                        }
 
                         this.StartNextDownload();
                     }, null);
