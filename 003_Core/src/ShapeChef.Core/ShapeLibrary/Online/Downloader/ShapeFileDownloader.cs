@@ -28,9 +28,9 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online.Downloader
 
         void IShapeDownloader.DownloadShapePreview(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueueIconDownload(shape, completed, finished, error, accountCredentials); }
 
-        void IShapeDownloader.DownloadShapeData(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueuePreviewDownload(shape, completed, finished, error, accountCredentials); }
+        void IShapeDownloader.DownloadShapeData(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueueDataDownload(shape, completed, finished, error, accountCredentials); }
 
-        void IShapeDownloader.DownloadShapeThumbnail(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueueDataDownload(shape, completed, finished, error, accountCredentials); }
+        void IShapeDownloader.DownloadShapeThumbnail(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials) { QueuePreviewDownload(shape, completed, finished, error, accountCredentials); }
 
         public void QueueIconDownload(Shape shape, Action<Stream> completed, Action finished, Action<Exception> error, AccountCredentials accountCredentials)
         {
