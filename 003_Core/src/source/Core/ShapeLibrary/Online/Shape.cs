@@ -978,7 +978,20 @@ namespace Lantevex.QuataTor.Core.ShapeLibrary.Online
 						}
 						Thread.Sleep(1);
 					}
-					Stream stream = base.OnGetProperty<Stream>(ShapeProperty.Data);
+					Stream stream;
+					try
+					{
+						stream = base.OnGetProperty<Stream>(ShapeProperty.Data);
+					}
+					catch
+					{
+						syncRoot = this.SyncRoot;
+						lock(syncRoot)
+						{
+							this.retrievingData = false;
+						}
+						throw;
+					}
 					bool needDataUpdate = false;
 					syncRoot = this.SyncRoot;
 					lock(syncRoot)
