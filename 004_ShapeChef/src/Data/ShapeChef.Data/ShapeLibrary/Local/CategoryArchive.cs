@@ -451,7 +451,7 @@ namespace Lantevex.ShapeChef.Data.ShapeLibrary.Local
 
                 foreach (string shapeConfigFilePath in shapeConfigFilePaths)
                 {
-                    string shapeArchivePath = shapeConfigFilePath.Substring(path.Length + 1, shapeConfigFilePath.Length - 1 - 9 - path.Length - 1);
+                    string shapeArchivePath = shapeConfigFilePath.Substring(path.Length + 1, shapeConfigFilePath.Length - 1 - 15 - path.Length - 1);
 
                     ShapeArchive shapeArchive = new ShapeArchive(this.CompressUtils, this, shapeArchivePath, this.shapeConfigRepository);
 
@@ -601,7 +601,7 @@ namespace Lantevex.ShapeChef.Data.ShapeLibrary.Local
                     // We have to deduce if the config file we just found belongs to a
                     // sub, or a sub-sub etc category. If the path between the Categories folder and the
                     // config file contains a path separator then we need to ignore it because it is a sub-sub
-                    string name = subCategoryConfigFilePath.Substring(path.Length + 1, subCategoryConfigFilePath.Length - path.Length - 1 - 1 - 12);
+                    string name = subCategoryConfigFilePath.Substring(path.Length + 1, subCategoryConfigFilePath.Length - path.Length - 1 - 1 - 18);
 
                     // Validate that it was not a greater depth
                     if (name.IndexOf(compressUtils.PathSeparator) == -1)
@@ -612,11 +612,11 @@ namespace Lantevex.ShapeChef.Data.ShapeLibrary.Local
                         if (categoryArchive != null)
                         {
                             // We need to substring +1 to remove the path separator
-                            categoryPath = subCategoryConfigFilePath.Substring(path.Length + 1, subCategoryConfigFilePath.Length - 1 - 12 - path.Length - 1);
+                            categoryPath = subCategoryConfigFilePath.Substring(path.Length + 1, subCategoryConfigFilePath.Length - 1 - 18 - path.Length - 1);
                         }
                         else
                         {
-                            categoryPath = subCategoryConfigFilePath.Substring(0, subCategoryConfigFilePath.Length - 1 - 12);
+                            categoryPath = subCategoryConfigFilePath.Substring(0, subCategoryConfigFilePath.Length - 1 - 18);
                         }
 
                         CategoryArchive categoryArchiveDir = new CategoryArchive(compressUtils, shapeLibraryArchive, categoryArchive, categoryPath, categoryConfigRepository, shapeConfigRepository);
