@@ -57,6 +57,7 @@ internal sealed class StreamZipArchive : ZipArchive, IDisposable
             {
                 using (FileStream fout = File.Create(destination))
                 {
+                    archiveStream.Seek(0, SeekOrigin.Begin);
                     Utils.CopyStream(archiveStream, fout, 32768, null);
                     return;
                 }
