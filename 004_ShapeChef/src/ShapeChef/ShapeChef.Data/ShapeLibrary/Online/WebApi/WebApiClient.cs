@@ -313,6 +313,10 @@ internal sealed class WebApiClient : IWebApiClient {
             }
 
             throw new WebApiConnectionException(ex.Status, WebExceptionMessages.GetStatusMessage(ex.Status), ex);
+        } finally {
+            lock (this._lock) {
+                this._currentRequest = null;
+            }
         }
 
         return result;
