@@ -704,6 +704,7 @@ internal abstract class ElementContainer : ScrollableControl, IControlWithFontSi
             this.RemoveElement(element);
 
             this.AllElements.RemoveAt(i);
+            this.Elements.Remove(element);
             this.FinishRemoveElement(element);
         }
     }
