@@ -362,7 +362,7 @@ internal sealed class ShapeLibraryListPanel : ElementContainer
                     if (!_shapeLibraryControls.ContainsKey(shapeLibrary))
                         AddShapeLibrary(shapeLibrary);
                 }
-                foreach (IShapeLibrary shapeLibrary in _shapeLibraryControls.Keys)
+                foreach (IShapeLibrary shapeLibrary in _shapeLibraryControls.Keys.ToList())
                 {
                     if (!_shapeLibraries.Contains(shapeLibrary))
                         RemoveShapeLibrary(shapeLibrary);
