@@ -188,6 +188,11 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls
                     GetShapeLibrary().CategoryRemoved -= OnShapeLibraryCategoryRemoved;
                     GetShapeLibrary().CategoryOrderChanged -= OnShapeLibraryCategoryOrderChanged;
 
+                    foreach (var category in GetShapeLibrary().Categories)
+                    {
+                        category.PropertiesChanged -= OnCategoryPropertiesChanged;
+                    }
+
                     if (GetShapeLibrary() is IOnlineShapeLibrary)
                     {
                         ((IOnlineShapeLibrary)GetShapeLibrary()).UpdateStart -= OnOnlineShapeLibraryUpdateStart;
