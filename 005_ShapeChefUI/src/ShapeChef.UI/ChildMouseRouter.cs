@@ -26,7 +26,7 @@ internal sealed class ChildMouseRouter : IMessageFilter
             return false;
         }
 
-        IntPtr handle = WinApi.WindowFromPoint(new WinApi.POINT(new Point(m.LParam.ToInt32())));
+        IntPtr handle = WinApi.WindowFromPoint(new WinApi.POINT(new Point(unchecked((int)m.LParam.ToInt64()))));
         if (handle == IntPtr.Zero || handle == m.HWnd)
         {
             return false;
