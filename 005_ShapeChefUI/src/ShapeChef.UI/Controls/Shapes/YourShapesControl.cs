@@ -957,41 +957,46 @@ internal sealed class ShapeLibraryPanel : UserControl, IControlWithFontSizeScale
             return;
         }
 
-        lock (_shapes.SyncRoot)
+        ControlUtils.ExecuteThreadSafeAsync(this, () =>
         {
-            if (Contains(_shapes, e.Item.Id))
+            if (_account == null || _shapes == null)
             {
                 return;
             }
 
             lock (_account.ShapeLibraries.SyncRoot)
             {
-                int i = 0;
-                foreach (ShapeLibraryItem item in _account.ShapeLibraries)
+                lock (_shapes.SyncRoot)
                 {
-                    if (item == e.Item)
+                    if (Contains(_shapes, e.Item.Id) || ShapeLibraryListHasItem(e.Item) != null)
                     {
-                        break;
+                        return;
                     }
 
-                    if (!Contains(_shapes, item.Id))
+                    int i = 0;
+                    foreach (ShapeLibraryItem item in _account.ShapeLibraries)
                     {
-                        i++;
+                        if (item == e.Item)
+                        {
+                            break;
+                        }
+
+                        if (!Contains(_shapes, item.Id))
+                        {
+                            i++;
+                        }
+                    }
+
+                    UnsetAllShapeLibrariesListEmptyState();
+
+                    _shapeLibraryListBox.Items.Insert(i, CreateKryptonListItem(e.Item));
+                    if (_shapeLibraryListBox.SelectedIndex == -1)
+                    {
+                        _shapeLibraryListBox.SelectedIndex = 0;
                     }
                 }
-
-                ControlUtils.ExecuteThreadSafe(this, () =>
-                    {
-                        UnsetAllShapeLibrariesListEmptyState();
-
-                        _shapeLibraryListBox.Items.Insert(i, CreateKryptonListItem(e.Item));
-                        if (_shapeLibraryListBox.SelectedIndex == -1)
-                        {
-                            _shapeLibraryListBox.SelectedIndex = 0;
-                        }
-                    });
             }
-        }
+        });
     }
 
     private void Account_ShapeLibraries_Removed(object sender, ItemEventArgs<ShapeLibraryItem> e)
@@ -1001,11 +1006,11 @@ internal sealed class ShapeLibraryPanel : UserControl, IControlWithFontSizeScale
             return;
         }
 
-        lock (_shapes.SyncRoot)
+        lock (_account.ShapeLibraries.SyncRoot)
         {
-            lock (_account.ShapeLibraries.SyncRoot)
+            lock (_shapes.SyncRoot)
             {
-                ControlUtils.ExecuteThreadSafe(this, () =>
+                ControlUtils.ExecuteThreadSafeAsync(this, () =>
                     {
                         KryptonListItem item = ShapeLibraryListHasItem(e.Item);
                         if (item != null)
