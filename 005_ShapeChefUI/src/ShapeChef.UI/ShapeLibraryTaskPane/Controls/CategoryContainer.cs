@@ -3451,6 +3451,11 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
             catch (Exception e)
             {
                 Logger.Error(errorTextFormat, e);
+                if (onError != null)
+                {
+                    onError(e);
+                }
+
                 string message = errorTextFormat;
 
                 if (e is FasooDrmException)
