@@ -161,7 +161,7 @@ namespace Lantevex.QuataTor.UI.Common.Utilities
             }
             else
             {
-                Point p = control.PointToScreen(control.Location);
+                Point p = control.Location;
                 WinApi.POINT[] points = new WinApi.POINT[]
                     {
                         new WinApi.POINT(p),
