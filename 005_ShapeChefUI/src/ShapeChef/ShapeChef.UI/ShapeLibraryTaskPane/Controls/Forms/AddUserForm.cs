@@ -135,6 +135,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
             }
 
             Cursor = Cursors.AppStarting;
+            m_okButton.Enabled = false;
             m_mainLayoutPanel.SuspendLayout();
             m_nameTextBox.Enabled = false;
             m_emailAddressTextBox.Enabled = false;
@@ -192,6 +193,7 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryTaskPane.Controls.Forms
                 m_nameTextBox.Enabled = true;
                 m_emailAddressTextBox.Enabled = true;
                 m_accessRightsComboBox.Enabled = true;
+                OnTextBoxTextChanged(this, EventArgs.Empty);
                 m_mainLayoutPanel.ResumeLayout();
                 Cursor = Cursors.Default;
             }
