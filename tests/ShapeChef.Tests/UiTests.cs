@@ -204,6 +204,8 @@ namespace ShapeChef.Tests
                 var ok = Find<Button>(form, "fKryptonButtonOk");
                 form.SetCategoryName("  ");
                 Assert.False(ok.Enabled);
+                Call(form, "OnClick", EventArgs.Empty); // a click on the dialog's background accepts nothing
+                Assert.Equal(DialogResult.None, form.DialogResult);
                 form.SetCategoryName(" Round arrows ");
                 form.SetIconSize(ShapeIconSize.Size64);
                 form.SetShowShapeNames(false);

@@ -1512,7 +1512,6 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls.Forms
             base.SizeGripStyle = SizeGripStyle.Hide;
             base.StartPosition = FormStartPosition.CenterScreen;
             ((Control)this).Text = "Category Settings";
-            ((Control)this).Click += new EventHandler(OnOkButtonClick);
             ((System.ComponentModel.ISupportInitialize)fKryptonPanel).EndInit();
             ((Control)fKryptonPanel).ResumeLayout(false);
             ((Control)fKryptonPanel).PerformLayout();
