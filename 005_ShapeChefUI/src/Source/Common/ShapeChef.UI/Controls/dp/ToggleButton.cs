@@ -106,7 +106,7 @@ internal sealed class ToggleButton : VisualElement
 	}
 	public override void OnMouseClick(Point pt, MouseButtons button)
 	{
-		if (((button & MouseButtons.Left) == MouseButtons.Left) && repaintOnChange)
+		if (((button & MouseButtons.Left) == MouseButtons.Left) && allowToggle)
 			UpdateChecked(!isChecked, true);
 		base.OnMouseClick(pt, button);
 	}
