@@ -289,6 +289,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls.WebBrowser
                     {
                         stream = new System.IO.MemoryStream();
                         _category.Screenshot.Save(stream, ImageFormat.Png);
+                        stream.Position = 0;
                     }
                     else
                     {
@@ -393,7 +394,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls.WebBrowser
             templateEngine.SetValue("CategoryPriceAlpha", EscapeText(priceValue));
 
             // Replacing "CategoryShapeCountAlpha"
-            templateEngine.SetValue("CategoryShapeCountAlpha", _category.ShapeCount.ToString("C0"));
+            templateEngine.SetValue("CategoryShapeCountAlpha", _category.ShapeCount.ToString());
 
             // Replacing "CategoryAuthorURLAlpha"
             templateEngine.SetValue("CategoryAuthorURLAlpha", string.IsNullOrEmpty(_category.Author) ? "/*" : string.Empty);
