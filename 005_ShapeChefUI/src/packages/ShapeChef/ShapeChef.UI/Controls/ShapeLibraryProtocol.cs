@@ -148,13 +148,13 @@ internal sealed class ShapeLibraryProtocol : IInternetProtocol, IInternetProtoco
     uint dwReserved)
   {
     string url = this.MakeCanonical(pwzBaseUrl, pwzRelativeUrl);
-    if ((long) url.Length > (long) cchResult)
+    if ((long) url.Length >= (long) cchResult)
     {
       pcchResult = 0U;
       return HRESULT.S_FALSE;
     }
     Marshal.Copy(url.ToCharArray(), 0, pwzResult, url.Length);
-    Marshal.WriteInt32(pwzResult, url.Length * 2, 0);
+    Marshal.WriteInt16(pwzResult, url.Length * 2, (short) 0);
     pcchResult = (uint) (url.Length + 1);
     return HRESULT.S_OK;
   }
@@ -208,7 +208,7 @@ internal sealed class ShapeLibraryProtocol : IInternetProtocol, IInternetProtoco
     else if (relativeUrl.StartsWith("../"))
     {
       num = baseUrl.IndexOf("../");
-      url = (num >= 0 ? baseUrl.Substring(num + 1) : baseUrl) + relativeUrl;
+      url = (num >= 0 ? baseUrl.Substring(num + 1) : baseUrl.Substring(0, baseUrl.LastIndexOf("/") + 1)) + relativeUrl;
     }
     else
       url = !baseUrl.Contains("/") ? this.GetRequestUrl() + "://" + relativeUrl : baseUrl.Substring(0, baseUrl.LastIndexOf("/") + 1) + relativeUrl;
