@@ -297,6 +297,7 @@ internal sealed class ShapeLibraryPane : Control
     public void SetShapeLibrary(IShapeLibrary value)
     {
         categoryContainer.SetShapeLibrary(value);
+        libLoaded.Value = false;
     }
 
     /// <summary>
