@@ -170,7 +170,7 @@ namespace Lantevex.QuataTor.Common.Model.Account
 
             result.AppendFormat("Username: {0}", Username);
             result.AppendLine();
-            result.AppendFormat("Password: {0}", Password);
+            result.Append("Password: ********");
             
             return result.ToString();
         }
