@@ -344,7 +344,7 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryTaskPane.Controls
             this.categoryMenu.SubscribeCategorySettingsRequested(new EventHandler<CategoryEventArgs>((object s, CategoryEventArgs e) => this.ShowCategorySettings(e.GetCategory())));
 
             this.libraryMenu = new CategoryContextMenu(this);
-            this.libraryMenu.SubscribeAddRootCategoryQuerying(new CancelEventHandler(this.Menu_QueryPasteCategoryVisible));
+            this.libraryMenu.SubscribePasteCategoryVisibleQuerying(new CancelEventHandler(this.Menu_QueryPasteCategoryVisible));
             this.libraryMenu.SubscribePasteCategoryQuerying(new CancelEventHandler(this.Menu_QueryPasteRootCategory));
             this.libraryMenu.SubscribeAddRootCategoryRequested(new EventHandler((object s, EventArgs e) => this.AddRootCategory(true)));
             this.libraryMenu.SubscribePasteCategoryRequested(new EventHandler(this.Menu_PasteRootCategory));

@@ -18,7 +18,7 @@ internal sealed class CategoryContextMenu : IDisposable
     private ToolStripMenuItem _addRootCategoryMenuItem;
     private ToolStripSeparator _menuSeparator;
     private ToolStripMenuItem _pasteCategoryMenuItem;
-    private CancelEventHandler _addRootCategoryRequest;
+    private CancelEventHandler _pasteCategoryVisibleRequest;
     private CancelEventHandler _pasteCategoryRequest;
     private EventHandler _addRootCategory;
     private EventHandler _pasteCategory;
@@ -62,21 +62,21 @@ internal sealed class CategoryContextMenu : IDisposable
     }
 
     /// <summary>
-    /// Adds a handler for the <b>AddRootCategoryQuerying</b> event.
+    /// Adds a handler for the <b>PasteCategoryVisibleQuerying</b> event.
     /// </summary>
     /// <param name="handler">A <see cref="CancelEventHandler"/> delegate.</param>
-    public void SubscribeAddRootCategoryQuerying(CancelEventHandler handler)
+    public void SubscribePasteCategoryVisibleQuerying(CancelEventHandler handler)
     {
-        _addRootCategoryRequest = (CancelEventHandler)Delegate.Combine(_addRootCategoryRequest, handler);
+        _pasteCategoryVisibleRequest = (CancelEventHandler)Delegate.Combine(_pasteCategoryVisibleRequest, handler);
     }
 
     /// <summary>
-    /// Removes a handler for the <b>AddRootCategoryQuerying</b> event.
+    /// Removes a handler for the <b>PasteCategoryVisibleQuerying</b> event.
     /// </summary>
     /// <param name="handler">A <see cref="CancelEventHandler"/> delegate.</param>
-    public void UnsubscribeAddRootCategoryQuerying(CancelEventHandler handler)
+    public void UnsubscribePasteCategoryVisibleQuerying(CancelEventHandler handler)
     {
-        _addRootCategoryRequest = (CancelEventHandler)Delegate.Remove(_addRootCategoryRequest, handler);
+        _pasteCategoryVisibleRequest = (CancelEventHandler)Delegate.Remove(_pasteCategoryVisibleRequest, handler);
     }
 
     /// <summary>
@@ -156,7 +156,7 @@ internal sealed class CategoryContextMenu : IDisposable
         IShapeLibrary library = _categoryContainer.GetShapeLibrary();
         _addRootCategoryMenuItem.Enabled = !library.IsReadOnly;
 
-        bool pasteControlsVisible = !library.IsReadOnly && !RaiseAddRootCategoryQuerying();
+        bool pasteControlsVisible = !library.IsReadOnly && !RaisePasteCategoryVisibleQuerying();
         _menuSeparator.Visible = pasteControlsVisible;
         _pasteCategoryMenuItem.Visible = pasteControlsVisible;
         _pasteCategoryMenuItem.Enabled = pasteControlsVisible && !RaisePasteCategoryQuerying();
@@ -171,16 +171,16 @@ internal sealed class CategoryContextMenu : IDisposable
     }
 
     /// <devdoc>
-    /// Raises the <b>AddRootCategoryQuerying</b> event.
+    /// Raises the <b>PasteCategoryVisibleQuerying</b> event.
     /// </devdoc>
-    protected bool RaiseAddRootCategoryQuerying()
+    protected bool RaisePasteCategoryVisibleQuerying()
     {
         bool retValue = false;
 
-        if (_addRootCategoryRequest != null)
+        if (_pasteCategoryVisibleRequest != null)
         {
             CancelEventArgs ce = new CancelEventArgs(retValue);
-            _addRootCategoryRequest(this, ce);
+            _pasteCategoryVisibleRequest(this, ce);
             retValue = ce.Cancel;
         }
 
