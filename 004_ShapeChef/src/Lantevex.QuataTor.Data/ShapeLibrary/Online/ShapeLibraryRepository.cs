@@ -47,7 +47,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
                         attachments.Add(new FilePayload(Properties.Settings.Default.Screenshot,
                             Properties.Settings.Default.ScreenshotExtension, screenshotStream));
                     }
-                    var response = m.GetJsonWithParameters<RootCategoryEntity>(
+                    var response = m.PostJsonWithParameters<RootCategoryEntity>(
                         new Uri(_endpointManager.BuildLibraryItemsUrl(libraryId)), rootCategory, attachments,
                         accountCredentials.Username, accountCredentials.Password);
                     return response.Id;
@@ -57,7 +57,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
 
         public IRequest<RootCategoryEntity> GetRootCategory(string libraryId, string rootCategoryId,
             AccountCredentials accountCredentials) {
-            return new DelegateRequest<RootCategoryEntity>(_serializationManager, m => m.DeleteJson<RootCategoryEntity>(
+            return new DelegateRequest<RootCategoryEntity>(_serializationManager, m => m.GetJson<RootCategoryEntity>(
                 new Uri(_endpointManager.BuildRootCategoryUrl(libraryId, rootCategoryId)),
                 accountCredentials.Username, accountCredentials.Password), .45f, .1f);
         }
@@ -65,7 +65,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
         public IRequest<Image> GetRootCategoryIcon(string libraryId, string rootCategoryId,
             AccountCredentials accountCredentials) {
             return new DelegateRequest<Image>(_serializationManager, m => {
-                using(var stream = m.DeleteJson<MemoryStream>(new Uri(_endpointManager.BuildRootCategoryIconUrl(libraryId, rootCategoryId)),
+                using(var stream = m.GetJson<MemoryStream>(new Uri(_endpointManager.BuildRootCategoryIconUrl(libraryId, rootCategoryId)),
                     accountCredentials.Username, accountCredentials.Password)) {
                     return Utils.CreateImageFromStream(stream);
                 }
@@ -75,7 +75,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
         public IRequest<Stream> GetRootCategoryIconFile(string libraryId, string rootCategoryId,
             AccountCredentials accountCredentials) {
             return new DelegateRequest<Stream>(_serializationManager,
-                m => m.DeleteJson<MemoryStream>(new Uri(_endpointManager.BuildRootCategoryIconUrl(libraryId, rootCategoryId)),
+                m => m.GetJson<MemoryStream>(new Uri(_endpointManager.BuildRootCategoryIconUrl(libraryId, rootCategoryId)),
                     accountCredentials.Username, accountCredentials.Password), .2f, .1f);
         }
 
@@ -83,7 +83,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
             AccountCredentials accountCredentials) {
             return new DelegateRequest<Image>(_serializationManager, m => {
                 var uri = new Uri(_endpointManager.BuildRootCategoryScreenshotUrl(libraryId, rootCategoryId));
-                using(var stream = m.DeleteJson<MemoryStream>(uri, accountCredentials.Username, accountCredentials.Password)) {
+                using(var stream = m.GetJson<MemoryStream>(uri, accountCredentials.Username, accountCredentials.Password)) {
                     return Utils.CreateImageFromStream(stream);
                 }
             }, .1f, .05f);
@@ -91,13 +91,13 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
 
         public IRequest<Stream> GetRootCategoryScreenshotFile(string libraryId, string rootCategoryId,
             AccountCredentials accountCredentials) {
-            return new DelegateRequest<Stream>(_serializationManager, m => m.DeleteJson<MemoryStream>(
+            return new DelegateRequest<Stream>(_serializationManager, m => m.GetJson<MemoryStream>(
                 new Uri(_endpointManager.BuildRootCategoryScreenshotUrl(libraryId, rootCategoryId)),
                 accountCredentials.Username, accountCredentials.Password), .1f, .05f);
         }
 
         public IRequest<Stream> GetRootCategoryArchiveFile(string libraryId, string rootCategoryId, AccountCredentials accountCredentials) {
-            return new DelegateRequest<Stream>(_serializationManager, m => m.DeleteJson<MemoryStream>(
+            return new DelegateRequest<Stream>(_serializationManager, m => m.GetJson<MemoryStream>(
                 new Uri(_endpointManager.BuildRootCategoryArchiveUrl(libraryId, rootCategoryId)),
                 accountCredentials.Username, accountCredentials.Password), .02f, .05f);
         }
@@ -163,7 +163,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
                         attachments.Add(new FilePayload(Properties.Settings.Default.ShapeData,
                             Properties.Settings.Default.ShapeDataExtension, shape.Data));
                     }
-                    var response = m.GetJsonWithParameters<ShapeEntity>(new Uri(_endpointManager.BuildShapePreviewUrl(libraryId, rootCategoryId, subCategoryIds)),
+                    var response = m.PostJsonWithParameters<ShapeEntity>(new Uri(_endpointManager.BuildShapePreviewUrl(libraryId, rootCategoryId, subCategoryIds)),
                         shape, attachments, accountCredentials.Username, accountCredentials.Password);
                     return response.Id;
                 }
@@ -174,7 +174,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
             string shapeId, AccountCredentials accountCredentials) {
             return new DelegateRequest<Image>(_serializationManager, m => {
                 
-                using(var stream = m.DeleteJson<MemoryStream>(new Uri(_endpointManager.BuildSubCategoryUrl(libraryId,
+                using(var stream = m.GetJson<MemoryStream>(new Uri(_endpointManager.BuildSubCategoryUrl(libraryId,
                     rootCategoryId, subCategoryIds, shapeId)), accountCredentials.Username, accountCredentials.Password)) {
                 
                     return Utils.CreateImageFromStream(stream);
@@ -184,7 +184,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
 
         public IRequest<Stream> GetShapeIconFile(string libraryId, string rootCategoryId, IEnumerable<string> subCategoryIds,
             string shapeId, AccountCredentials accountCredentials) {
-            return new DelegateRequest<Stream>(_serializationManager, m => m.DeleteJson<MemoryStream>(
+            return new DelegateRequest<Stream>(_serializationManager, m => m.GetJson<MemoryStream>(
                 new Uri(_endpointManager.BuildSubCategoryUrl(libraryId, rootCategoryId, subCategoryIds, shapeId)),
                 accountCredentials.Username, accountCredentials.Password), .2f, .1f);
         }
@@ -192,7 +192,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
         public IRequest<Image> GetShapePreview(string libraryId, string rootCategoryId, IEnumerable<string> subCategoryIds,
             string shapeId, AccountCredentials accountCredentials) {
             return new DelegateRequest<Image>(_serializationManager, m => {
-                using(var stream = m.DeleteJson<MemoryStream>(new Uri(_endpointManager.BuildSubCategoryIconUrl(libraryId,
+                using(var stream = m.GetJson<MemoryStream>(new Uri(_endpointManager.BuildSubCategoryIconUrl(libraryId,
                     rootCategoryId, subCategoryIds, shapeId)), accountCredentials.Username, accountCredentials.Password)) {
                 
                     return Utils.CreateImageFromStream(stream);
@@ -202,14 +202,14 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
 
         public IRequest<Stream> GetShapePreviewFile(string libraryId, string rootCategoryId, IEnumerable<string> subCategoryIds,
             string shapeId, AccountCredentials accountCredentials) {
-            return new DelegateRequest<Stream>(_serializationManager, m => m.DeleteJson<MemoryStream>(
+            return new DelegateRequest<Stream>(_serializationManager, m => m.GetJson<MemoryStream>(
                 new Uri(_endpointManager.BuildSubCategoryIconUrl(libraryId, rootCategoryId, subCategoryIds, shapeId)),
                 accountCredentials.Username, accountCredentials.Password), .1f, .05f);
         }
 
         public IRequest<Stream> GetShapeData(string libraryId, string rootCategoryId, IEnumerable<string> subCategoryIds,
             string shapeId, AccountCredentials accountCredentials) {
-            return new DelegateRequest<Stream>(_serializationManager, m => m.DeleteJson<MemoryStream>(
+            return new DelegateRequest<Stream>(_serializationManager, m => m.GetJson<MemoryStream>(
                 new Uri(_endpointManager.BuildShapeContentUrl(libraryId, rootCategoryId, subCategoryIds, shapeId)),
                 accountCredentials.Username, accountCredentials.Password), .1f, .05f);
         }
@@ -254,7 +254,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
         public IRequest<ShapeLibraryAccessDetailsEntity> AddShapeLibrary(
             AddOrUpdateShapeLibraryEntity shapeLibrary, AccountCredentials accountCredentials) {
             return new DelegateRequest<ShapeLibraryAccessDetailsEntity>(_serializationManager, m =>
-                m.GetJson<ShapeLibraryAccessDetailsEntity>(new Uri(_endpointManager.GetBaseUrl()), shapeLibrary,
+                m.PostJson<ShapeLibraryAccessDetailsEntity>(new Uri(_endpointManager.GetBaseUrl()), shapeLibrary,
                     accountCredentials.Username, accountCredentials.Password), .45f, .1f);
         }
 
@@ -270,7 +270,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
                     break;
             }
             return new DelegateRequest<ShapeLibraryEntity>(_serializationManager,
-                m => m.DeleteJson<ShapeLibraryEntity>(
+                m => m.GetJson<ShapeLibraryEntity>(
                     new Uri(_endpointManager.BuildShapeLibraryUrl(shapeLibraryId, libraryVersion, includeOptions)),
                     accountCredentials.Username, accountCredentials.Password), totalWorkingValue, .1f);
         }
@@ -292,7 +292,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Online {
         public IRequest<string> AddSubCategory(string libraryId, string rootCategoryId, IEnumerable<string> parentIds,
             AddOrUpdateSubCategoryEntity subCategory, AccountCredentials accountCredentials) {
             return new DelegateRequest<string>(_serializationManager,
-                m => m.GetJson<SubCategoryEntity>(new Uri(_endpointManager.BuildShapeUrl(libraryId, rootCategoryId, parentIds)),
+                m => m.PostJson<SubCategoryEntity>(new Uri(_endpointManager.BuildShapeUrl(libraryId, rootCategoryId, parentIds)),
                     subCategory, accountCredentials.Username, accountCredentials.Password).Id, .45f, .1f);
         }
 

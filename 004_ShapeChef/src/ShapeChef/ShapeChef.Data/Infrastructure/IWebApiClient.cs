@@ -16,9 +16,9 @@ internal interface IWebApiClient
     void RemoveUploadProgressHandler(EventHandler<ProgressEventArgs> handler);
     void PostRequest(Uri uri, object data, string userName, string password);
     void PostRequestWithParameters(Uri uri, object data, IEnumerable<FilePayload> files, string userName, string password);
-    T GetJson<T>(Uri uri, object data, string userName, string password) where T : new();
-    T GetJsonWithParameters<T>(Uri uri, object data, IEnumerable<FilePayload> files, string userName, string password) where T : new();
-    T DeleteJson<T>(Uri uri, string userName, string password) where T : new();
+    T PostJson<T>(Uri uri, object data, string userName, string password) where T : new();
+    T PostJsonWithParameters<T>(Uri uri, object data, IEnumerable<FilePayload> files, string userName, string password) where T : new();
+    T GetJson<T>(Uri uri, string userName, string password) where T : new();
     void DeleteRequest(Uri uri, string userName, string password);
     void CancelAll();
 

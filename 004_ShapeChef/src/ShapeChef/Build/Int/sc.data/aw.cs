@@ -142,7 +142,7 @@ internal sealed class AccountRepository : IAccountRepository
 
 	public IRequest<string> AddAccount(string emailAddress, string name, string password)
 	{
-		return new DelegateRequest<string>(_requestFactory, (IWebApiClient client) => client.GetJson<ItemReference>(new Uri(_apiServices.GetServiceUrl()), new UserRegistration
+		return new DelegateRequest<string>(_requestFactory, (IWebApiClient client) => client.PostJson<ItemReference>(new Uri(_apiServices.GetServiceUrl()), new UserRegistration
 		{
 			EmailAddress = emailAddress,
 			Name = name,
@@ -152,12 +152,12 @@ internal sealed class AccountRepository : IAccountRepository
 
 	public IRequest<AccountCheckResult> CheckAccount(string email, string password = null)
 	{
-		return new DelegateRequest<AccountCheckResult>(_requestFactory, (IWebApiClient client) => client.DeleteJson<AccountCheckResult>(new Uri(_apiServices.FillTemplate(email, password)), string.Empty, string.Empty), 0.45f, 0.1f);
+		return new DelegateRequest<AccountCheckResult>(_requestFactory, (IWebApiClient client) => client.GetJson<AccountCheckResult>(new Uri(_apiServices.FillTemplate(email, password)), string.Empty, string.Empty), 0.45f, 0.1f);
 	}
 
 	public IRequest<IEnumerable<ShapeLibraryItem>> GetShapeLibraries(AccountCredentials accountCredentials)
 	{
-		return new DelegateRequest<IEnumerable<ShapeLibraryItem>>(_requestFactory, (IWebApiClient client) => client.DeleteJson<List<ShapeLibraryItem>>(new Uri(_apiServices.GetApiVersion()), accountCredentials.Username, accountCredentials.Password), 0.45f, 0.1f);
+		return new DelegateRequest<IEnumerable<ShapeLibraryItem>>(_requestFactory, (IWebApiClient client) => client.GetJson<List<ShapeLibraryItem>>(new Uri(_apiServices.GetApiVersion()), accountCredentials.Username, accountCredentials.Password), 0.45f, 0.1f);
 	}
 
 	protected static XmlDocument LoadConfigDocument(string filename)

@@ -101,7 +101,7 @@ internal sealed class WebApiClient : IWebApiClient {
         this.Request(HttpMethod.DELETE);
     }
 
-    public T DeleteJson<T>(Uri baseUri, string login, string password) where T : new() {
+    public T GetJson<T>(Uri baseUri, string login, string password) where T : new() {
         this.PrepareRequest(baseUri, login, password);
 
         // Get response
@@ -117,11 +117,11 @@ internal sealed class WebApiClient : IWebApiClient {
         this.PostResult(baseUri, data, files, null, login, password);
     }
 
-    public T GetJson<T>(Uri baseUri, object data, string login, string password) where T : new() {
-        return this.GetJsonWithParameters<T>(baseUri, data, new List<FilePayload>(), login, password);
+    public T PostJson<T>(Uri baseUri, object data, string login, string password) where T : new() {
+        return this.PostJsonWithParameters<T>(baseUri, data, new List<FilePayload>(), login, password);
     }
 
-    public T GetJsonWithParameters<T>(Uri baseUri, object data, IEnumerable<FilePayload> files, string login,
+    public T PostJsonWithParameters<T>(Uri baseUri, object data, IEnumerable<FilePayload> files, string login,
         string password) where T : new() {
         return (T)this.PostResult(baseUri, data, files, typeof(T), login, password);
     }
