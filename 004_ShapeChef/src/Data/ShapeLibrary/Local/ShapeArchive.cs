@@ -88,7 +88,7 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
         {
             lock( this.FileSystem.GetUserState() )
             {
-                this.FileSystem.CreateDirectory( Directory );
+                this.FileSystem.DeleteDirectory( Directory );
             }
         }
 

@@ -9,7 +9,7 @@ internal interface IArchive : IFileSystem
     void RemoveChangedListener(EventHandler handler);
     string GetArchiveFileName();
     void SetArchiveFileName(string archiveFileName);
-    void Compact();
+    void Delete();
 
     #endregion Methods 
 }

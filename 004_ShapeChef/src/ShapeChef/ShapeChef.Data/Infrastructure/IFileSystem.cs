@@ -17,7 +17,7 @@ internal interface IFileSystem
     void DeleteFile(string path);
     void Extract(string sourcePath, string targetPath);
     void Extract(string sourcePath, string targetPath, IFileSystem targetFileSystem, ProgressDelegate onProgress);
-    void CreateDirectory(string path);
+    void DeleteDirectory(string path);
     bool FileExists(string path);
     bool DirectoryExists(string path);
     IEnumerable<string> ListFiles(string path, bool recursive);

@@ -80,7 +80,7 @@ internal sealed class ProtectedZipArchive : ZipArchive, IArchive, IFileSystem
 		}
 	}
 
-	public void Compact()
+	public void Delete()
 	{
 		lock (GetUserState())
 		{
@@ -116,10 +116,10 @@ internal sealed class ProtectedZipArchive : ZipArchive, IArchive, IFileSystem
 		base.Extract(virtualPath, directoryName, source, onProgress);
 	}
 
-	public override void CreateDirectory(string virtualPath)
+	public override void DeleteDirectory(string virtualPath)
 	{
 		EnsureDrmSupport(Path.GetDirectoryName(_fileName));
-		base.CreateDirectory(virtualPath);
+		base.DeleteDirectory(virtualPath);
 	}
 
 	public override void RenameFile(string sourcePath, string destinationPath)

@@ -458,7 +458,7 @@ namespace Lantevex.QuataTor.Data.Common.Archive
         /// Removes a directory and all entries contained from the zip archive.
         /// </summary>
         /// <param name="path">The directory path in zip archive.</param>
-        public virtual void CreateDirectory(string path)
+        public virtual void DeleteDirectory(string path)
         {
             // lock operation
             lock (GetUserState())

@@ -278,12 +278,12 @@ namespace Lantevex.QuataTor.Data.ShapeLibrary.Local
         {
           var zipFileRepository = (zipRepository as IArchive);
           if (zipFileRepository != null)
-            zipFileRepository.Compact();
+            zipFileRepository.Delete();
           else
             throw new InvalidOperationException("Unable to delete category. Directory is empty and archive not a zip file.");
         }
         else
-          zipRepository.CreateDirectory(dir);
+          zipRepository.DeleteDirectory(dir);
       }
     }
 
