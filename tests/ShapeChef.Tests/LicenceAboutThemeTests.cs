@@ -18,7 +18,7 @@ using Xunit;
 
 namespace ShapeChef.Tests
 {
-    /// <summary>Issue 13: licence entry, About, Buy / Check for updates pages and the theme, through the add-in in the host.</summary>
+    /// <summary>Licence entry, About, Buy / Check for updates pages and the theme, through the add-in in the host.</summary>
     [Collection("Host")]
     public class LicenceAboutThemeTests
     {

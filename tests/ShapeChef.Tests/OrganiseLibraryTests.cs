@@ -21,7 +21,7 @@ using Xunit;
 
 namespace ShapeChef.Tests
 {
-    /// <summary>Issue 9: organising a local library through the task pane, its menus and keys.</summary>
+    /// <summary>Organising a local library through the task pane, its menus and keys.</summary>
     [Collection("Host")]
     public class OrganiseLibraryTests
     {
