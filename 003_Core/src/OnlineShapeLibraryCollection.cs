@@ -154,12 +154,12 @@ internal sealed class OnlineShapeLibraryCollection : ShapeLibraryCollection, ISh
         }
 
         Logger.Info("Starting to load shape library collection shape libraries...");
-        double progress = progressCallback != null ? progressCallback.Invoke(0, double.NaN) : double.NaN;
+        double progress = progressCallback.Invoke(0, double.NaN);
 
         orderedLibraries.Clear();
 
         var shapeLibraryArchives = archive.GetShapeLibraries();
-        progress = progressCallback != null ? progressCallback.Invoke(0.05f, progress) : progress;
+        progress = progressCallback.Invoke(0.05f, progress);
 
         // create a new IShapeLibrary for each archived shape library
         for (int i = 0; i < shapeLibraryArchives.Count; i++)
@@ -167,14 +167,14 @@ internal sealed class OnlineShapeLibraryCollection : ShapeLibraryCollection, ISh
             var shapeLibrary = CreateShapeLibraryForArchive(shapeLibraryArchives[i]);
             orderedLibraries.Add(shapeLibrary);
 
-            progress = progressCallback != null ? progressCallback.Invoke(
+            progress = progressCallback.Invoke(
                 0.05f + (double)(i + 1) / shapeLibraryArchives.Count * 0.94f,
-                progress) : progress;
+                progress);
         }
         Logger.Info("Finished loading shape library collection shape libraries");
 
         // generate final (100%) progress notification
-        progress = progressCallback != null ? progressCallback.Invoke(1, progress) : progress;
+        progress = progressCallback.Invoke(1, progress);
 
         // set some state fields
         lock (loadingState.LockToken)
