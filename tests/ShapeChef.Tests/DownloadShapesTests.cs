@@ -59,7 +59,8 @@ namespace ShapeChef.Tests
                 addShape(category, name + " one");
                 addShape(category, name + " two");
                 if (name == "Arrows") addShape(category.AddCategory("Bent").Execute(), "Arrows bent");
-                category.SetProperties(new System.Collections.Generic.Dictionary<CategoryProperty, object> { { CategoryProperty.IsPublic, true }, { CategoryProperty.Icon, icon } }).Execute();
+                category.SetProperties(new System.Collections.Generic.Dictionary<CategoryProperty, object> { { CategoryProperty.IsPublic, true }, { CategoryProperty.Icon, icon },
+                    { CategoryProperty.Description, "**Plain** arrows, <b>bold</b> ones" } }).Execute();
             }
             online.Dispose();
             // the catalogue cached by an earlier test class came from another server
@@ -128,7 +129,12 @@ namespace ShapeChef.Tests
                 var list = Find<ShapeLibraryListView>(host, form, "myShapeLibraryList");
                 host.Invoke(() => Find<Control>(host, form, "mySearchBox").Text = "arr");
                 AddInTests.WaitFor(host, () => list.SelectFirstVisibleCategory() && list.SelectedCategory.Name == "Arrows");
-                AddInTests.WaitFor(host, () => Find<CategoryWebBrowser>(host, form, "myBrowser").GetCategory() == list.SelectedCategory);
+                var browser = Find<CategoryWebBrowser>(host, form, "myBrowser");
+                AddInTests.WaitFor(host, () => browser.GetCategory() == list.SelectedCategory);
+                // the details page renders the description's Markdown and shows its HTML as text
+                var page = (Stream)host.Invoke(() => typeof(CategoryWebBrowser).GetMethod("TransformCss", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(browser, new object[] { new MemoryStream(Encoding.UTF8.GetBytes("<%Type%>")) }));
+                Assert.Equal("<p><strong>Plain</strong> arrows, &lt;b&gt;bold&lt;/b&gt; ones</p>", new StreamReader(page).ReadToEnd().Trim());
 
                 ClickDownloadLink(host, form);
                 WaitForDownloaded(host, form);

@@ -348,7 +348,8 @@ namespace Lantevex.ShapeChef.UI.ShapeLibraryDownloadForm.Controls.WebBrowser
             }
             else
             {
-                description = _markdownSharp.Transform(_category.Description);
+                // the library's HTML is shown as text: only its Markdown is rendered
+                description = _markdownSharp.Transform(_category.Description.Replace("<", "&lt;"));
             }
             template.SetValue("Description", description);
             template.SetValue("DownloadText", _category.IsPaid ? Strings.DownloadBuyNow + string.Format(" ({0})", _category.Cost) : Strings.DownloadNow);

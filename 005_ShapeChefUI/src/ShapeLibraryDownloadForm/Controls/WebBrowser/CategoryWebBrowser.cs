@@ -377,7 +377,8 @@ namespace Lantevex.QuataTor.UI.ShapeLibraryDownloadForm.Controls.WebBrowser
             }
             else
             {
-                descriptionHtml = _markdown.Transform(descriptionHtml);
+                // the library's HTML is shown as text: only its Markdown is rendered
+                descriptionHtml = _markdown.Transform(descriptionHtml.Replace("<", "&lt;"));
             }
             templateEngine.SetValue("Type", descriptionHtml);
 
