@@ -252,7 +252,7 @@ namespace ShapeChef.Tests
         public void ExportedCategoryImportsBack() => Run((host, shown) =>
         {
             Import(host, () => new[] { Pmst("arrows.pmst", "Arrows") });
-            host.Invoke(() => shown.GetShapeLibrary().Categories.Last(c => c.Name == "Arrows").AddCategory("Curved").Execute());
+            host.Invoke(() => shown.GetShapeLibrary().Categories.Last(c => c.Name == "Arrows").AddCategory("Curved arrows").Execute());
             string exported = Path.Combine(dir, "exported.pmst");
             Task dialog = Answer(host, null, Choose(exported));
             host.Invoke(() =>
@@ -276,12 +276,16 @@ namespace ShapeChef.Tests
             ICategoryArchive written = CategoryArchive.CreateCategoryArchive(new MemoryStream(System.IO.File.ReadAllBytes(exported)), Lantevex.QuataTor.Core.Properties.Strings.Default.ShapesSubdirectory);
             Assert.Equal("Arrows", written.LoadCategoryConfig().Name);
             Assert.Equal("Cloud", written.GetShapes().Single().LoadShapeConfig().Name);
-            Assert.Equal("Curved", written.GetSubCategories().Single().LoadCategoryConfig().Name);
+            Assert.Equal("Curved arrows", written.GetSubCategories().Single().LoadCategoryConfig().Name);
 
             // and "Import shapes" reads it back as a second Arrows with its shape and sub-category
             Import(host, () => new[] { exported });
-            Assert.Equal(new[] { "Arrows=Cloud:Curved", "Arrows 2=Cloud:Curved" }, host.Invoke(() => shown.GetShapeLibrary().Categories.Where(c => c.Name.StartsWith("Arrows"))
+            Assert.Equal(new[] { "Arrows=Cloud:Curved arrows", "Arrows 2=Cloud:Curved arrows" }, host.Invoke(() => shown.GetShapeLibrary().Categories.Where(c => c.Name.StartsWith("Arrows"))
                 .Select(c => c.Name + "=" + string.Join(",", c.Shapes.Select(s => s.Name)) + ":" + string.Join(",", c.Categories.Select(s => s.Name))).ToArray()));
+
+            // a sub-category exports on its own, over the file exported before
+            host.Invoke(() => shown.GetShapeLibrary().Categories.First(c => c.Name == "Arrows").Categories.Single().Export(exported));
+            Assert.Equal("Curved arrows", CategoryArchive.CreateCategoryArchive(new MemoryStream(System.IO.File.ReadAllBytes(exported)), Lantevex.QuataTor.Core.Properties.Strings.Default.ShapesSubdirectory).LoadCategoryConfig().Name);
         });
     }
 }

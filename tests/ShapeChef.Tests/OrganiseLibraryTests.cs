@@ -259,7 +259,7 @@ namespace ShapeChef.Tests
                 host.Invoke(() => { Menu(cats, null, Strings.AddRootCategoryMenu); Type(cats, "Arrows"); });
                 host.Invoke(() => { Menu(cats, header("Arrows"), Strings.AddSubCategoryMenu); Type(cats, "Curved"); });
                 host.Invoke(() => { Menu(cats, header("Arrows"), Strings.AddRootCategoryMenu); Type(cats, "Spare"); });
-                host.Invoke(() => { Press(cats, header("Curved"), Keys.F2); Type(cats, "Bent"); });
+                host.Invoke(() => { Press(cats, header("Curved"), Keys.F2); Type(cats, "Bent arrows"); });
                 host.Invoke(() => { Menu(cats, header("Spare"), Strings.RenameCategoryMenu); Type(cats, "Extra"); });
                 Modal(host, () => Menu(cats, header("Arrows"), Strings.CategorySettingsMenu), form =>
                 {
@@ -272,19 +272,19 @@ namespace ShapeChef.Tests
                     Answer(form, Strings.OkButton);
                 });
                 Modal(host, () => Press(cats, header("Extra"), Keys.Delete), form => Answer(form, "Yes"));
-                Modal(host, () => Menu(cats, header("Bent"), Strings.RemoveCategoryMenu), form => Answer(form, "No"));
+                Modal(host, () => Menu(cats, header("Bent arrows"), Strings.RemoveCategoryMenu), form => Answer(form, "No"));
                 Func<string> expanded = () => host.Invoke(() => string.Join(",", Elements(cats).OfType<CategoryControl>().Select(c => c.GetCategory().Name + (c.IsHeaderExpanded() ? "+" : "-"))));
-                host.Invoke(() => Menu(cats, header("Bent"), Strings.CollapseAllMenu));
+                host.Invoke(() => Menu(cats, header("Bent arrows"), Strings.CollapseAllMenu));
                 Assert.Equal("Pointers-", expanded());
                 host.Invoke(() => Menu(cats, header("Pointers"), Strings.ExpandAllBelowMenu));
-                Assert.Equal("Pointers+,Bent+", expanded());
+                Assert.Equal("Pointers+,Bent arrows+", expanded());
                 host.Invoke(() => Menu(cats, header("Pointers"), Strings.CollapseAllBelowMenu));
-                Assert.Equal("Pointers+,Bent-", expanded());
+                Assert.Equal("Pointers+,Bent arrows-", expanded());
                 host.Invoke(() => Menu(cats, header("Pointers"), Strings.ExpandAllMenu));
-                Assert.Equal("Pointers+,Bent+", expanded());
+                Assert.Equal("Pointers+,Bent arrows+", expanded());
                 cats = Restart(ref host);
                 ICategory pointers = host.Invoke(() => cats.GetShapeLibrary().Categories.Single());
-                Assert.Equal("Pointers(Bent())", Tree(pointers.ShapeLibrary));
+                Assert.Equal("Pointers(Bent arrows())", Tree(pointers.ShapeLibrary));
                 Assert.Equal(new object[] { ShapeIconSize.Size64, false, "a" }, new object[] { pointers.ShapeIconSize, pointers.ShowShapeNames, pointers.SortKey });
             }
             finally

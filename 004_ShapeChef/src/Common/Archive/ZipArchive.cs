@@ -575,7 +575,8 @@ namespace Lantevex.QuataTor.Data.Common.Archive
                     // convert to archive path
                     if (!path.Contains(@"*")) path = @"**\" + path + @"\**\*";
                     // get immediate subfolders
-                    return from y in tmp.SelectEntries(path) where !y.IsDirectory select y.FileName;
+                    // quoted where a category's name holds spaces
+                    return from y in tmp.SelectEntries(path.Contains(" ") ? "name = '" + path + "'" : path) where !y.IsDirectory select y.FileName;
                 }
             }
         }
@@ -592,6 +593,8 @@ namespace Lantevex.QuataTor.Data.Common.Archive
             // lock operation
             lock (GetUserState())
             {
+                // a new zip file, not the entries of one that is replaced
+                File.Delete(pathToArchiveFile);
                 using (ZipFile archive = new ZipFile(pathToArchiveFile))
                 {
                     // raise compression ratio
@@ -602,7 +605,7 @@ namespace Lantevex.QuataTor.Data.Common.Archive
                     archive.Password = Password;
                     archive.Save();                    
                     // set selection criteria and get entries
-                    string selection = @"**\" + ((basePath.Length > 0) ? basePath + GetPathSeparator() : string.Empty) + @"**";
+                    string selection = ((basePath.Length > 0) ? basePath + GetPathSeparator() : string.Empty) + @"**";
                     // add all existing entries
                     using (ZipFile tmp = !IsOpen ? OpenZip() : null)
                     {
@@ -619,7 +622,7 @@ namespace Lantevex.QuataTor.Data.Common.Archive
                             dirty = true;
                             bufferedFilesSize = 0;
                         }
-                        foreach (var sourceEntry in from x in source.SelectEntries(selection) where !x.IsDirectory select x)
+                        foreach (var sourceEntry in from x in source.SelectEntries(selection.Contains(" ") ? "name = '" + selection + "'" : selection) where !x.IsDirectory select x)
                         {
                             string destinationName = basePath.Length > 0 ? sourceEntry.FileName.Remove(0, basePath.Length + 1) : sourceEntry.FileName;
                             archive.AddEntry(destinationName, delegate(string entryName, Stream entryStream) 
