@@ -137,7 +137,7 @@ namespace ShapeChef.Tests
             host = Start(false, out pane);
             try
             {
-                AddInTests.WaitFor(host, () => Library(pane).Categories.Sum(c => c.Shapes.Count()) == 2);
+                AddInTests.WaitFor(host, () => Library(pane).Categories.Sum(c => c.Shapes.Count(s => s.Icon != null)) == 2); // icons are read lazily
                 var shapes = host.Invoke(() => Library(pane).Categories.SelectMany(c => c.Shapes.Select(s => c.Name + ":" + s.Position + ":" + s.DataFormat + ":" + (s.Icon != null && s.PreviewImage != null))).ToArray());
                 Assert.Equal(2, shapes.Length);
                 Assert.EndsWith(":{X=10, Y=20}:PowerPointStandIn.Shapes:True", shapes[0]);
